@@ -9,7 +9,6 @@ using UnityEngine.Analytics;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using DorneBex.BaF.Config;
-using DorneBex.BaF.Debugging;
 using DorneBex.BaF.Units;
 using System.Collections.Generic;
 using DorneBex.BaF.Game;

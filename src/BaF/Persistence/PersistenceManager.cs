@@ -72,7 +72,7 @@ namespace DorneBex.BaF.Persistence
 		private const string PERMANENT_UPGRADE_LEVEL = "PermanentUpgradeLevel";
 		private const string LEVEL_PACKAGE_PURCHASED = "LevelPackagePurchased";
 
-		private static IStorage m_Storage 						= new ObscuredObscuredPrefstorage();
+		private static IStorage m_Storage 						= new PlayerPrefStorage();
 		private static bool m_RecalculateStars					= false;
 		private static int m_TotalStarsCount 					= 0;
 		private static bool m_UpdateUnlockedEnemies				= true;

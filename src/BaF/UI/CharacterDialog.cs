@@ -1,7 +1,6 @@
 using DorneBex.BaF.Config;
 using DorneBex.BaF.Game;
 using DorneBex.Utils;
-using DorneBex.Utils.VSP;
 using System;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using DorneBex.BaF.Data;
 using DorneBex.BaF.Game;
 using DorneBex.Utils;
 

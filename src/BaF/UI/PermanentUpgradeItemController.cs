@@ -6,7 +6,6 @@ using DorneBex.Utils;
 using DorneBex.Utils.SystemTime;
 using DorneBex.BaF.Persistence;
 using I2.Loc;
-using DorneBex.BaF.Scripts;
 
 namespace DorneBex.BaF.UI
 {
@@ -182,7 +181,7 @@ namespace DorneBex.BaF.UI
 					// research, and anything above it is still locked.
 					if(i <= m_CurrentLevel-1)
 					{
-						m_LevelIcons[i].state = unlocked ? LevelIconController.State.Completed : LevelIconController.State.InProgress;
+						m_LevelIcons[i].state = unlocked ? LevelIconController.State.Filled : LevelIconController.State.FilledFinal;
 						m_LevelIcons[i].textColor = m_UnlockedLevelColor;
 					}
 					if(i == m_CurrentLevel)

@@ -4,7 +4,6 @@ using System.Collections;
 using DorneBex.BaF.Config;
 using DorneBex.BaF.Premium;
 using DorneBex.Utils;
-using DorneBex.BaF.Scripts;
 using I2.Loc;
 
 namespace DorneBex.BaF.UI

@@ -6,12 +6,7 @@ using I2.Loc;
 using DorneBex.BaF.Game;
 using DorneBex.BaF.Persistence;
 using DorneBex.BaF.Config;
-using DorneBex.BaF.Panels;
-using DorneBex.BaF.Shop;
-using DorneBex.BaF.Thirdparty;
 using DorneBex.BaF.Units;
-using DorneBex.BaF.UI.Tooltips;
-using DorneBex.BaF.Effects;
 using DorneBex.Utils;
 
 namespace DorneBex.BaF.UI

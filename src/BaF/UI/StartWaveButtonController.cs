@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using DorneBex.BaF.Data;
 using DorneBex.BaF.Game;
 using DorneBex.Utils;
 using DorneBex.BaF.ScriptSequence;

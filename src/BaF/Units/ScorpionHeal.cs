@@ -2,10 +2,8 @@ using UnityEngine;
 
 using DorneBex.Utils;
 using DorneBex.BaF.Game;
-using DorneBex.BaF.Game.State;
 using DorneBex.BaF.Config;
 using DorneBex.BaF.Audio;
-using DorneBex.BaF.Game.UnitOrder;
 using DorneBex.BaF;
 using DorneBex.BaF.UI;
 

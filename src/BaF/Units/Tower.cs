@@ -6,6 +6,7 @@ using DorneBex.BaF.UI;
 using DorneBex.BaF.Game;
 using DorneBex.BaF.Audio;
 using DorneBex.Utils.ObjectPooling;
+using DorneBex.Utils.PathFinding;
 using DorneBex.Utils;
 
 namespace DorneBex.BaF.Units

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 
 using DorneBex.BaF.Config;
 using DorneBex.BaF.Game;
-using DorneBex.BaF.Units.Elemental;
 using DorneBex.Utils;
-using DorneBex.Utils.FSMCore;
 using DorneBex.Utils.ObjectPooling;
 
 using UnityEngine;

@@ -1,4 +1,3 @@
-using DorneBex.Utils.FSMCore;
 using UnityEngine;
 
 namespace DorneBex.BaF.Units

@@ -5,7 +5,7 @@ using DorneBex.BaF.Game;
 
 namespace DorneBex.BaF.Units
 {
-	public class UnitAIController : MonoBehaviour , IUnitAIController
+	public partial class UnitAIController : MonoBehaviour , IUnitAIController
 	{
 		/// <summary>
 		/// One command runs at a time; Update is ticked each frame until it is stopped or replaced.
@@ -70,7 +70,7 @@ namespace DorneBex.BaF.Units
 		public void ExecuteTaskCommand(TaskCommand in_TaskCommand)
 		{
 			// Stop current task if we got one.
-			StopCurrentTaskCommand();
+			((IUnitAIController)this).StopCurrentTaskCommand();
 			m_CurrentTaskCommand = in_TaskCommand;
 			in_TaskCommand.Execute(this);
 		}
@@ -78,7 +78,7 @@ namespace DorneBex.BaF.Units
 		/// <summary>
 		/// Safe to call with no command; the slot is always cleared.
 		/// </summary>
-		public void StopCurrentTaskCommand()
+		void IUnitAIController.StopCurrentTaskCommand()
 		{
 			if (m_CurrentTaskCommand != null)
 			{

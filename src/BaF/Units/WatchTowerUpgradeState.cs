@@ -1,9 +1,6 @@
 using DorneBex.BaF.Game;
-using DorneBex.BaF.Units.Elemental;
-using DorneBex.Utils.FSMCore;
 using DorneBex.Utils.ObjectPooling;
 using DorneBex.Utils;
-using DorneBex.BaF.Runtime;
 using DorneBex.BaF.Config;
 using UnityEngine;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DorneBex.BaF.Game;
-using DorneBex.Utils.FSMCore;
 using UnityEngine;
 
 namespace DorneBex.BaF.Units

@@ -404,7 +404,7 @@ namespace DorneBex.BaF.Units
 		{
 			try
 			{
-                m_AIController.ExecuteTaskCommand(new UnitAIController.SetStateTaskCommand<UnitAIFSMStateTypes.WinState>());
+                m_AIController.ExecuteTaskCommand(new UnitAIController.SetStateTaskCommand<WinState>());
 			}
 			catch (Exception ex)
 			{
