@@ -57,13 +57,9 @@ namespace DorneBex.BaF.Game
 		/// <summary>
 		/// Creates an enemy on the spawn tile and sends it along the path.
 		/// </summary>
-		public Unit SpawnUnit(UnitManager.UnitType in_UnitType, Level.Strengh in_Strength)
+		public Unit SpawnUnit(UnitManager.UnitType in_UnitType)
 		{
 			Unit unit = UnitManager.Instance().CreateEnemyUnit(in_UnitType);
-			if (unit == null)
-			{
-				return null;
-			}
 			unit.coords = m_SpawnCoords;
 			MobileUnit mobileUnit = unit as MobileUnit;
 			if (mobileUnit != null && mobileUnit.movementController != null)

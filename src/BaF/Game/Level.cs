@@ -338,6 +338,7 @@ namespace DorneBex.BaF.Game
 			}
 
 			m_LevelRunning = true;
+			isLevelStarted = true;
 			m_LevelCompleted = false;
 			m_PlayTimer = 0.0f;
 

@@ -154,7 +154,7 @@ namespace DorneBex.BaF.Game
 				return;
 			}
 			int spawnerIndex = Mathf.Min(Mathf.Max(in_SpawnData.spawnPoint - 1, 0), m_Spawners.Count - 1);
-			Unit unit = m_Spawners[spawnerIndex].SpawnUnit(in_SpawnData.unitType, in_SpawnData.strengh);
+			Unit unit = m_Spawners[spawnerIndex].SpawnUnit(in_SpawnData.unitType);
 			Track(unit);
 		}
 
