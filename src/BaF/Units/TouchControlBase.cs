@@ -66,7 +66,7 @@ namespace DorneBex.BaF.Units
 
 		/// <summary>
 		/// Subclasses decide m_ControlsEnabled in OnUpdated before calling the base, which acts
-		/// only while controls are enabled.
+		/// only while controls are enabled (losing them ends a drag).
 		/// </summary>
 		private void Update()
 		{
@@ -81,8 +81,13 @@ namespace DorneBex.BaF.Units
 
 		protected virtual void OnUpdated()
 		{
-			if (!m_ControlsEnabled || m_FirstTouch)
+			if (m_FirstTouch)
 			{
+				return;
+			}
+			if (!m_ControlsEnabled)
+			{
+				EndTargeting();
 				return;
 			}
 

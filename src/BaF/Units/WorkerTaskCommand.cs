@@ -135,7 +135,7 @@ namespace DorneBex.BaF.Units
 			if (m_TargetType == TouchControlBase.TargetType.Tower)
 			{
 				Tower tower = m_Target as Tower;
-				if (tower != null && !tower.isMounted)
+				if (tower != null && tower.gameObject.activeSelf && !tower.isMounted)
 				{
 					tower.MountWorkerBee(m_AIController.unit as MobileUnit);
 				}
