@@ -275,6 +275,7 @@ namespace DorneBex.BaF.UI
                     // Play goes to the start level again.
                     PlayerPrefs.DeleteAll();
                     PersistenceManager.ResetProfile();
+                    UpdateDebugButtonLabels();
                 }
             }
             catch(Exception e)

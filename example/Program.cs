@@ -1,0 +1,148 @@
+// The host's part of the game, what Unity does for it: it registers the scene builders, boots the
+// "menu" scene, runs the frames and reads the player's input from standard input, one command a line.
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+
+namespace Example
+{
+	public static class Program
+	{
+		public static void Main()
+		{
+			Host.LogToConsole = Environment.GetEnvironmentVariable("GAME_LOG") == "1";
+			Scenes.Register();
+			Host.LoadScene("menu");
+			Host.Step();
+			string line;
+			while (!Host.QuitRequested && (line = Console.ReadLine()) != null)
+			{
+				try
+				{
+					Run(line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries));
+				}
+				catch (Exception e)
+				{
+					Console.WriteLine("! " + (e.InnerException ?? e).Message);
+				}
+			}
+			Console.WriteLine(Host.QuitRequested ? "The game quit." : "End of input.");
+		}
+
+		private static void Run(string[] in_Words)
+		{
+			if (in_Words.Length == 0 || in_Words[0].StartsWith("#"))
+			{
+				return;
+			}
+			switch (in_Words[0])
+			{
+				case "wait":
+					Host.Run(Number(in_Words[1]));
+					return;
+				case "click":
+					Click(in_Words[1], in_Words.Length > 2 ? string.Join(" ", in_Words.Skip(2)) : null);
+					break;
+				case "key":
+					Host.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), in_Words[1]));
+					break;
+				case "tap":
+					Touches(Point(in_Words, 1), Point(in_Words, 1), 0f);
+					break;
+				case "drag":
+					Touches(Point(in_Words, 1), Point(in_Words, 3), 0f);
+					break;
+				case "hold":
+					Touches(Point(in_Words, 1), Point(in_Words, 1), Number(in_Words[3]));
+					break;
+				case "focus":
+					Host.SetFocus(in_Words[1] == "on");
+					break;
+				case "screen":
+					Console.Write(ScreenText.Describe());
+					return;
+				default:
+					Console.WriteLine("! unknown command: " + in_Words[0]);
+					return;
+			}
+			// Lets the frame in which the input lands run, so its results show.
+			Host.Step();
+		}
+
+		// A UnityEvent's persistent call: the handler on the active component of that type, or the
+		// active Button of that name.
+		private static void Click(string in_Target, string in_Argument)
+		{
+			int dot = in_Target.LastIndexOf('.');
+			if (dot < 0)
+			{
+				Button button = Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.name == in_Target && b.enabled);
+				if (button == null)
+				{
+					throw new ArgumentException("no active button " + in_Target);
+				}
+				button.onClick.Invoke();
+				return;
+			}
+			// "Parent/Type.Method": the component under an object of that name (one of several alike).
+			string typeName = in_Target.Substring(0, dot);
+			string under = typeName.Contains('/') ? typeName.Substring(0, typeName.LastIndexOf('/') + 1) : "";
+			typeName = typeName.Substring(under.Length);
+			Type type = typeof(DorneBex.BaF.Game.Level).Assembly.GetTypes().First(t => t.Name == typeName);
+			Object target = Object.FindObjectsOfType(type).FirstOrDefault(o => (!(o is Behaviour b) || b.enabled)
+				&& ScreenText.Path(((Component)o).transform).Contains(under));
+			if (target == null)
+			{
+				throw new ArgumentException("no active " + typeName);
+			}
+			MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public)
+				.First(m => m.Name == in_Target.Substring(dot + 1) && m.GetParameters().Length == (in_Argument == null ? 0 : 1));
+			object[] arguments = in_Argument == null ? new object[0] : new[] { Argument(in_Argument, method.GetParameters()[0].ParameterType) };
+			method.Invoke(target, arguments);
+		}
+
+		private static object Argument(string in_Text, Type in_Type)
+		{
+			if (in_Type.IsEnum)
+			{
+				return Enum.Parse(in_Type, in_Text);
+			}
+			return Convert.ChangeType(in_Text, in_Type, CultureInfo.InvariantCulture);
+		}
+
+		// One finger: down at the first point, moving to the second over a few frames, held for the
+		// given seconds, then lifted; then the gesture's recognition time passes.
+		private static void Touches(Vector2 in_From, Vector2 in_To, float in_HoldSeconds)
+		{
+			const int moves = 5;
+			Host.QueueTouches(new Touch { fingerId = 0, position = in_From, phase = TouchPhase.Began });
+			Vector2 last = in_From;
+			for (int i = 1; i <= moves && in_From != in_To; i++)
+			{
+				Vector2 position = in_From + (in_To - in_From) * ((float)i / moves);
+				Host.QueueTouches(new Touch { fingerId = 0, position = position, deltaPosition = position - last, phase = TouchPhase.Moved });
+				last = position;
+			}
+			for (int i = 0; i < (int)(in_HoldSeconds / Host.FrameTime); i++)
+			{
+				Host.QueueTouches(new Touch { fingerId = 0, position = in_To, phase = TouchPhase.Stationary });
+			}
+			Host.QueueTouches(new Touch { fingerId = 0, position = in_To, phase = TouchPhase.Ended });
+			Host.Run(in_HoldSeconds + 0.5f);
+		}
+
+		private static Vector2 Point(string[] in_Words, int in_Index)
+		{
+			return new Vector2(Number(in_Words[in_Index]), Number(in_Words[in_Index + 1]));
+		}
+
+		private static float Number(string in_Text)
+		{
+			return float.Parse(in_Text, CultureInfo.InvariantCulture);
+		}
+	}
+}
