@@ -53,9 +53,14 @@ namespace Example
 			return Object(in_Name, in_Parent).AddComponent<Image>();
 		}
 
-		public static Button Button(Transform in_Parent, string in_Name, string in_Label = null)
+		// A button, wired as in the inspector to the handler of the given component if one is named.
+		public static Button Button(Transform in_Parent, string in_Name, string in_Label = null, Component in_Target = null, string in_Handler = null)
 		{
 			Button button = Object(in_Name, in_Parent).AddComponent<Button>();
+			if (in_Handler != null)
+			{
+				button.onClick.AddPersistentListener(in_Target, in_Handler);
+			}
 			if (in_Label != null)
 			{
 				Label(button.transform, "Label", in_Label);

@@ -56,8 +56,8 @@ namespace Example
 					{
 						Build.Label(root, "Title", "Level Pack");
 						Build.Label(root, "Text", "Unlock the level pack in the shop to play on.");
-						Build.Button(root, "Shop", "Shop");
-						Build.Button(root, "Back", "Back");
+						Build.Button(root, "Shop", "Shop", menu, "OnShopButtonPressed");
+						Build.Button(root, "Back", "Back", menu, "OnBackPressed");
 					}),
 				};
 			}
@@ -96,7 +96,7 @@ namespace Example
 				Build.Object("ButtonAnchor", anchor.transform);
 				Build.Add<LevelAnchorData>(anchor, "m_LevelFile", g_Levels[i]);
 			}
-			Build.Button(in_Root, "Back", "Back");
+			Build.Button(in_Root, "Back", "Back", in_Menu, "OnBackPressed");
 		}
 
 		// A level's button on the map: its number, its stars, the honeydew refill and the place of the
@@ -104,7 +104,7 @@ namespace Example
 		private static LevelButton LevelButtonPrefab(Transform in_MapBee)
 		{
 			GameObject root = Build.Object("LevelButton");
-			root.AddComponent<Button>();
+			Button button = root.AddComponent<Button>();
 			root.AddComponent<Animator>();
 			Image icon = Build.Image(root.transform, "Icon");
 			Text label = Build.Label(root.transform, "Label");
@@ -115,11 +115,13 @@ namespace Example
 			unlocked.name = "LevelUnlocked";
 			Sprite locked = new Sprite();
 			locked.name = "LevelLocked";
-			return Build.Add<LevelButton>(root, "m_Label", label, "m_Image", icon, "m_HoneyDewFill", fill, "m_HoneyDewFillBackground", fillBackground,
+			LevelButton levelButton = Build.Add<LevelButton>(root, "m_Label", label, "m_Image", icon, "m_HoneyDewFill", fill, "m_HoneyDewFillBackground", fillBackground,
 				"m_UnlockedSprite", unlocked, "m_LockedSprite", locked,
 				"m_PathUnlockedColor", new Color(1f, 0.8f, 0.2f, 1f), "m_PathLockedColor", new Color(0.5f, 0.5f, 0.5f, 1f), "m_PathNoLevelYetColor", Color.white,
 				"m_WorkerBeePrefab", in_MapBee, "m_WorkerBeeAnchor", Build.Object("WorkerBeeAnchor", root.transform).transform,
 				"m_Stars", Stars(stars.transform), "m_StarsRoot", stars);
+			button.onClick.AddPersistentListener(levelButton, "OnClick");
+			return levelButton;
 		}
 
 		// Three star images, hidden until earned; each shows as a "*".
@@ -150,11 +152,11 @@ namespace Example
 			Transform honeyDewRegenerating = Content(unlocked, "HoneyDewRegenerating");
 			Build.Label(honeyDewRegenerating, "Text", "Honeydew refills in");
 			Text countdown = Build.Label(honeyDewRegenerating, "Countdown");
-			Build.Button(unlocked, "Play", "Play");
+			Build.Button(unlocked, "Play", "Play", in_Menu, "OnPlayPressed");
 			Transform locked = Content(in_Root, "Locked");
 			Build.Label(locked, "Text", "Stars needed");
 			Text requiredStars = Build.Label(locked, "RequiredStars");
-			Build.Button(in_Root, "Back", "Back");
+			Build.Button(in_Root, "Back", "Back", in_Menu, "OnBackPressed");
 			Build.Set(in_Menu, "m_UnlockedContent", unlocked, "m_LockedContent", locked,
 				"m_HoneyDewRegeneratingContent", honeyDewRegenerating, "m_HoneyDewFullContent", honeyDewFull,
 				"m_LevelTitleLabels", new[] { title }, "m_HoneyDewCountdownLabel", countdown, "m_HoneyPotsLabel", honeyPots,
@@ -164,10 +166,10 @@ namespace Example
 		private static void PauseContent(PauseMenu in_Menu, Transform in_Root)
 		{
 			Build.Label(in_Root, "Title", "Paused");
-			Build.Button(in_Root, "Resume", "Resume");
-			Build.Button(in_Root, "Restart", "Restart");
-			Build.Button(in_Root, "Settings", "Settings");
-			Build.Button(in_Root, "Exit", "Exit");
+			Build.Button(in_Root, "Resume", "Resume", in_Menu, "OnResumeButtonClicked");
+			Build.Button(in_Root, "Restart", "Restart", in_Menu, "OnRestartButtonClicked");
+			Build.Button(in_Root, "Settings", "Settings", in_Menu, "OnSettingsButtonClicked");
+			Build.Button(in_Root, "Exit", "Exit", in_Menu, "OnExitButtonClicked");
 		}
 
 		private static void LevelEvaluationContent(LevelEvaluationMenu in_Menu, Transform in_Root)
@@ -178,9 +180,9 @@ namespace Example
 			Build.Label(victory, "Text", "Victory!");
 			Transform defeat = Content(in_Root, "Defeat");
 			Build.Label(defeat, "Text", "Defeat!");
-			Button continueButton = Build.Button(in_Root, "Continue", "Continue");
-			Build.Button(in_Root, "Replay", "Replay");
-			Build.Button(in_Root, "LevelMap", "Level Map");
+			Button continueButton = Build.Button(in_Root, "Continue", "Continue", in_Menu, "OnContinueButtonPressed");
+			Build.Button(in_Root, "Replay", "Replay", in_Menu, "OnReplayButtonPressed");
+			Build.Button(in_Root, "LevelMap", "Level Map", in_Menu, "OnLevelSelectionButtonPressed");
 			Build.Set(in_Menu, "m_TargetMenu", MenuID.LevelSelection, "m_IntroGO", intro.gameObject, "m_VictoryGO", victory.gameObject,
 				"m_DefeatGO", defeat.gameObject, "m_ContinueButton", continueButton);
 		}

@@ -119,7 +119,7 @@ namespace Example
 			Example.Build.Add<ScriptSequenceManager>(Example.Build.Object("ScriptSequenceManager"),
 				"m_ScriptSequencePrefab", g_ScriptSequence, "m_VictorySequence", g_VictorySequence, "m_FailedSequence", g_FailedSequence);
 			Hive();
-			Example.Build.Add<GameLoop>(Example.Build.Object("GameLoop"), "m_FastForwardTimeScale", 1.5f);
+			GameLoop gameLoop = Example.Build.Add<GameLoop>(Example.Build.Object("GameLoop"), "m_FastForwardTimeScale", 1.5f);
 			Example.Build.Object("NectarShortage").AddComponent<NectarShortage>();
 
 			GameObject level = Example.Build.Object("Level");
@@ -128,20 +128,22 @@ namespace Example
 			Example.Build.Add<Level>(level, "m_EnemySpawnerPrefab", g_Spawner, "m_ResourcePickupPrefab", g_Pickup,
 				"m_TileMarkerPrefab", g_TileMarker, "m_LevelIntroSequence", g_IntroSequence, "m_UnitSustenanceInterval", 1f);
 
-			Hud();
+			Hud(gameLoop);
 		}
 
 		// The HUD: the buttons to start the next wave, to pause and to fast forward; the character dialog
 		// and the overlay that highlights objects for the tutorials.
-		private static void Hud()
+		private static void Hud(GameLoop in_GameLoop)
 		{
 			GameObject hud = Example.Build.Object("HUD");
 			hud.AddComponent<RectTransform>();
 			hud.AddComponent<Canvas>();
 			hud.AddComponent<GameHUD>();
-			Example.Build.Button(hud.transform, "StartWaveButton").gameObject.AddComponent<StartWaveButtonController>();
-			Example.Build.Button(hud.transform, "PauseButton").gameObject.AddComponent<PauseButtonController>();
-			Example.Build.Button(hud.transform, "FastForwardButton");
+			Button startWave = Example.Build.Button(hud.transform, "StartWaveButton");
+			startWave.onClick.AddPersistentListener(startWave.gameObject.AddComponent<StartWaveButtonController>(), "OnButtonClicked");
+			Button pause = Example.Build.Button(hud.transform, "PauseButton");
+			pause.onClick.AddPersistentListener(pause.gameObject.AddComponent<PauseButtonController>(), "OnPauseButtonClicked");
+			Example.Build.Button(hud.transform, "FastForwardButton", null, in_GameLoop, "ToggleFastForward");
 
 			GameObject dialog = Example.Build.Object("CharacterDialog");
 			dialog.AddComponent<RectTransform>();

@@ -81,20 +81,20 @@ namespace Example
 		private static void MainMenuContent(MainMenu in_Menu, Transform in_Root)
 		{
 			Build.Label(in_Root, "Title", "Main Menu");
-			Build.Button(in_Root, "Play", "Play");
-			FeatureButton(in_Root, "Tech", "Research", FeatureType.Research);
-			FeatureButton(in_Root, "Shop", "Shop", FeatureType.Shop);
-			Build.Button(in_Root, "Settings", "Settings");
-			Button quit = Build.Button(in_Root, "Quit", "Quit");
-			Build.Button(in_Root, "AddHoneyDew", "Add 1000 Honeydew");
-			Build.Button(in_Root, "ResetProfile", "Reset Profile");
+			Build.Button(in_Root, "Play", "Play", in_Menu, "OnPlayPressed");
+			FeatureButton(in_Root, "Tech", "Research", FeatureType.Research, in_Menu, "OnTechPressed");
+			FeatureButton(in_Root, "Shop", "Shop", FeatureType.Shop, in_Menu, "OnShopPressed");
+			Build.Button(in_Root, "Settings", "Settings", in_Menu, "OnSettingsPressed");
+			Button quit = Build.Button(in_Root, "Quit", "Quit", in_Menu, "ShowQuitDialog");
+			Build.Button(in_Root, "AddHoneyDew", "Add 1000 Honeydew", in_Menu, "AddHoneyDewButtonPressed");
+			Build.Button(in_Root, "ResetProfile", "Reset Profile", in_Menu, "ResetProfileButtonPressed");
 			Build.Set(in_Menu,
 				"m_VersionLabel", Build.Label(in_Root, "Version"),
 				"m_HoneyBee", Build.Image(in_Root, "HoneyBee").gameObject,
 				"m_Rambee", Build.Image(in_Root, "Rambee").gameObject,
-				"m_UnlockLevelsLabel", ButtonLabel(in_Root, "UnlockLevels"),
-				"m_UnlockShopLabel", ButtonLabel(in_Root, "UnlockShop"),
-				"m_UnlockResearchLabel", ButtonLabel(in_Root, "UnlockResearch"),
+				"m_UnlockLevelsLabel", ButtonLabel(in_Root, "UnlockLevels", in_Menu, "UnlockLevelsButtonPressed"),
+				"m_UnlockShopLabel", ButtonLabel(in_Root, "UnlockShop", in_Menu, "UnlockShopButtonPressed"),
+				"m_UnlockResearchLabel", ButtonLabel(in_Root, "UnlockResearch", in_Menu, "UnlockResearchButtonPressed"),
 				"m_QuitButton", quit.gameObject);
 		}
 
@@ -102,8 +102,8 @@ namespace Example
 		{
 			Build.Label(in_Root, "Title", "Settings");
 			Build.Set(in_Menu, "m_SoundToggle", Toggle(in_Root, "SoundToggle", "Sound"), "m_MusicToggle", Toggle(in_Root, "MusicToggle", "Music"));
-			Build.Button(in_Root, "Credits", "Credits");
-			Build.Button(in_Root, "Back", "Back");
+			Build.Button(in_Root, "Credits", "Credits", in_Menu, "OnCreditsPressed");
+			Build.Button(in_Root, "Back", "Back", in_Menu, "OnBackPressed");
 		}
 
 		private static void CreditsContent(CreditsMenu in_Menu, Transform in_Root)
@@ -117,9 +117,9 @@ namespace Example
 				Build.Label(content, "Line" + (i + 1), lines[i]).transform.localPosition = new Vector3(0f, -600f * i, 0f);
 			}
 			Build.Set(in_Menu, "m_ScrollSpeed", 2f, "m_ScrollRect", scroll, "m_ScrollContent", content);
-			Build.Button(in_Root, "Privacy", "Privacy Policy");
-			Build.Button(in_Root, "DeutschlandSummt", "deutschland-summt.de");
-			Build.Button(in_Root, "Close", "Close");
+			Build.Button(in_Root, "Privacy", "Privacy Policy", in_Menu, "OnPrivacyButtonPressed");
+			Build.Button(in_Root, "DeutschlandSummt", "deutschland-summt.de", in_Menu, "OnDeutschlandSummtButtonPressed");
+			Build.Button(in_Root, "Close", "Close", in_Menu, "OnCloseButtonPressed");
 		}
 
 		private static void PrivacyContent(PrivacyPolicyMenu in_Menu, Transform in_Root)
@@ -129,7 +129,7 @@ namespace Example
 			RectTransform content = Build.Object("Content", scroll.transform).AddComponent<RectTransform>();
 			Build.Label(content, "Text", "Your progress and settings are stored on this device only.");
 			Build.Set(in_Menu, "m_ScrollRect", scroll, "m_ScrollContent", content);
-			Build.Button(in_Root, "Close", "Close");
+			Build.Button(in_Root, "Close", "Close", in_Menu, "OnCloseButtonPressed");
 		}
 
 		// Tab 0 honeydew packs, 1-3 item packs (keys, dung beetle balls, black ninja wasps), 4 the level pack.
@@ -150,19 +150,19 @@ namespace Example
 				Build.Label(containers[i].transform, "Caption", captions[i]);
 			}
 			Build.Set(in_Menu, "m_TabBar", Build.Add<TabBarController>(tabBar, "m_TabButtons", buttons, "m_ContentContainers", containers));
-			Build.Button(in_Root, "Back", "Back");
+			Build.Button(in_Root, "Back", "Back", in_Menu, "OnBackPressed");
 		}
 
 		// A button whose label the menu sets.
-		private static Text ButtonLabel(Transform in_Parent, string in_Name)
+		private static Text ButtonLabel(Transform in_Parent, string in_Name, Component in_Target, string in_Handler)
 		{
-			return Build.Label(Build.Button(in_Parent, in_Name).transform, "Label");
+			return Build.Label(Build.Button(in_Parent, in_Name, null, in_Target, in_Handler).transform, "Label");
 		}
 
 		// A button enabled while its feature is unlocked.
-		private static void FeatureButton(Transform in_Parent, string in_Name, string in_Label, FeatureType in_Feature)
+		private static void FeatureButton(Transform in_Parent, string in_Name, string in_Label, FeatureType in_Feature, Component in_Target, string in_Handler)
 		{
-			Build.Add<FeatureActivator>(Build.Button(in_Parent, in_Name, in_Label).gameObject, "m_FeatureType", in_Feature);
+			Build.Add<FeatureActivator>(Build.Button(in_Parent, in_Name, in_Label, in_Target, in_Handler).gameObject, "m_FeatureType", in_Feature);
 		}
 
 		// A toggle showing "<caption>: on" while active and "<caption>: off" while not.

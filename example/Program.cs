@@ -80,8 +80,9 @@ namespace Example
 			int dot = in_Target.LastIndexOf('.');
 			if (dot < 0)
 			{
-				Button button = Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.name == in_Target && b.enabled);
-				if (button == null)
+				// The newest of its name: the one on the menu in front.
+				Button button = Object.FindObjectsOfType<Button>().LastOrDefault(b => b.name == in_Target && b.enabled);
+				if (button == null || !button.IsInteractable())
 				{
 					throw new ArgumentException("no active button " + in_Target);
 				}

@@ -21,18 +21,6 @@ namespace DorneBex.BaF.UI
 			g_DisabledObjectTypes.Clear();
 		}
 
-		public static void SetObjectTypeEnabled(UnitManager.UnitType in_Type, bool in_Enabled)
-		{
-			if (in_Enabled)
-			{
-				g_DisabledObjectTypes.Remove(in_Type);
-			}
-			else
-			{
-				g_DisabledObjectTypes.Add(in_Type);
-			}
-		}
-
 		public bool isEnabled
 		{
 			get
