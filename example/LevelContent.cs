@@ -45,14 +45,14 @@ namespace Example
 				LevelButton levelButton = Build.Prefab("LevelButton", () => LevelButtonPrefab(mapBee));
 				g_Menus = new List<MenuData>
 				{
-					Menu<LevelSelectionMenu>("LevelSelection", MenuID.LevelSelection, true, true, (menu, root) => LevelSelectionContent(menu, root, levelButton)),
-					Menu<LevelPreviewMenu>("LevelPreview", MenuID.LevelPreview, false, false, LevelPreviewContent),
-					Menu<LoadingScreen>("LoadingScreen", MenuID.LoadingScreen, true, false, (menu, root) =>
+					Menus.Menu<LevelSelectionMenu>("LevelSelection", MenuID.LevelSelection, true, true, (menu, root) => LevelSelectionContent(menu, root, levelButton)),
+					Menus.Menu<LevelPreviewMenu>("LevelPreview", MenuID.LevelPreview, false, false, LevelPreviewContent),
+					Menus.Menu<LoadingScreen>("LoadingScreen", MenuID.LoadingScreen, true, false, (menu, root) =>
 						Build.Set(menu, "m_NumberOfTips", 8, "m_TipLabel", Build.Label(root, "Tip"), "m_LoadingLabel", Build.Label(root, "Loading"),
 							"m_WorkerBeePrefab", mapBee, "m_WorkerBeeAnchor", Build.Object("WorkerBeeAnchor", root).transform)),
-					Menu<PauseMenu>("Pause", MenuID.Pause, true, true, PauseContent),
-					Menu<LevelEvaluationMenu>("LevelEvaluation", MenuID.LevelEvaluation, true, false, LevelEvaluationContent),
-					Menu<PurchaseLevelPackMenu>("PurchaseLevelPack", MenuID.PurchaseLevelPack, false, false, (menu, root) =>
+					Menus.Menu<PauseMenu>("Pause", MenuID.Pause, true, true, PauseContent),
+					Menus.Menu<LevelEvaluationMenu>("LevelEvaluation", MenuID.LevelEvaluation, true, false, LevelEvaluationContent),
+					Menus.Menu<PurchaseLevelPackMenu>("PurchaseLevelPack", MenuID.PurchaseLevelPack, false, false, (menu, root) =>
 					{
 						Build.Label(root, "Title", "Level Pack");
 						Build.Label(root, "Text", "Unlock the level pack in the shop to play on.");
@@ -62,23 +62,6 @@ namespace Example
 				};
 			}
 			in_Menus.AddRange(g_Menus);
-		}
-
-		// A menu prefab: a RectTransform with the menu component and an Animator whose Close clip ends
-		// with OnCloseAnimationFinished.
-		private static MenuData Menu<T>(string in_Name, MenuID in_ID, bool in_IsExclusive, bool in_IsHistoryEnabled, Action<T, Transform> in_Content) where T : MenuBaseComponent
-		{
-			Transform prefab = Build.Prefab(in_Name, () =>
-			{
-				GameObject root = Build.Object(in_Name);
-				root.AddComponent<RectTransform>();
-				root.AddComponent<Animator>();
-				T menu = Build.Add<T>(root, "m_MenuID", in_ID, "m_IsExclusive", in_IsExclusive, "m_IsHistoryEnabled", in_IsHistoryEnabled);
-				in_Content(menu, root.transform);
-				Animator.RegisterEvent(root, "Close", "OnCloseAnimationFinished", Menus.CloseTime);
-				return root.transform;
-			});
-			return new MenuData { id = in_ID, prefab = prefab };
 		}
 
 		// The map: an anchor per level (its path image and the place of its button), the star total

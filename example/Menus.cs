@@ -63,7 +63,7 @@ namespace Example
 
 		// A menu prefab: a RectTransform with the menu component and an Animator whose Close clip ends
 		// with OnCloseAnimationFinished.
-		private static MenuData Menu<T>(string in_Name, MenuID in_ID, bool in_IsExclusive, bool in_IsHistoryEnabled, Action<T, Transform> in_Content) where T : MenuBaseComponent
+		public static MenuData Menu<T>(string in_Name, MenuID in_ID, bool in_IsExclusive, bool in_IsHistoryEnabled, Action<T, Transform> in_Content) where T : MenuBaseComponent
 		{
 			Transform prefab = Build.Prefab(in_Name, () =>
 			{

@@ -396,6 +396,7 @@ namespace DorneBex.BaF.Persistence
 
 			string levelCompletionDataID = LEVEL_COMPLETION_DATA + in_LevelName;
 			Store<LevelCompletionData>(levelCompletionDataID, existingData);
+			m_RecalculateStars = true;
 		}
 
 		/// <summary>
@@ -428,7 +429,7 @@ namespace DorneBex.BaF.Persistence
 		}
 
 		/// <summary>
-		/// Cached. The total is recomputed only after the completed-levels string changes.
+		/// Cached. The total is recomputed only after the completed levels or their results change.
 		/// </summary>
 		public static int GetTotalStarCount()
 		{

@@ -1,0 +1,220 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using DorneBex.BaF.Game;
+using DorneBex.BaF.Hex;
+using DorneBex.Utils.PathFinding;
+using DorneBex.Utils.SystemTime;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// The rules the level jobs rest on (results, stars, unlocks, the early start bonus), played
+	/// through the example from saved profiles.
+	/// </summary>
+	public class LevelRuleTests
+	{
+		private static string[] Screens(string in_Output)
+		{
+			return in_Output.Split("== scene ", StringSplitOptions.RemoveEmptyEntries).Skip(in_Output.StartsWith("== scene ") ? 0 : 1).ToArray();
+		}
+
+		private static void SaveProfile(GameProcess in_Game, string in_CompletedLevels, string in_MoreStrings = "")
+		{
+			File.WriteAllText(in_Game.PrefsPath, "{\"ints\":{\"FirstTimePlayPressed\":1},\"floats\":{},\"strings\":{\"CompletedLevels\":\""
+				+ in_CompletedLevels + "\"" + in_MoreStrings + "}}");
+		}
+
+		[Fact]
+		public void ReplayingALevelKeepsTheBestResultAndARunningCountdownAndRecountsTheStars()
+		{
+			using (GameProcess game = new GameProcess())
+			{
+				// The intro done before with 1 star in 20 seconds; its honeydew refills for 1000 s.
+				string countdown = "\"Countdown_IntroLevel\":\"" + DateTime.UtcNow.Ticks + ";1000\"";
+				SaveProfile(game, "IntroLevel", ",\"LevelCompletionDataIntroLevel\":\"<LevelCompletionData><stars>1</stars>"
+					+ "<remainigHoneyPots>8</remainigHoneyPots><playTime>20</playTime></LevelCompletionData>\"," + countdown);
+				string[] screens = Screens(game.Play("click MainMenu.OnPlayPressed", "wait 2", "click Level1/LevelButton.OnClick",
+					"click LevelPreviewMenu.OnPlayPressed", "wait 5", "click StartWaveButtonController.OnButtonClicked", "wait 42", "screen",
+					"click PauseButtonController.OnPauseButtonClicked", "click PauseMenu.OnExitButtonClicked", "click Yes", "wait 2",
+					"click Level1/LevelButton.OnClick", "screen"));
+
+				// 5 pots left of 10 (3 may be lost) in 35 s of 300: the base star and the time star.
+				Assert.Contains("level: The Hive (IntroLevel), completed, play time 0:35", screens[0]);
+				Assert.Contains("honey pots 5/10", screens[0]);
+				Assert.Contains("LevelPreview(Clone)/Unlocked/Stars/Star2/Label: *", screens[1]);
+				Assert.DoesNotContain("Stars/Star3", screens[1]);
+				// The shorter play time stays; the level is listed once; the running countdown goes on.
+				Assert.Contains("LevelPreview(Clone)/Unlocked/PlayTime: 0:20", screens[1]);
+				Assert.Contains("\"CompletedLevels\": \"IntroLevel\"", game.Prefs());
+				Assert.Contains(countdown.Replace(":", ": "), game.Prefs());
+				// The map's star total counts the new star.
+				Assert.Contains("LevelSelection(Clone)/StarCount: 2", screens[1]);
+			}
+		}
+
+		[Fact]
+		public void UnlockingAllLevelsGivesThreeStarsEachAndThePackAndLockingThemCountsNone()
+		{
+			using (GameProcess game = new GameProcess())
+			{
+				SaveProfile(game, "");
+				string[] screens = Screens(game.Play("click MainMenu.UnlockLevelsButtonPressed", "click MainMenu.OnPlayPressed", "wait 2",
+					"click Level12/LevelButton.OnClick", "screen", "click LevelPreviewMenu.OnBackPressed", "wait 1",
+					"click LevelSelectionMenu.OnBackPressed", "wait 1", "click MainMenu.UnlockLevelsButtonPressed",
+					"click MainMenu.OnPlayPressed", "wait 2", "click Level1/LevelButton.OnClick", "screen"));
+
+				// Twelve levels at three stars; with the pack the twelfth (past index 10) opens its preview.
+				Assert.Contains("LevelSelection(Clone)/StarCount: 36", screens[0]);
+				Assert.Contains("menus: LevelSelection, LevelPreview (active LevelPreview)", screens[0]);
+				Assert.Contains("LevelPreview(Clone)/Title: The Kingdom Gate", screens[0]);
+				Assert.Contains("LevelPreview(Clone)/Unlocked/Stars/Star3/Label: *", screens[0]);
+				// Locked again: the saved results stay, but only listed levels count and show them.
+				Assert.Contains("LevelSelection(Clone)/StarCount: 0", screens[1]);
+				Assert.DoesNotContain("Level2/", screens[1]);
+				Assert.Contains("LevelPreview(Clone)/Unlocked/HoneyPots: ---", screens[1]);
+				Assert.Contains("LevelCompletionDataIntroLevel", game.Prefs());
+			}
+		}
+
+		[Fact]
+		public void AnEarlyStartPaysTheTimeLeftAsRoundedHoneydewOnlyOnceHoneydewIsUnlocked()
+		{
+			using (GameProcess game = new GameProcess())
+			{
+				// The intro's first wave comes 20 s after the start, at 0.05 honeydew a second. The
+				// screen after an early start (the wave still coming before it).
+				string Start(float in_Wait)
+				{
+					string[] screens = Screens(game.Play("click MainMenu.OnPlayPressed", "wait 2", "click Level1/LevelButton.OnClick",
+						"click LevelPreviewMenu.OnPlayPressed", "wait " + in_Wait, "screen", "click StartWaveButtonController.OnButtonClicked", "screen"));
+					Assert.Contains("wave 1/2 coming", screens[0]);
+					return screens[1];
+				}
+
+				// Locked (a first start goes straight into the intro): no bonus for some 15 s.
+				string screen = Screens(game.Play("click MainMenu.OnPlayPressed", "wait 8", "click StartWaveButtonController.OnButtonClicked", "screen"))[0];
+				Assert.Matches("(?m)wave 1/2 running, .*, honeydew 0\r?$", screen);
+
+				// Unlocked: some 15 s left give 0.77, rounded up; some 4 s give 0.21, rounded down.
+				SaveProfile(game, "IntroLevel|HoneyDewForest");
+				Assert.Matches("(?m)wave 1/2 running, .*, honeydew 1\r?$", Start(8));
+				Assert.Matches("(?m)wave 1/2 running, .*, honeydew 0\r?$", Start(19));
+			}
+		}
+	}
+
+	/// <summary>
+	/// Rules of plain game logic, run in this process. One class, so its tests never run at the
+	/// same time: the game keeps statics, and PlayerPrefs takes its file from the process-wide
+	/// environment. Each test has its own PlayerPrefs file.
+	/// </summary>
+	public class GameLogicRuleTests : IDisposable
+	{
+		private readonly string m_PrefsPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "bees-" + Guid.NewGuid().ToString("N") + ".prefs");
+
+		public GameLogicRuleTests()
+		{
+			Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", m_PrefsPath);
+		}
+
+		public void Dispose()
+		{
+			File.Delete(m_PrefsPath);
+		}
+
+		[Fact]
+		public void PauseReasonsNestAndTheLastToEndBringsBackTheScaleFromBefore()
+		{
+			// Fast forward; a pause left from before ends as the scale is set.
+			Time.timeScale = 1.5f;
+			Assert.False(PauseManager.IsPaused());
+
+			PauseManager.SetPauseEnabled(PauseManager.PauseType.GamePaused, true);
+			PauseManager.SetPauseEnabled(PauseManager.PauseType.ModalDialog, true);
+			PauseManager.SetPauseEnabled(PauseManager.PauseType.ModalDialog, false);
+			Assert.Equal(0f, Time.timeScale);
+			Assert.True(PauseManager.IsPaused(PauseManager.PauseType.GamePaused));
+			Assert.False(PauseManager.IsPaused(PauseManager.PauseType.ModalDialog));
+			PauseManager.SetPauseEnabled(PauseManager.PauseType.GamePaused, false);
+			Assert.Equal(1.5f, Time.timeScale);
+			// Ending a reason that is not active changes nothing.
+			PauseManager.SetPauseEnabled(PauseManager.PauseType.ModalDialog, false);
+			Assert.Equal(1.5f, Time.timeScale);
+
+			// A scene load sets the scale to 1: the menu's pause ends with it, and the next pause
+			// brings back 1.
+			PauseManager.SetPauseEnabled(PauseManager.PauseType.NonExclusiveMenu, true);
+			Time.timeScale = 1f;
+			Assert.False(PauseManager.IsPaused());
+			PauseManager.SetPauseEnabled(PauseManager.PauseType.ModalDialog, true);
+			PauseManager.SetPauseEnabled(PauseManager.PauseType.ModalDialog, false);
+			Assert.Equal(1f, Time.timeScale);
+		}
+
+		[Fact]
+		public void ASavedCountdownRunsOnWhileTheGameIsClosedAndABrokenOrDeletedOneIsNone()
+		{
+			// Saved by an earlier run: one started 100 s ago for 240 s, one over, one unreadable.
+			long now = DateTime.UtcNow.Ticks;
+			File.WriteAllText(m_PrefsPath, "{\"ints\":{},\"floats\":{},\"strings\":{\"Countdown_Running\":\"" + (now - 100 * TimeSpan.TicksPerSecond)
+				+ ";240\",\"Countdown_Over\":\"" + (now - 300 * TimeSpan.TicksPerSecond) + ";240\",\"Countdown_Broken\":\"soon;240\"}}");
+			LevelFile running = ScriptableObject.CreateInstance<LevelFile>();
+			running.id = "Running";
+			LevelFile over = ScriptableObject.CreateInstance<LevelFile>();
+			over.id = "Over";
+
+			Assert.Equal(140, Countdown.LoadCountdown("Running").GetRemainingSeconds());
+			Assert.Equal(100.0 / 240, Countdown.LoadCountdown("Running").GetNormalizedTimeFill(), 2);
+			Assert.True(Countdown.IsLevelCountdownActive(running));
+			Assert.Equal(0, Countdown.LoadCountdown("Over").GetRemainingSeconds());
+			Assert.Equal(1f, Countdown.LoadCountdown("Over").GetNormalizedTimeFill());
+			Assert.False(Countdown.IsLevelCountdownActive(over));
+			Assert.Null(Countdown.LoadCountdown("Broken"));
+			Assert.Null(Countdown.LoadCountdown("Missing"));
+
+			new Countdown(60).Save("New");
+			Assert.Equal(60, Countdown.LoadCountdown("New").GetRemainingSeconds());
+			Countdown.DeleteSerializedCountdown("Running");
+			Assert.Null(Countdown.LoadCountdown("Running"));
+			Assert.False(Countdown.IsLevelCountdownActive(running));
+		}
+
+		[Fact]
+		public void PathsGoAroundTerrainIntoABlockedGoalAndAreEmptyWhenWalledOff()
+		{
+			HexGrid grid = new GameObject("Grid").AddComponent<HexGrid>();
+			grid.Initialise(5, 5);
+			AxialCoords start = AxialCoords.FromOffsetCoords(new OffsetCoords(2, 0));
+			AxialCoords goal = AxialCoords.FromOffsetCoords(new OffsetCoords(2, 4));
+			AxialCoords gap = AxialCoords.FromOffsetCoords(new OffsetCoords(0, 2));
+			// Row 2 is terrain but for its first tile; the goal is terrain too; the gap lies on another
+			// path, which enemies may share.
+			for (int column = 1; column < 5; column++)
+			{
+				grid.AddBlockFlags(new OffsetCoords(column, 2), BlockFlags.BLOCKED_BY_TERRAIN);
+			}
+			grid.AddBlockFlags(goal, BlockFlags.BLOCKED_BY_TERRAIN);
+			grid.AddBlockFlags(gap, BlockFlags.BLOCKED_BY_PATH);
+
+			List<Tile> path = grid.GetPath(start, goal, BlockFlags.BLOCKED_BY_TERRAIN);
+			Assert.Equal(start, path.First().coords);
+			Assert.Equal(goal, path.Last().coords);
+			Assert.Contains(path, t => t.coords == gap);
+			Assert.Equal(HexGridUtils.GetDistance(start, gap) + HexGridUtils.GetDistance(gap, goal) + 1, path.Count);
+			for (int i = 1; i < path.Count; i++)
+			{
+				Assert.Equal(1, HexGridUtils.GetDistance(path[i - 1].coords, path[i].coords));
+			}
+			Assert.All(path.Take(path.Count - 1), t => Assert.False(grid.IsTileBlocked(t.coords, BlockFlags.BLOCKED_BY_TERRAIN)));
+
+			// Walled off, or a goal off the grid: no path.
+			grid.AddBlockFlags(gap, BlockFlags.BLOCKED_BY_TERRAIN);
+			Assert.Empty(grid.GetPath(start, goal, BlockFlags.BLOCKED_BY_TERRAIN));
+			Assert.Empty(grid.GetPath(start, new AxialCoords(9, 9), 0));
+		}
+	}
+}
