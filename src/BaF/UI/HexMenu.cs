@@ -262,7 +262,7 @@ namespace DorneBex.BaF.UI
 			button.transform.SetParent(transform);
 			button.transform.localScale = Vector3.one;
 			button.gameObject.name = in_Name;
-			button.GetComponentInChildren<Text>().text = in_Label;
+			button.GetComponentInChildren<Text>(true).text = in_Label;
 			button.onClick.AddListener(in_Action);
 			m_Buttons.Add(button);
 			return button;
