@@ -31,7 +31,7 @@ namespace Example
 			in_Text.AppendLine("HUD: honey pots " + level.currentHealthPoints + "/" + level.maxHealthPoints + ", " + Waves(level)
 				+ string.Concat(FieldResource.GetTypes().Select(t => ", " + t.ToString().ToLower() + " " + (int)level.GetResources().GetAvailableResources(t))));
 
-			Unit[] units = Object.FindObjectsOfType<Unit>().Where(u => !(u is BeeHive)).ToArray();
+			Unit[] units = Units();
 			Dictionary<AxialCoords, char> marks = new Dictionary<AxialCoords, char>();
 			foreach (Unit unit in units)
 			{
@@ -65,6 +65,12 @@ namespace Example
 				string health = unit.unitData.isFriendly ? "" : ", health " + System.Math.Ceiling(unit.unitData.healthPoints) + "/" + System.Math.Ceiling(unit.unitData.maxHealthPoints);
 				in_Text.AppendLine("unit: " + unit.unitType + " at " + grid.ConvertWorldCoordsToAxialCoords(unit.transform.position) + health);
 			}
+		}
+
+		// The units on the map, in the order `screen` lists them.
+		public static Unit[] Units()
+		{
+			return Object.FindObjectsOfType<Unit>().Where(u => !(u is BeeHive)).ToArray();
 		}
 
 		private static string Waves(Level in_Level)

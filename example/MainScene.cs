@@ -129,6 +129,19 @@ namespace Example
 				"m_TileMarkerPrefab", g_TileMarker, "m_LevelIntroSequence", g_IntroSequence, "m_UnitSustenanceInterval", 1f);
 
 			Hud(gameLoop);
+			WorldUI();
+		}
+
+		// The world UI: the hex menu a tap on the hive, a tower or a free tile opens, with its button
+		// prefab (a button with its label).
+		private static void WorldUI()
+		{
+			GameObject worldUI = Example.Build.Object("WorldUI");
+			worldUI.AddComponent<Canvas>();
+			GameObject menu = Example.Build.Object("HexMenu", worldUI.transform);
+			Button button = Example.Build.Prefab("HexMenuButton", () => Example.Build.Button(null, "HexMenuButton", ""));
+			HexMenu hexMenu = Example.Build.Add<HexMenu>(menu, "m_ButtonPrefab", button);
+			Example.Build.Add<GUIManager>(worldUI, "m_HexMenu", hexMenu);
 		}
 
 		// The HUD: the buttons to start the next wave, to pause and to fast forward; the character dialog
@@ -144,6 +157,11 @@ namespace Example
 			Button pause = Example.Build.Button(hud.transform, "PauseButton");
 			pause.onClick.AddPersistentListener(pause.gameObject.AddComponent<PauseButtonController>(), "OnPauseButtonClicked");
 			Example.Build.Button(hud.transform, "FastForwardButton", null, in_GameLoop, "ToggleFastForward");
+			// The ring that charges under a long touch.
+			GameObject indicator = Example.Build.Object("LongTouchIndicator", hud.transform);
+			indicator.AddComponent<RectTransform>();
+			indicator.AddComponent<Image>();
+			indicator.AddComponent<LongTouchIndicatorController>();
 
 			GameObject dialog = Example.Build.Object("CharacterDialog");
 			dialog.AddComponent<RectTransform>();
@@ -254,6 +272,10 @@ namespace Example
 			invincibility.SetActive(false);
 			ParticleSystem spawnEffect = Example.Build.Object("SpawnEffect", root.transform).AddComponent<ParticleSystem>();
 			Example.Build.Add<Infection>(root, "m_InfestPrefab", in_Infestation);
+			// The skins follow the bee's load through the renderer's animator; a long touch and a drag
+			// give the bee its orders.
+			Example.Build.Add<WorkerBeeSkinManager>(root, "m_Animator", root.GetComponentInChildren<Animator>());
+			root.AddComponent<WorkerTouchControl>();
 			return Example.Build.Add<WorkerBee>(root, "m_UnitType", UnitManager.UnitType.WorkerBee,
 				"m_InvincibilityEffect", invincibility.transform, "m_CagePrefab", in_Cage, "m_SpawnFX", spawnEffect);
 		}

@@ -51,14 +51,21 @@ namespace Example
 					Host.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), in_Words[1]));
 					break;
 				case "tap":
-					Touches(Point(in_Words, 1), Point(in_Words, 1), 0f);
+					Touches(Point(in_Words, 1, out _), null, 0f, 0f);
 					break;
 				case "drag":
-					Touches(Point(in_Words, 1), Point(in_Words, 3), 0f);
+				{
+					Vector2 from = Point(in_Words, 1, out int next);
+					Vector2 to = Point(in_Words, next, out next);
+					Touches(from, to, next < in_Words.Length ? Number(in_Words[next]) : 0f, 0f);
 					break;
+				}
 				case "hold":
-					Touches(Point(in_Words, 1), Point(in_Words, 1), Number(in_Words[3]));
+				{
+					Vector2 at = Point(in_Words, 1, out int next);
+					Touches(at, null, 0f, Number(in_Words[next]));
 					break;
+				}
 				case "focus":
 					Host.SetFocus(in_Words[1] == "on");
 					break;
@@ -115,30 +122,71 @@ namespace Example
 			return Convert.ChangeType(in_Text, in_Type, CultureInfo.InvariantCulture);
 		}
 
-		// One finger: down at the first point, moving to the second over a few frames, held for the
-		// given seconds, then lifted; then the gesture's recognition time passes.
-		private static void Touches(Vector2 in_From, Vector2 in_To, float in_HoldSeconds)
+		// One finger: down at the first point, held there for the first given seconds (a long touch),
+		// moving to the second point over a few frames, held for the last given seconds, then lifted;
+		// then the gesture's recognition time passes.
+		private static void Touches(Vector2 in_From, Vector2? in_To, float in_HoldBefore, float in_HoldAfter)
 		{
 			const int moves = 5;
+			Vector2 to = in_To ?? in_From;
 			Host.QueueTouches(new Touch { fingerId = 0, position = in_From, phase = TouchPhase.Began });
+			Stationary(in_From, in_HoldBefore);
 			Vector2 last = in_From;
-			for (int i = 1; i <= moves && in_From != in_To; i++)
+			for (int i = 1; i <= moves && in_From != to; i++)
 			{
-				Vector2 position = in_From + (in_To - in_From) * ((float)i / moves);
+				Vector2 position = in_From + (to - in_From) * ((float)i / moves);
 				Host.QueueTouches(new Touch { fingerId = 0, position = position, deltaPosition = position - last, phase = TouchPhase.Moved });
 				last = position;
 			}
-			for (int i = 0; i < (int)(in_HoldSeconds / Host.FrameTime); i++)
-			{
-				Host.QueueTouches(new Touch { fingerId = 0, position = in_To, phase = TouchPhase.Stationary });
-			}
-			Host.QueueTouches(new Touch { fingerId = 0, position = in_To, phase = TouchPhase.Ended });
-			Host.Run(in_HoldSeconds + 0.5f);
+			Stationary(to, in_HoldAfter);
+			Host.QueueTouches(new Touch { fingerId = 0, position = to, phase = TouchPhase.Ended });
+			Host.Run(in_HoldBefore + in_HoldAfter + 0.5f);
 		}
 
-		private static Vector2 Point(string[] in_Words, int in_Index)
+		private static void Stationary(Vector2 in_At, float in_Seconds)
 		{
-			return new Vector2(Number(in_Words[in_Index]), Number(in_Words[in_Index + 1]));
+			for (int i = 0; i < (int)(in_Seconds / Host.FrameTime); i++)
+			{
+				Host.QueueTouches(new Touch { fingerId = 0, position = in_At, phase = TouchPhase.Stationary });
+			}
+		}
+
+		// A screen point: "X Y" in pixels, or what the player aims at through the game camera: a tile
+		// by its hex coordinates "q,r", the hive as "hive", or a unit as `screen` lists it, by its type
+		// and, of several, its place in that list ("WorkerBee" or "WorkerBee#2").
+		private static Vector2 Point(string[] in_Words, int in_Index, out int out_Next)
+		{
+			if (float.TryParse(in_Words[in_Index], NumberStyles.Float, CultureInfo.InvariantCulture, out float x))
+			{
+				out_Next = in_Index + 2;
+				return new Vector2(x, Number(in_Words[in_Index + 1]));
+			}
+			out_Next = in_Index + 1;
+			string aim = in_Words[in_Index];
+			Vector3 world;
+			if (aim.Contains(','))
+			{
+				string[] coords = aim.Split(',');
+				world = DorneBex.BaF.Game.Level.Instance().GetHexGrid().ConvertAxialCoordsToWorldCoords(
+					new DorneBex.BaF.Hex.AxialCoords(int.Parse(coords[0], CultureInfo.InvariantCulture), int.Parse(coords[1], CultureInfo.InvariantCulture)));
+			}
+			else if (aim == "hive")
+			{
+				world = DorneBex.BaF.Units.BeeHive.Instance().transform.position;
+			}
+			else
+			{
+				string[] parts = aim.Split('#');
+				int place = parts.Length > 1 ? int.Parse(parts[1], CultureInfo.InvariantCulture) : 1;
+				DorneBex.BaF.Units.Unit unit = LevelText.Units().Where(u => u.unitType.ToString() == parts[0]).Skip(place - 1).FirstOrDefault();
+				if (unit == null)
+				{
+					throw new ArgumentException("no unit " + aim);
+				}
+				world = unit.transform.position;
+			}
+			Vector3 screen = Camera.main.WorldToScreenPoint(world);
+			return new Vector2(screen.x, screen.y);
 		}
 
 		private static float Number(string in_Text)
