@@ -55,6 +55,14 @@ namespace Example
 			}
 			in_Text.AppendLine(Legend);
 			in_Text.AppendLine("hive: " + hive);
+			in_Text.AppendLine("fields:" + string.Concat(Object.FindObjectsOfType<HexTile>().Where(t => t.resources != null && t.resourceType != FieldResource.ResourceType.None)
+				.OrderBy(t => t.coords.r).ThenBy(t => t.coords.q).Select(t => " " + t.coords + " " + t.resourceType.ToString().ToLower() + " " + Fill(t.resources, t.resourceType))));
+			GameCam cam = GameCam.Instance();
+			if (cam != null)
+			{
+				in_Text.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "camera: pivot x {0:0.0} z {1:0.0}, height {2:0.0}, distance {3:0.0}",
+					cam.pivotPosition.x, cam.pivotPosition.z, cam.transform.position.y, Vector3.Distance(cam.pivotPosition, cam.transform.position)));
+			}
 			foreach (EnemySpawner spawner in Object.FindObjectsOfType<EnemySpawner>())
 			{
 				List<DorneBex.Utils.PathFinding.Tile> path = spawner.GetPath();
@@ -63,7 +71,9 @@ namespace Example
 			foreach (Unit unit in units)
 			{
 				string health = unit.unitData.isFriendly ? "" : ", health " + System.Math.Ceiling(unit.unitData.healthPoints) + "/" + System.Math.Ceiling(unit.unitData.maxHealthPoints);
-				in_Text.AppendLine("unit: " + unit.unitType + " at " + grid.ConvertWorldCoordsToAxialCoords(unit.transform.position) + health);
+				string load = string.Concat(FieldResource.GetTypes().Where(t => unit.unitData.resources != null && unit is MobileUnit && unit.unitData.resources.GetAvailableResources(t) > 0f)
+					.Select(t => ", carries " + t.ToString().ToLower() + " " + (int)unit.unitData.resources.GetAvailableResources(t)));
+				in_Text.AppendLine("unit: " + unit.unitType + " at " + grid.ConvertWorldCoordsToAxialCoords(unit.transform.position) + health + load);
 			}
 		}
 
@@ -71,6 +81,11 @@ namespace Example
 		public static Unit[] Units()
 		{
 			return Object.FindObjectsOfType<Unit>().Where(u => !(u is BeeHive)).ToArray();
+		}
+
+		private static string Fill(ResourceContainer in_Resources, FieldResource.ResourceType in_Type)
+		{
+			return (int)in_Resources.GetAvailableResources(in_Type) + "/" + (int)in_Resources.GetResourceCapacity(in_Type);
 		}
 
 		private static string Waves(Level in_Level)

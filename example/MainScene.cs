@@ -109,10 +109,12 @@ namespace Example
 			AnimationCurve rising = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
 			Example.Build.Add<GameCam>(camera, "m_OrthoCam", ortho, "m_CamLerp", 1f,
 				"m_MinPosition", new Vector3(0f, 6f, 0f), "m_MaxPosition", new Vector3(0f, 14f, 0f),
+				"m_MinDistanceToPivot", 7.5f, "m_MaxDistanceToPivot", 16f,
 				"m_AutoDragCurve", new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 0f)),
 				"m_DistanceToAngleOffsetCurve", flat, "m_DistanceToZOffsetCurve", flat,
 				"m_ScrollBorderSpeedCurve", rising, "m_ScrollBorderWidth", 0.02f, "m_MaxBorderScrollSpeed", 5f, "m_TimeToMaxBorderScrollSpeed", 1f);
 
+			Fields.CameraGround();
 			Example.Build.Add<HexGridManager>(Example.Build.Object("HexGridManager"), "m_HexGridPrefab", g_HexGrid, "m_HexTilePrefabs", g_Tiles);
 			Example.Build.Object("UnitManager").AddComponent<UnitManager>();
 			Example.Build.Object("MeshBakerManager").AddComponent<MeshBakerManager>();
@@ -162,6 +164,7 @@ namespace Example
 			indicator.AddComponent<RectTransform>();
 			indicator.AddComponent<Image>();
 			indicator.AddComponent<LongTouchIndicatorController>();
+			Fields.Hud(hud.transform);
 
 			GameObject dialog = Example.Build.Object("CharacterDialog");
 			dialog.AddComponent<RectTransform>();
@@ -213,6 +216,7 @@ namespace Example
 				if (resource != FieldResource.ResourceType.None)
 				{
 					root.AddComponent<ResourceContainer>();
+					Fields.Tile(root, in_Type);
 				}
 				return Example.Build.Add<HexTile>(root, "m_TileType", in_Type, "m_ResourceType", resource);
 			});

@@ -66,6 +66,15 @@ namespace Example
 					Touches(at, null, 0f, Number(in_Words[next]));
 					break;
 				}
+				case "pinch":
+				{
+					Vector2 at = Point(in_Words, 1, out int next);
+					Pinch(at, Number(in_Words[next]), Number(in_Words[next + 1]));
+					break;
+				}
+				case "scroll":
+					Host.Scroll(Number(in_Words[1]));
+					break;
 				case "focus":
 					Host.SetFocus(in_Words[1] == "on");
 					break;
@@ -141,6 +150,21 @@ namespace Example
 			Stationary(to, in_HoldAfter);
 			Host.QueueTouches(new Touch { fingerId = 0, position = to, phase = TouchPhase.Ended });
 			Host.Run(in_HoldBefore + in_HoldAfter + 0.5f);
+		}
+
+		// Two fingers on either side of a point, their distance going from the first to the second
+		// given pixels over a few frames, then lifted.
+		private static void Pinch(Vector2 in_At, float in_From, float in_To)
+		{
+			const int moves = 5;
+			for (int i = 0; i <= moves + 1; i++)
+			{
+				float distance = in_From + (in_To - in_From) * Mathf.Min(i, moves) / moves;
+				TouchPhase phase = i == 0 ? TouchPhase.Began : (i > moves ? TouchPhase.Ended : TouchPhase.Moved);
+				Host.QueueTouches(new Touch { fingerId = 0, position = in_At - new Vector2(distance / 2f, 0f), phase = phase },
+					new Touch { fingerId = 1, position = in_At + new Vector2(distance / 2f, 0f), phase = phase });
+			}
+			Host.Run(0.5f);
 		}
 
 		private static void Stationary(Vector2 in_At, float in_Seconds)
