@@ -1,6 +1,7 @@
 // What a player sees of a running level, as text: the HUD values (honey pots, waves, resources), the
 // map row by row with the hive, spawn points and units on it, the enemies' paths and the units by
-// hex coordinates. Nothing outside a level.
+// hex coordinates (a bee with what it carries), the fill of the resource tiles and the game camera.
+// Nothing outside a level.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
