@@ -167,7 +167,8 @@ namespace Tests
 			LevelFile over = ScriptableObject.CreateInstance<LevelFile>();
 			over.id = "Over";
 
-			Assert.Equal(140, Countdown.LoadCountdown("Running").GetRemainingSeconds());
+			// Whole seconds: the time the test itself takes may cost one.
+			Assert.InRange(Countdown.LoadCountdown("Running").GetRemainingSeconds(), 139, 140);
 			Assert.Equal(100.0 / 240, Countdown.LoadCountdown("Running").GetNormalizedTimeFill(), 2);
 			Assert.True(Countdown.IsLevelCountdownActive(running));
 			Assert.Equal(0, Countdown.LoadCountdown("Over").GetRemainingSeconds());
@@ -177,7 +178,7 @@ namespace Tests
 			Assert.Null(Countdown.LoadCountdown("Missing"));
 
 			new Countdown(60).Save("New");
-			Assert.Equal(60, Countdown.LoadCountdown("New").GetRemainingSeconds());
+			Assert.InRange(Countdown.LoadCountdown("New").GetRemainingSeconds(), 59, 60);
 			Countdown.DeleteSerializedCountdown("Running");
 			Assert.Null(Countdown.LoadCountdown("Running"));
 			Assert.False(Countdown.IsLevelCountdownActive(running));
