@@ -34,6 +34,7 @@ namespace Example
 			engine.AddComponent<MouseDetection>();
 			Example.Build.Add<AudioManager>(engine, "m_Sounds", Sounds());
 			engine.AddComponent<PremiumPurchaseManager>();
+			ShopContent.AddStore(engine);
 			Example.Build.Object("UICamera", engine.transform, "UICamera").AddComponent<Camera>();
 
 			GameObject canvas = Example.Build.Object("Canvas", engine.transform);

@@ -29,8 +29,8 @@ namespace Example
 					Menu<SettingsMenu>("SettingsMenu", MenuID.Settings, false, true, SettingsContent),
 					Menu<CreditsMenu>("CreditsMenu", MenuID.Credits, false, true, CreditsContent),
 					Menu<PrivacyPolicyMenu>("PrivacyPolicyMenu", MenuID.PrivacyPolicy, false, false, PrivacyContent),
-					Menu<ShopMenu>("ShopMenu", MenuID.Shop, true, false, ShopContent),
-					Menu<MenuBaseComponent>("ResearchMenu", MenuID.Research, true, false, (menu, t) => Build.Label(t, "Title", "Research")),
+					Menu<ShopMenu>("ShopMenu", MenuID.Shop, true, false, ShopContent.Shop),
+					Menu<ShopMenu>("ResearchMenu", MenuID.Research, true, false, ShopContent.Research),
 				};
 			}
 			in_Menus.AddRange(g_Menus);
@@ -42,16 +42,16 @@ namespace Example
 			{
 				g_Dialogs = new List<ModalDialogManager.DialogData>
 				{
-					Dialog<ModalDialog>(ModalDialogType.Generic, "GenericDialog", null),
-					Dialog<ItemPurchaseConfirmation>(ModalDialogType.ItemPurchaseConfirmation, "ItemPurchaseConfirmation", (dialog, t) =>
+					Dialog<ModalDialog>(ModalDialogType.Generic, "GenericDialog", ButtonConfigType.None, null),
+					Dialog<ItemPurchaseConfirmation>(ModalDialogType.ItemPurchaseConfirmation, "ItemPurchaseConfirmation", ButtonConfigType.YesNo, (dialog, t) =>
 						Build.Set(dialog, "m_Icon", Build.Image(t, "Icon"), "m_NameLabel", Build.Label(t, "Name"), "m_AmountLabel", Build.Label(t, "Amount"), "m_PriceLabel", Build.Label(t, "Price"))),
-					Dialog<GenericUnlockConfirmation>(ModalDialogType.GenericUnlockConfirmation, "GenericUnlockConfirmation", (dialog, t) =>
+					Dialog<GenericUnlockConfirmation>(ModalDialogType.GenericUnlockConfirmation, "GenericUnlockConfirmation", ButtonConfigType.YesNo, (dialog, t) =>
 						Build.Set(dialog, "m_TextLabel", Build.Label(t, "Text"), "m_PriceLabel", Build.Label(t, "Price"))),
-					Dialog<SkipResearchConfirmation>(ModalDialogType.SkipTimeConfirmation, "SkipResearchConfirmation", (dialog, t) =>
+					Dialog<SkipResearchConfirmation>(ModalDialogType.SkipTimeConfirmation, "SkipResearchConfirmation", ButtonConfigType.YesNo, (dialog, t) =>
 						Build.Set(dialog, "m_PriceLabel", Build.Label(t, "Price"))),
-					Dialog<UnlockPermanentUpgradeConfirmation>(ModalDialogType.UnlockPermanentUpgradeConfirmation, "UnlockPermanentUpgradeConfirmation", (dialog, t) =>
+					Dialog<UnlockPermanentUpgradeConfirmation>(ModalDialogType.UnlockPermanentUpgradeConfirmation, "UnlockPermanentUpgradeConfirmation", ButtonConfigType.YesNo, (dialog, t) =>
 						Build.Set(dialog, "m_Icon", Build.Image(t, "Icon"), "m_NameLabel", Build.Label(t, "Name"), "m_PriceLabel", Build.Label(t, "Price"), "m_TimeLabel", Build.Label(t, "Time"))),
-					Dialog<ResearchCompletedDialog>(ModalDialogType.ResearchCompleted, "ResearchCompletedDialog", (dialog, t) =>
+					Dialog<ResearchCompletedDialog>(ModalDialogType.ResearchCompleted, "ResearchCompletedDialog", ButtonConfigType.Ok, (dialog, t) =>
 					{
 						Build.Label(t, "Title", "Research completed!");
 						Build.Set(dialog, "m_Icon", Build.Image(t, "Icon"), "m_NameLabel", Build.Label(t, "Name"));
@@ -132,27 +132,6 @@ namespace Example
 			Build.Button(in_Root, "Close", "Close", in_Menu, "OnCloseButtonPressed");
 		}
 
-		// Tab 0 honeydew packs, 1-3 item packs (keys, dung beetle balls, black ninja wasps), 4 the level pack.
-		private static void ShopContent(ShopMenu in_Menu, Transform in_Root)
-		{
-			Build.Label(in_Root, "Title", "Shop");
-			string[] tabs = { "HoneyDew", "Keys", "DungBeetleBall", "BlackNinjaWasp", "LevelPack" };
-			string[] captions = { "Honeydew", "Keys", "Dung Beetle Balls", "Black Ninja Wasps", "Level Pack" };
-			GameObject tabBar = Build.Object("TabBar", in_Root);
-			TabButtonController[] buttons = new TabButtonController[tabs.Length];
-			GameObject[] containers = new GameObject[tabs.Length];
-			for (int i = 0; i < tabs.Length; i++)
-			{
-				Button button = Build.Button(tabBar.transform, tabs[i] + "Tab", captions[i]);
-				button.gameObject.AddComponent<Animator>();
-				buttons[i] = button.gameObject.AddComponent<TabButtonController>();
-				containers[i] = Build.Object(tabs[i] + "Content", in_Root);
-				Build.Label(containers[i].transform, "Caption", captions[i]);
-			}
-			Build.Set(in_Menu, "m_TabBar", Build.Add<TabBarController>(tabBar, "m_TabButtons", buttons, "m_ContentContainers", containers));
-			Build.Button(in_Root, "Back", "Back", in_Menu, "OnBackPressed");
-		}
-
 		// A button whose label the menu sets.
 		private static Text ButtonLabel(Transform in_Parent, string in_Name, Component in_Target, string in_Handler)
 		{
@@ -175,9 +154,9 @@ namespace Example
 			return Build.Add<ToggleButton>(button.gameObject, "m_ActiveTransform", on, "m_InactiveTransform", off);
 		}
 
-		// A dialog prefab: the message and the Ok, Yes and No buttons that ModalDialog shows per
-		// ButtonConfigType, plus the typed dialog's own fields.
-		private static ModalDialogManager.DialogData Dialog<T>(ModalDialogType in_Type, string in_Name, Action<T, Transform> in_Content) where T : ModalDialog
+		// A dialog prefab: the message and the buttons of its type (a generic dialog, None, holds Ok, Yes
+		// and No, which ModalDialog shows per ButtonConfigType), plus the typed dialog's own fields.
+		private static ModalDialogManager.DialogData Dialog<T>(ModalDialogType in_Type, string in_Name, ButtonConfigType in_Buttons, Action<T, Transform> in_Content) where T : ModalDialog
 		{
 			T prefab = Build.Prefab(in_Name, () =>
 			{
@@ -186,9 +165,9 @@ namespace Example
 				T dialog = root.AddComponent<T>();
 				Build.Set(dialog,
 					"m_MessageLabel", Build.Label(root.transform, "Message"),
-					"m_OkButton", DialogButton(root.transform, "Ok", ModalDialogResult.Ok),
-					"m_YesButton", DialogButton(root.transform, "Yes", ModalDialogResult.Yes),
-					"m_NoButton", DialogButton(root.transform, "No", ModalDialogResult.No));
+					"m_OkButton", in_Buttons != ButtonConfigType.YesNo ? DialogButton(root.transform, "Ok", ModalDialogResult.Ok) : null,
+					"m_YesButton", in_Buttons != ButtonConfigType.Ok ? DialogButton(root.transform, "Yes", ModalDialogResult.Yes) : null,
+					"m_NoButton", in_Buttons != ButtonConfigType.Ok ? DialogButton(root.transform, "No", ModalDialogResult.No) : null);
 				in_Content?.Invoke(dialog, root.transform);
 				return dialog;
 			});

@@ -95,7 +95,7 @@ namespace Example
 			typeName = typeName.Substring(under.Length);
 			Type type = typeof(DorneBex.BaF.Game.Level).Assembly.GetTypes().First(t => t.Name == typeName);
 			Object target = Object.FindObjectsOfType(type).FirstOrDefault(o => (!(o is Behaviour b) || b.enabled)
-				&& ScreenText.Path(((Component)o).transform).Contains(under));
+				&& (ScreenText.Path(((Component)o).transform).Contains(under) || Shows(((Component)o).transform, under)));
 			if (target == null)
 			{
 				throw new ArgumentException("no active " + typeName);
@@ -104,6 +104,13 @@ namespace Example
 				.First(m => m.Name == in_Target.Substring(dot + 1) && m.GetParameters().Length == (in_Argument == null ? 0 : 1));
 			object[] arguments = in_Argument == null ? new object[0] : new[] { Argument(in_Argument, method.GetParameters()[0].ParameterType) };
 			method.Invoke(target, arguments);
+		}
+
+		// One of several alike named by a text it shows, spaces left out: "NectarCapacity/" is the
+		// research card showing "Nectar Capacity".
+		private static bool Shows(Transform in_Transform, string in_Under)
+		{
+			return in_Under.Length > 0 && in_Transform.GetComponentsInChildren<Text>().Any(t => t.text.Replace(" ", "") + "/" == in_Under);
 		}
 
 		private static object Argument(string in_Text, Type in_Type)

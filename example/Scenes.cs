@@ -8,6 +8,7 @@ namespace Example
 		public static void Register()
 		{
 			// The unit database names its unit prefabs, so they exist before any scene loads.
+			ShopContent.RegisterIcons();
 			MainScene.RegisterPrefabs();
 			Host.RegisterScene("menu", MenuScene.Build);
 			Host.RegisterScene("main", MainScene.Build);

@@ -17,6 +17,7 @@ namespace Example
 			MenuManager menus = MenuManager.Instance();
 			text.AppendLine("menus: " + string.Join(", ", Object.FindObjectsOfType<MenuBaseComponent>().Select(m => m.GetID()))
 				+ (menus != null ? " (active " + menus.GetActiveMenuID() + ")" : ""));
+			ShopContent.Wallet(text);
 			foreach (ModalDialog dialog in Object.FindObjectsOfType<ModalDialog>())
 			{
 				text.AppendLine("dialog: " + dialog.name);

@@ -76,9 +76,10 @@ namespace DorneBex
 		{
 			if(in_Result == ModalDialogResult.Yes)
 			{						
-				// The balance is checked here before unlocking the level package.
+				// The price is paid here before unlocking the level package.
 				if(PersistenceManager.GetHoneyDewAmount() >= m_LevelPackage.price)
 				{
+					PersistenceManager.RemoveHoneyDew(m_LevelPackage.price);
 					PersistenceManager.UnlockLevelPackage();
 
 					Unlock();

@@ -5,7 +5,8 @@ using UnityEngine;
 namespace DorneBex.BaF.UI
 {
 	/// <summary>
-	/// The shop: tab 0 sells honey dew packs, the middle tabs item packs, tab 4 the level pack.
+	/// A menu of tabs with Back: the shop (tab 0 sells honey dew packs, the middle tabs item packs,
+	/// tab 4 the level pack) and the research screen (its permanent upgrades tab).
 	/// </summary>
 	public class ShopMenu : MenuBaseComponent
 	{
