@@ -152,6 +152,7 @@ namespace Example
 			Build.Button(in_Root, "Resume", "Resume", in_Menu, "OnResumeButtonClicked");
 			Build.Button(in_Root, "Restart", "Restart", in_Menu, "OnRestartButtonClicked");
 			Build.Button(in_Root, "Settings", "Settings", in_Menu, "OnSettingsButtonClicked");
+			Build.Button(in_Root, "Help", "Help", in_Menu, "OnHelpButtonClicked");
 			Build.Button(in_Root, "Exit", "Exit", in_Menu, "OnExitButtonClicked");
 		}
 

@@ -46,6 +46,7 @@ namespace Example
 			List<MenuData> menuList = new List<MenuData>();
 			Menus.Add(menuList);
 			LevelContent.AddMenus(menuList);
+			HelpContent.AddMenus(menuList);
 			Example.Build.Add<MenuManager>(menus, "m_Menus", menuList);
 
 			GameObject dialogs = Example.Build.Object("ModalDialogManager", canvas.transform);

@@ -20,7 +20,8 @@ namespace Example
 		{
 			"Icon_Key", "Icon_DungBeetleBall", "Icon_BlackNinjaWasp", "Icon_LevelPack",
 			"Icon_ResearchSpeed", "Icon_BeeProductionSpeed", "Icon_BeeMovementSpeed", "Icon_GlobalNectarCapacity",
-			"Icon_WaterBoostDuration", "Icon_HoneyDewRegeneration", "Icon_InitialTowerLevel",
+			"Icon_WaterBoostDuration", "Icon_HoneyDewRegeneration", "Icon_InitialTowerLevel", "Icon_Enemy_Flea", "Icon_Enemy_HornetSoldier",
+			"Icon_Enemy_HornetFighter", "Icon_Enemy_BeeWolf", "Icon_Enemy_Moth", "Icon_Enemy_HornetThief",
 		};
 
 		private static readonly PermanentUpgradeType[] UpgradeTypes =
@@ -33,9 +34,9 @@ namespace Example
 		private static PermanentUpgradeItemController g_Card;
 
 		// Blank sprites of the names the data assets give their icons, before any asset is read.
-		public static void RegisterIcons(params string[] in_Names)
+		public static void RegisterIcons()
 		{
-			foreach (string name in in_Names.Length > 0 ? in_Names : IconNames)
+			foreach (string name in IconNames)
 			{
 				Build.Prefab(name, () =>
 				{
@@ -146,8 +147,8 @@ namespace Example
 				+ ", black ninja wasps " + PersistenceManager.GetPremiumItemAmount(PremiumItemType.BlackNinjaWasp));
 		}
 
-		// A tab bar of buttons enabled while their feature is unlocked, each with a content container.
-		private static Transform[] Tabs(ShopMenu in_Menu, Transform in_Root, string[] in_Names, string[] in_Captions, FeatureType[] in_Features)
+		// A tab bar of buttons, each enabled while its feature is unlocked if one is given, each with a content container.
+		public static Transform[] Tabs(MenuBaseComponent in_Menu, Transform in_Root, string[] in_Names, string[] in_Captions, FeatureType[] in_Features)
 		{
 			GameObject tabBar = Build.Object("TabBar", in_Root);
 			TabButtonController[] buttons = new TabButtonController[in_Names.Length];
@@ -157,7 +158,10 @@ namespace Example
 			{
 				Button button = Build.Button(tabBar.transform, in_Names[i] + "Tab", in_Captions[i]);
 				button.gameObject.AddComponent<Animator>();
-				Build.Add<FeatureActivator>(button.gameObject, "m_FeatureType", in_Features[i]);
+				if (in_Features != null)
+				{
+					Build.Add<FeatureActivator>(button.gameObject, "m_FeatureType", in_Features[i]);
+				}
 				buttons[i] = button.gameObject.AddComponent<TabButtonController>();
 				containers[i] = Build.Object(in_Names[i] + "Content", in_Root);
 				contents[i] = containers[i].transform;

@@ -20,7 +20,11 @@ namespace DorneBex.BaF.UI
 		protected override void HandleClick()
 		{
 			base.HandleClick();
-			MenuManager.Instance().OpenMenu(MenuID.TowerHelp);
+			TowerHelpMenu helpMenu = MenuManager.Instance().OpenMenu(MenuID.TowerHelp) as TowerHelpMenu;
+			if (helpMenu != null)
+			{
+				helpMenu.Initialise(m_UnitType);
+			}
 		}
 
 		public override void Initialise(UnitManager.UnitType in_UnitType)
