@@ -55,6 +55,7 @@ namespace Example
 			}
 			in_Text.AppendLine(Legend);
 			in_Text.AppendLine("hive: " + hive);
+			Items.Describe(in_Text, grid);
 			foreach (EnemySpawner spawner in Object.FindObjectsOfType<EnemySpawner>())
 			{
 				List<DorneBex.Utils.PathFinding.Tile> path = spawner.GetPath();

@@ -129,12 +129,12 @@ namespace Example
 				"m_TileMarkerPrefab", g_TileMarker, "m_LevelIntroSequence", g_IntroSequence, "m_UnitSustenanceInterval", 1f);
 
 			Hud(gameLoop);
-			WorldUI();
+			Items.Wire(WorldUI(), level.GetComponent<Level>());
 		}
 
 		// The world UI: the hex menu a tap on the hive, a tower or a free tile opens, with its button
 		// prefab (a button with its label).
-		private static void WorldUI()
+		private static HexMenu WorldUI()
 		{
 			GameObject worldUI = Example.Build.Object("WorldUI");
 			worldUI.AddComponent<Canvas>();
@@ -142,6 +142,7 @@ namespace Example
 			Button button = Example.Build.Prefab("HexMenuButton", () => Example.Build.Button(null, "HexMenuButton", ""));
 			HexMenu hexMenu = Example.Build.Add<HexMenu>(menu, "m_ButtonPrefab", button);
 			Example.Build.Add<GUIManager>(worldUI, "m_HexMenu", hexMenu);
+			return hexMenu;
 		}
 
 		// The HUD: the buttons to start the next wave, to pause and to fast forward; the character dialog
