@@ -1,6 +1,7 @@
 // The premium items of a level, as the main scene's prefab files would hold them: the scorpion that
 // heals the bees around it, the black ninja wasp that hops from enemy to enemy and the dung beetle
 // ball that rolls over enemies; and what a player sees of them on the map.
+using System.Linq;
 using System.Text;
 using DorneBex.BaF.Game;
 using DorneBex.BaF.Hex;
@@ -55,9 +56,13 @@ namespace Example
 			return Build.Add<BlackNinjaWasp>(root, "m_EnemyLayer", new LayerMask { value = 1 << LayerMask.NameToLayer("EnemyUnit") });
 		}
 
-		// The items on the map by hex coordinates: a scorpion while it heals.
+		// The HUD's resource capacities and the hive's worker bee cooldown (the part of it still to
+		// run), which the research upgrades change; the items on the map by hex coordinates.
 		public static void Describe(StringBuilder in_Text, HexGrid in_Grid)
 		{
+			Level level = Level.Instance();
+			in_Text.AppendLine("HUD capacities:" + string.Concat(FieldResource.GetTypes().Select(t => " " + t.ToString().ToLower() + " " + (int)level.GetResources().GetResourceCapacity(t) + ","))
+				+ " worker bee cooldown " + Mathf.RoundToInt(level.GetRemainingNormalizedWorkerCooldown() * 100f) + "%");
 			foreach (ScorpionHeal scorpion in Object.FindObjectsOfType<ScorpionHeal>())
 			{
 				in_Text.AppendLine("scorpion at " + in_Grid.ConvertWorldCoordsToAxialCoords(scorpion.transform.position) + (scorpion.enabled ? ", healing" : ", leaving"));
