@@ -217,4 +217,28 @@ namespace Tests
 			Assert.Empty(grid.GetPath(start, new AxialCoords(9, 9), 0));
 		}
 	}
+
+	/// <summary>
+	/// The shop's rules: an unlock takes its price.
+	/// </summary>
+	public class ShopRuleTests
+	{
+		[Fact]
+		public void TheLevelPackIsPaidForAndOpensTheTwelfthLevel()
+		{
+			using (GameProcess game = new GameProcess())
+			{
+				File.WriteAllText(game.PrefsPath, "{\"ints\":{\"FirstTimePlayPressed\":1},\"floats\":{},\"strings\":{\"CompletedLevels\":\"IntroLevel|TutorialLevel 1|"
+					+ "TutorialLevel 2|HoneyDewForest|Desert|BorderToKingdom|BeetleWoods|SunnyMeadows|RiverBank|HornetHills|RambeeRises\"}}");
+				string output = game.Play("click MainMenu.AddHoneyDewButtonPressed", "click MainMenu.OnShopPressed", "wait 1", "click LevelPackTab",
+					"click UnlockLevelPack", "click Yes", "screen", "click ShopMenu.OnBackPressed", "wait 1",
+					"click MainMenu.OnPlayPressed", "wait 2", "click Level12/LevelButton.OnClick", "screen");
+
+				Assert.Contains("wallet: honeydew 500,", output);
+				Assert.Contains("LevelPackContent/LevelPackage/Unlocked/Label: Unlocked", output);
+				Assert.Contains("\"LevelPackagePurchased\": 1", game.Prefs());
+				Assert.Contains("LevelPreview(Clone)/Title: The Kingdom Gate", output);
+			}
+		}
+	}
 }
