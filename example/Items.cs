@@ -1,6 +1,7 @@
 // The premium items of a level, as the main scene's prefab files would hold them: the scorpion that
 // heals the bees around it, the black ninja wasp that hops from enemy to enemy and the dung beetle
-// ball that rolls over enemies; and what a player sees of them on the map.
+// ball that rolls over enemies; and what a player sees of them on the map, with the HUD capacities
+// and the worker bee cooldown the research upgrades change.
 using System.Linq;
 using System.Text;
 using DorneBex.BaF.Game;
