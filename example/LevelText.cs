@@ -64,6 +64,7 @@ namespace Example
 				in_Text.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "camera: pivot x {0:0.0} z {1:0.0}, height {2:0.0}, distance {3:0.0}",
 					cam.pivotPosition.x, cam.pivotPosition.z, cam.transform.position.y, Vector3.Distance(cam.pivotPosition, cam.transform.position)));
 			}
+			Items.Describe(in_Text, grid);
 			foreach (EnemySpawner spawner in Object.FindObjectsOfType<EnemySpawner>())
 			{
 				List<DorneBex.Utils.PathFinding.Tile> path = spawner.GetPath();

@@ -34,6 +34,7 @@ namespace Example
 			engine.AddComponent<MouseDetection>();
 			Example.Build.Add<AudioManager>(engine, "m_Sounds", Sounds());
 			engine.AddComponent<PremiumPurchaseManager>();
+			ShopContent.AddStore(engine);
 			Example.Build.Object("UICamera", engine.transform, "UICamera").AddComponent<Camera>();
 
 			GameObject canvas = Example.Build.Object("Canvas", engine.transform);
@@ -45,6 +46,7 @@ namespace Example
 			List<MenuData> menuList = new List<MenuData>();
 			Menus.Add(menuList);
 			LevelContent.AddMenus(menuList);
+			HelpContent.AddMenus(menuList);
 			Example.Build.Add<MenuManager>(menus, "m_Menus", menuList);
 
 			GameObject dialogs = Example.Build.Object("ModalDialogManager", canvas.transform);
