@@ -62,9 +62,21 @@ namespace Example
 			}
 			foreach (Unit unit in units)
 			{
-				string health = unit.unitData.isFriendly ? "" : ", health " + System.Math.Ceiling(unit.unitData.healthPoints) + "/" + System.Math.Ceiling(unit.unitData.maxHealthPoints);
-				in_Text.AppendLine("unit: " + unit.unitType + " at " + grid.ConvertWorldCoordsToAxialCoords(unit.transform.position) + health);
+				string health = unit.unitData.isFriendly ? "" : ", health " + System.Math.Ceiling(unit.unitData.healthPoints) + "/" + System.Math.Ceiling(unit.unitData.maxHealthPoints)
+					+ (unit.unitData is EnemyUnitData enemy && enemy.damageFactor > 1f ? ", marked (damage x" + enemy.damageFactor + ")" : "");
+				in_Text.AppendLine("unit: " + unit.unitType + " at " + grid.ConvertWorldCoordsToAxialCoords(unit.transform.position) + health + TowerState(unit as Tower));
 			}
+		}
+
+		// A tower's level (from 1), its bee, whether it sleeps, and its range.
+		private static string TowerState(Tower in_Tower)
+		{
+			if (in_Tower == null)
+			{
+				return "";
+			}
+			string state = !in_Tower.isMounted ? "no bee, asleep" : (in_Tower.hasEnoughNectar ? "bee mounted, awake" : "bee mounted, asleep (no nectar)");
+			return ", level " + ((in_Tower.unitData as FriendlyUnitData).level + 1) + ", " + state + ", range " + in_Tower.proximityRadius.ToString("0.##");
 		}
 
 		// The units on the map, in the order `screen` lists them.

@@ -90,6 +90,7 @@ namespace Example
 			{
 				Example.Build.Prefab(type.ToString(), () => Enemy(type, deathEffect));
 			}
+			Towers.RegisterPrefabs();
 		}
 
 		public static void Build()

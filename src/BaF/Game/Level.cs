@@ -1040,13 +1040,13 @@ namespace DorneBex.BaF.Game
 				Unit upgradedUnit = UnitManager.Instance().CreateUnit(in_UpgradeData.prefab);
 				int level = (in_Unit.unitData as FriendlyUnitData).level;
 				(upgradedUnit.unitData as FriendlyUnitData).level = level; //keep the level of the former tower
+				upgradedUnit.coords = in_Unit.coords;
 				if ((in_Unit as Tower).isMounted)
 				{
 					var workerBee = (in_Unit as Tower).workerBee;
 					(in_Unit as Tower).DemountWorkerBee(default(AxialCoords), true);
 					(upgradedUnit as Tower).MountWorkerBee(workerBee);
 				}
-				upgradedUnit.coords = in_Unit.coords;
 				in_Unit.InformUpgrade(upgradedUnit);
 				var eventName = UnityAnalyticsIntegration.EVENT_TOWER_UPGRADED;
 				var eventParams = new Dictionary<string, object>
