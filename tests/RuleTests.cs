@@ -112,6 +112,7 @@ namespace Tests
 	/// same time: the game keeps statics, and PlayerPrefs takes its file from the process-wide
 	/// environment. Each test has its own PlayerPrefs file.
 	/// </summary>
+	[Collection("GameLogic")]
 	public class GameLogicRuleTests : IDisposable
 	{
 		private readonly string m_PrefsPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "bees-" + Guid.NewGuid().ToString("N") + ".prefs");

@@ -1,0 +1,148 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using DorneBex.BaF.Units;
+using DorneBex.Utils.ObjectPooling;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// The tower job J10 played through the example, and the rules it rests on: the price of a
+	/// level-up and an upgrade, the refund of a sale, the watch tower's mark and range, the
+	/// targeting order and the armour.
+	/// </summary>
+	public class TowerJobsTests
+	{
+		private static string[] Screens(string in_Output)
+		{
+			return in_Output.Split("== scene ", StringSplitOptions.RemoveEmptyEntries).Skip(in_Output.StartsWith("== scene ") ? 0 : 1).ToArray();
+		}
+
+		[Fact]
+		public void J10_AnMGTowerIsBuiltMountedShootsAWaveDownAndIsSoldAndATileShortOfPollenIsRefused()
+		{
+			using (GameProcess game = new GameProcess())
+			{
+				// The intro level: 30 pollen; the path passes (2, 3) and (2, 2) next to tile (3, 3).
+				string[] screens = Screens(game.Play("click MainMenu.OnPlayPressed", "wait 6", "tap 3,3", "screen", "click BuildMGTower",
+					"tap 3,4", "click BuildMGTower", "screen", "drag WorkerBee 3,3 0.5", "click StartWaveButtonController.OnButtonClicked",
+					"wait 12", "tap 3,3", "screen", "click Sell", "wait 1", "screen"));
+
+				Assert.Contains("WorldUI/HexMenu/BuildMGTower/Label: MG Tower 20 Pollen", screens[0]);
+				// Built for 20 pollen; the second tower, short of pollen, is refused and its menu stays.
+				Assert.Contains("pollen 10,", screens[1]);
+				Assert.Contains("r3  q-1   . . m . T n w", screens[1]);
+				Assert.Contains("buttons: StartWaveButton, PauseButton, FastForwardButton, BuildMGTower", screens[1]);
+				Assert.Contains("unit: MGTower at (3, 3), level 1, no bee, asleep", screens[1]);
+				// Mounted, it shot the first wave down: the hive keeps its pots and nectar fed it.
+				Assert.Contains("honey pots 10/10, wave 2/2 coming", screens[2]);
+				Assert.DoesNotContain("Enemy_Flea", screens[2]);
+				Assert.DoesNotContain("nectar 50,", screens[2]);
+				Assert.Contains("unit: MGTower at (3, 3), level 1, bee mounted, awake, range 2.5", screens[2]);
+				Assert.Contains("WorldUI/HexMenu/LevelUp/Label: Level 2 20 Pollen", screens[2]);
+				// Sold: the price back, the tile free, the bee out.
+				Assert.Contains("pollen 30,", screens[3]);
+				Assert.Contains("r3  q-1   . . m . . n w", screens[3]);
+				Assert.DoesNotContain("MGTower", screens[3]);
+				Assert.Contains("unit: WorkerBee", screens[3]);
+			}
+		}
+
+		[Fact]
+		public void LevelUpAndUpgradeCostTheirPricesASaleRefundsTheTowersOwnPriceAndWatchTowersMarkAndWiden()
+		{
+			using (GameProcess game = new GameProcess())
+			{
+				File.WriteAllText(game.PrefsPath, "{\"ints\":{\"FirstTimePlayPressed\":1},\"floats\":{},\"strings\":{}}");
+				// The desert: 60 pollen, a mounted MG tower at (2, 2) and a marking watch tower at (3, 2).
+				string[] screens = Screens(game.Play("click MainMenu.UnlockLevelsButtonPressed", "click MainMenu.OnPlayPressed", "wait 2",
+					"click Level5/LevelButton.OnClick", "click LevelPreviewMenu.OnPlayPressed", "wait 6",
+					"click StartWaveButtonController.OnButtonClicked", "wait 9", "tap 2,2", "click LevelUp", "screen",
+					"tap 3,2", "click Sell", "wait 1", "tap 3,2", "click BuildWatchTower", "drag WorkerBee#2 3,2 0.5", "wait 3", "screen",
+					"tap 3,2", "click UpgradeWatchTower_Upgrade2", "wait 1", "tap 2,2", "screen", "click Sell", "wait 1", "screen"));
+
+				Assert.Matches("unit: Enemy_Flea at .*, marked \\(damage x1.5\\)", screens[0]);
+				// The level-up cost the base price times the first factor and widened the range.
+				Assert.Contains("pollen 40,", screens[0]);
+				Assert.Contains("unit: MGTower at (2, 2), level 2, bee mounted, awake, range 2.92", screens[0]);
+				// The watch tower sold for its own 25, a new one built for 25 and mounted.
+				Assert.Contains("pollen 40,", screens[1]);
+				Assert.Contains("unit: WatchTower at (3, 2), level 1, bee mounted, awake, range 2.5", screens[1]);
+				// The upgrade (30) keeps the bee and widens the MG tower next to it by half.
+				Assert.Contains("pollen 10,", screens[2]);
+				Assert.Contains("unit: WatchTower_Upgrade2 at (3, 2), level 1, bee mounted, awake, range 3.1", screens[2]);
+				Assert.Contains("unit: MGTower at (2, 2), level 2, bee mounted, awake, range 4.38", screens[2]);
+				Assert.Contains("WorldUI/HexMenu/LevelUp/Label: Level 3 30 Pollen", screens[2]);
+				// The MG tower sold: its own price back, not what its level cost.
+				Assert.Contains("pollen 30,", screens[3]);
+				Assert.Contains("r2  q-1  F n . . T . n F", screens[3]);
+			}
+		}
+	}
+
+	/// <summary>
+	/// The targeting order and the armour, run in this process on enemies built for the test.
+	/// </summary>
+	[Collection("GameLogic")]
+	public class TowerRuleTests
+	{
+		private static EnemyUnitData Enemy(float in_Health, float in_Armor)
+		{
+			GameObject go = new GameObject("Enemy");
+			go.AddComponent<PooledObject>();
+			EnemyUnitData data = go.AddComponent<EnemyUnitData>();
+			EnemyMobileUnit unit = go.AddComponent<EnemyMobileUnit>();
+			Host.SetField(unit, "m_UnitData", data);
+			Host.SetField(data, "m_MaxHealthPoints", in_Health);
+			Host.SetField(data, "m_CurrentHealthPoints", in_Health);
+			Host.SetField(data, "m_Armor", in_Armor);
+			return data;
+		}
+
+		[Fact]
+		public void TowersTargetMarkedEnemiesFirstThenByTheirSettingAndKeepTheirTargetOnATie()
+		{
+			EnemyUnitData healthy = Enemy(20, 0), weak = Enemy(5, 0), marked = Enemy(15, 0), twin = Enemy(20, 0);
+			PrioritySetting settings = new PrioritySetting();
+			settings.m_Settings.AddRange(new[] { PrioritySetting.PriorityEnum.WatchTowerMarked, PrioritySetting.PriorityEnum.LowestHealth });
+			PriorityHeap heap = new PriorityHeap(settings, Vector3.zero);
+			List<Unit> inRange = new[] { healthy, weak, marked, twin }.Select(d => d.GetComponent<Unit>()).ToList();
+
+			Assert.Same(weak.GetComponent<Unit>(), heap.GetHighestUnitInList(inRange));
+			marked.damageFactor = 1.5f;
+			Assert.Same(marked.GetComponent<Unit>(), heap.GetHighestUnitInList(inRange));
+
+			// Highest health: the first of two equal enemies, and then that one stays chosen.
+			PrioritySetting strongest = new PrioritySetting();
+			strongest.m_Settings.Add(PrioritySetting.PriorityEnum.HighestHealth);
+			heap = new PriorityHeap(strongest, Vector3.zero);
+			Assert.Same(healthy.GetComponent<Unit>(), heap.GetHighestUnitInList(inRange));
+			inRange.Reverse();
+			Assert.Same(healthy.GetComponent<Unit>(), heap.GetHighestUnitInList(inRange));
+		}
+
+		[Fact]
+		public void ArmourTakesTheDamageFirstAndAMarkMultipliesItBeforeTheArmour()
+		{
+			EnemyUnitData enemy = Enemy(20, 10);
+
+			enemy.ChangeHealthPoints(-6);
+			Assert.Equal(4f, enemy.armor);
+			Assert.Equal(20f, enemy.healthPoints);
+			enemy.ChangeHealthPoints(-6);
+			Assert.Equal(0f, enemy.armor);
+			Assert.Equal(18f, enemy.healthPoints);
+
+			Host.SetField(enemy, "m_Armor", 3f);
+			enemy.damageFactor = 1.5f;
+			enemy.ChangeHealthPoints(-10);
+			Assert.Equal(0f, enemy.armor);
+			Assert.Equal(6f, enemy.healthPoints);
+			enemy.ChangeHealthPoints(-10);
+			Assert.Equal(0f, enemy.healthPoints);
+		}
+	}
+}
