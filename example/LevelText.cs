@@ -1,6 +1,6 @@
 // What a player sees of a running level, as text: the HUD values (honey pots, waves, resources), the
 // map row by row with the hive, spawn points and units on it, the enemies' paths and the units by
-// hex coordinates. Nothing outside a level.
+// hex coordinates, towers with their level, bee, sleep and range. Nothing outside a level.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
