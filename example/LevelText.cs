@@ -1,7 +1,7 @@
 // What a player sees of a running level, as text: the HUD values (honey pots, waves, resources), the
 // map row by row with the hive, spawn points and units on it, the enemies' paths and the units by
-// hex coordinates (a bee with what it carries), the fill of the resource tiles and the game camera.
-// Nothing outside a level.
+// hex coordinates (a bee with what it carries, towers with their level, bee, sleep and range), the
+// fill of the resource tiles and the game camera. Nothing outside a level.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -72,11 +72,23 @@ namespace Example
 			}
 			foreach (Unit unit in units)
 			{
-				string health = unit.unitData.isFriendly ? "" : ", health " + System.Math.Ceiling(unit.unitData.healthPoints) + "/" + System.Math.Ceiling(unit.unitData.maxHealthPoints);
+				string health = unit.unitData.isFriendly ? "" : ", health " + System.Math.Ceiling(unit.unitData.healthPoints) + "/" + System.Math.Ceiling(unit.unitData.maxHealthPoints)
+					+ (unit.unitData is EnemyUnitData enemy && enemy.damageFactor > 1f ? ", marked (damage x" + enemy.damageFactor + ")" : "");
 				string load = string.Concat(FieldResource.GetTypes().Where(t => unit.unitData.resources != null && unit is MobileUnit && unit.unitData.resources.GetAvailableResources(t) > 0f)
 					.Select(t => ", carries " + t.ToString().ToLower() + " " + (int)unit.unitData.resources.GetAvailableResources(t)));
-				in_Text.AppendLine("unit: " + unit.unitType + " at " + grid.ConvertWorldCoordsToAxialCoords(unit.transform.position) + health + load);
+				in_Text.AppendLine("unit: " + unit.unitType + " at " + grid.ConvertWorldCoordsToAxialCoords(unit.transform.position) + health + load + TowerState(unit as Tower));
 			}
+		}
+
+		// A tower's level (from 1), its bee, whether it sleeps, and its range.
+		private static string TowerState(Tower in_Tower)
+		{
+			if (in_Tower == null)
+			{
+				return "";
+			}
+			string state = !in_Tower.isMounted ? "no bee, asleep" : (in_Tower.hasEnoughNectar ? "bee mounted, awake" : "bee mounted, asleep (no nectar)");
+			return ", level " + ((in_Tower.unitData as FriendlyUnitData).level + 1) + ", " + state + ", range " + in_Tower.proximityRadius.ToString("0.##");
 		}
 
 		// The units on the map, in the order `screen` lists them.
