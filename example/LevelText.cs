@@ -27,7 +27,7 @@ namespace Example
 			LevelFile file = level.CurrentLevelFile;
 			HexGrid grid = level.GetHexGrid();
 			string state = level.completed ? "completed" : (level.running ? "running" : "lost");
-			in_Text.AppendLine("level: " + file.title + " (" + file.id + "), " + state + ", play time " + TimeUtils.GetFormattedTime(level.playTime));
+			in_Text.AppendLine("level: " + file.title + " (" + file.id + "), " + state + ", play time " + TimeUtils.GetFormattedTime(level.playTime) + (level.IsInfected() ? ", hive infected" : ""));
 			in_Text.AppendLine("HUD: honey pots " + level.currentHealthPoints + "/" + level.maxHealthPoints + ", " + Waves(level)
 				+ string.Concat(FieldResource.GetTypes().Select(t => ", " + t.ToString().ToLower() + " " + (int)level.GetResources().GetAvailableResources(t))));
 
@@ -63,8 +63,9 @@ namespace Example
 			foreach (Unit unit in units)
 			{
 				string health = unit.unitData.isFriendly ? "" : ", health " + System.Math.Ceiling(unit.unitData.healthPoints) + "/" + System.Math.Ceiling(unit.unitData.maxHealthPoints);
-				in_Text.AppendLine("unit: " + unit.unitType + " at " + grid.ConvertWorldCoordsToAxialCoords(unit.transform.position) + health);
+				in_Text.AppendLine("unit: " + unit.unitType + " at " + grid.ConvertWorldCoordsToAxialCoords(unit.transform.position) + health + Specials.State(unit));
 			}
+			Specials.Describe(in_Text, grid);
 		}
 
 		// The units on the map, in the order `screen` lists them.

@@ -88,8 +88,9 @@ namespace Example
 			Example.Build.Prefab("WorkerBee", () => WorkerBee(cage, infestation));
 			foreach (UnitManager.UnitType type in EnemyTypes)
 			{
-				Example.Build.Prefab(type.ToString(), () => Enemy(type, deathEffect));
+				Example.Build.Prefab(type.ToString(), () => Enemy<AttackerState>(type, deathEffect));
 			}
+			Specials.RegisterPrefabs(cage, deathEffect);
 		}
 
 		public static void Build()
@@ -127,6 +128,7 @@ namespace Example
 			Example.Build.Object("Marker", level.transform);
 			Example.Build.Add<Level>(level, "m_EnemySpawnerPrefab", g_Spawner, "m_ResourcePickupPrefab", g_Pickup,
 				"m_TileMarkerPrefab", g_TileMarker, "m_LevelIntroSequence", g_IntroSequence, "m_UnitSustenanceInterval", 1f);
+			Specials.SetLevelPrefabs(level.GetComponent<Level>());
 
 			Hud(gameLoop);
 			WorldUI();
@@ -280,9 +282,9 @@ namespace Example
 				"m_InvincibilityEffect", invincibility.transform, "m_CagePrefab", in_Cage, "m_SpawnFX", spawnEffect);
 		}
 
-		private static EnemyMobileUnit Enemy(UnitManager.UnitType in_Type, Transform in_DeathEffect)
+		internal static EnemyMobileUnit Enemy<TState>(UnitManager.UnitType in_Type, Transform in_DeathEffect) where TState : FSMState
 		{
-			GameObject root = Unit<EnemyUnitData, AttackerState>(in_Type.ToString(), "EnemyUnit", false, 0.3f, typeof(FollowPath));
+			GameObject root = Unit<EnemyUnitData, TState>(in_Type.ToString(), "EnemyUnit", false, 0.3f, typeof(FollowPath));
 			return Example.Build.Add<EnemyMobileUnit>(root, "m_UnitType", in_Type, "m_DeathEffectPrefab", in_DeathEffect);
 		}
 	}
