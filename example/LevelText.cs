@@ -70,12 +70,24 @@ namespace Example
 			}
 			foreach (Unit unit in units)
 			{
-				string health = unit.unitData.isFriendly ? "" : ", health " + System.Math.Ceiling(unit.unitData.healthPoints) + "/" + System.Math.Ceiling(unit.unitData.maxHealthPoints);
+				string health = unit.unitData.isFriendly ? "" : ", health " + System.Math.Ceiling(unit.unitData.healthPoints) + "/" + System.Math.Ceiling(unit.unitData.maxHealthPoints)
+					+ (unit.unitData is EnemyUnitData enemy && enemy.damageFactor > 1f ? ", marked (damage x" + enemy.damageFactor + ")" : "");
 				string load = string.Concat(FieldResource.GetTypes().Where(t => unit.unitData.resources != null && unit is MobileUnit && unit.unitData.resources.GetAvailableResources(t) > 0f)
 					.Select(t => ", carries " + t.ToString().ToLower() + " " + (int)unit.unitData.resources.GetAvailableResources(t)));
-				in_Text.AppendLine("unit: " + unit.unitType + " at " + grid.ConvertWorldCoordsToAxialCoords(unit.transform.position) + health + load + Specials.State(unit));
+				in_Text.AppendLine("unit: " + unit.unitType + " at " + grid.ConvertWorldCoordsToAxialCoords(unit.transform.position) + health + load + TowerState(unit as Tower) + Specials.State(unit));
 			}
 			Specials.Describe(in_Text, grid);
+		}
+
+		// A tower's level (from 1), its bee, whether it sleeps, and its range.
+		private static string TowerState(Tower in_Tower)
+		{
+			if (in_Tower == null)
+			{
+				return "";
+			}
+			string state = !in_Tower.isMounted ? "no bee, asleep" : (in_Tower.hasEnoughNectar ? "bee mounted, awake" : "bee mounted, asleep (no nectar)");
+			return ", level " + ((in_Tower.unitData as FriendlyUnitData).level + 1) + ", " + state + ", range " + in_Tower.proximityRadius.ToString("0.##");
 		}
 
 		// The units on the map, in the order `screen` lists them.

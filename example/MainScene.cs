@@ -91,6 +91,7 @@ namespace Example
 				Example.Build.Prefab(type.ToString(), () => Enemy<AttackerState>(type, deathEffect));
 			}
 			Specials.RegisterPrefabs(cage, deathEffect);
+			Towers.RegisterPrefabs();
 		}
 
 		public static void Build()
