@@ -28,7 +28,7 @@ namespace Example
 			LevelFile file = level.CurrentLevelFile;
 			HexGrid grid = level.GetHexGrid();
 			string state = level.completed ? "completed" : (level.running ? "running" : "lost");
-			in_Text.AppendLine("level: " + file.title + " (" + file.id + "), " + state + ", play time " + TimeUtils.GetFormattedTime(level.playTime));
+			in_Text.AppendLine("level: " + file.title + " (" + file.id + "), " + state + ", play time " + TimeUtils.GetFormattedTime(level.playTime) + (level.IsInfected() ? ", hive infected" : ""));
 			in_Text.AppendLine("HUD: honey pots " + level.currentHealthPoints + "/" + level.maxHealthPoints + ", " + Waves(level)
 				+ string.Concat(FieldResource.GetTypes().Select(t => ", " + t.ToString().ToLower() + " " + (int)level.GetResources().GetAvailableResources(t))));
 
@@ -76,8 +76,9 @@ namespace Example
 					+ (unit.unitData is EnemyUnitData enemy && enemy.damageFactor > 1f ? ", marked (damage x" + enemy.damageFactor + ")" : "");
 				string load = string.Concat(FieldResource.GetTypes().Where(t => unit.unitData.resources != null && unit is MobileUnit && unit.unitData.resources.GetAvailableResources(t) > 0f)
 					.Select(t => ", carries " + t.ToString().ToLower() + " " + (int)unit.unitData.resources.GetAvailableResources(t)));
-				in_Text.AppendLine("unit: " + unit.unitType + " at " + grid.ConvertWorldCoordsToAxialCoords(unit.transform.position) + health + load + TowerState(unit as Tower));
+				in_Text.AppendLine("unit: " + unit.unitType + " at " + grid.ConvertWorldCoordsToAxialCoords(unit.transform.position) + health + load + TowerState(unit as Tower) + Specials.State(unit));
 			}
+			Specials.Describe(in_Text, grid);
 		}
 
 		// A tower's level (from 1), its bee, whether it sleeps, and its range.
