@@ -259,6 +259,7 @@ namespace DorneBex.BaF.Game
                 g_LevelToLoad = in_LevelFile;
 
                 m_AsyncLoadingOperation = SceneManager.LoadSceneAsync("main");
+                m_ElapsedLoadingTime = 0f;
                 // Holds the scene back from activating until the fade-out completes, which happens
                 // in HandleScreenFadeComplete.
                 m_AsyncLoadingOperation.allowSceneActivation = false;

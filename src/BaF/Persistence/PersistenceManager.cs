@@ -356,7 +356,7 @@ namespace DorneBex.BaF.Persistence
 
 		/// <summary>
 		/// Adds the level to the '|' list once, then merges the new result with the stored best per
-		/// field. Lower captured bees, honey pots and play time win, and higher stars win. For
+		/// field. Lower captured bees and play time win, and more honey pots and stars win. For
 		/// example, stored stars 2 and new stars 3 gives 3, while stored playTime 90 and new
 		/// playTime 120 keeps 90. ratingCriteria is always taken from the new data.
 		/// </summary>
@@ -388,7 +388,7 @@ namespace DorneBex.BaF.Persistence
 			bool hasExistingData = GetLevelCompletionData(in_LevelName, out existingData);
 
 			existingData.capturedBees 		= !hasExistingData || (in_CompletionData.capturedBees < existingData.capturedBees) 						? 	in_CompletionData.capturedBees 		: 	existingData.capturedBees;
-			existingData.remainigHoneyPots 	= !hasExistingData || (in_CompletionData.remainigHoneyPots < existingData.remainigHoneyPots) 			? 	in_CompletionData.remainigHoneyPots	: 	existingData.remainigHoneyPots;
+			existingData.remainigHoneyPots 	= !hasExistingData || (in_CompletionData.remainigHoneyPots > existingData.remainigHoneyPots) 			? 	in_CompletionData.remainigHoneyPots	: 	existingData.remainigHoneyPots;
 			existingData.playTime 			= !hasExistingData || (in_CompletionData.playTime < existingData.playTime) 									? 	in_CompletionData.playTime			: 	existingData.playTime;
 			existingData.stars 				= !hasExistingData || (in_CompletionData.stars > existingData.stars) 										? 	in_CompletionData.stars				: 	existingData.stars;
 
