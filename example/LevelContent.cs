@@ -17,7 +17,7 @@ namespace Example
 		private static readonly string[] LevelIds =
 		{
 			"IntroLevel", "TutorialLevel 1", "TutorialLevel 2", "HoneyDewForest", "Desert", "BorderToKingdom",
-			"BeetleWoods", "SunnyMeadows", "RiverBank", "HornetHills", "RambeeRises", "KingdomGate",
+			"BeetleWoods", "SunnyMeadows", "RiverBank", "HornetHills", "RambeeRises", "KingdomGate", "RoyalMeadow", "QueensCastle",
 		};
 
 		private static LevelFile[] g_Levels;
@@ -108,7 +108,7 @@ namespace Example
 		}
 
 		// Three star images, hidden until earned; each shows as a "*".
-		private static Image[] Stars(Transform in_Parent)
+		public static Image[] Stars(Transform in_Parent)
 		{
 			Image[] stars = new Image[3];
 			for (int i = 0; i < stars.Length; i++)
@@ -159,11 +159,13 @@ namespace Example
 		{
 			Transform intro = Content(in_Root, "Intro");
 			Build.Label(intro, "Text", "Well done!");
+			Build.Button(intro, "Continue", "Continue", in_Menu, "OnContinueButtonPressed");
 			Transform victory = Content(in_Root, "Victory");
 			Build.Label(victory, "Text", "Victory!");
+			Sequences.AddRating(victory);
 			Transform defeat = Content(in_Root, "Defeat");
 			Build.Label(defeat, "Text", "Defeat!");
-			Button continueButton = Build.Button(in_Root, "Continue", "Continue", in_Menu, "OnContinueButtonPressed");
+			Button continueButton = Build.Button(victory, "Continue", "Continue", in_Menu, "OnContinueButtonPressed");
 			Build.Button(in_Root, "Replay", "Replay", in_Menu, "OnReplayButtonPressed");
 			Build.Button(in_Root, "LevelMap", "Level Map", in_Menu, "OnLevelSelectionButtonPressed");
 			Build.Set(in_Menu, "m_TargetMenu", MenuID.LevelSelection, "m_IntroGO", intro.gameObject, "m_VictoryGO", victory.gameObject,

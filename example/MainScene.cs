@@ -36,9 +36,6 @@ namespace Example
 		private static ResourcePickup g_Pickup;
 		private static Transform g_TileMarker;
 		private static ScriptSequence g_ScriptSequence;
-		private static RuntimeAnimatorController g_IntroSequence;
-		private static RuntimeAnimatorController g_VictorySequence;
-		private static RuntimeAnimatorController g_FailedSequence;
 
 		// The prefabs the unit database refers to by name must exist before its asset is read, so the
 		// host registers them at start.
@@ -78,9 +75,7 @@ namespace Example
 				root.AddComponent<Animator>();
 				return root.AddComponent<ScriptSequence>();
 			});
-			g_IntroSequence = Sequence("LevelIntroSequence");
-			g_VictorySequence = Sequence("VictorySequence");
-			g_FailedSequence = Sequence("FailedSequence");
+			Sequences.RegisterControllers();
 
 			Transform deathEffect = Example.Build.Prefab("DeathEffect", () => Example.Build.Object("DeathEffect").transform);
 			Transform cage = Example.Build.Prefab("Cage", () => Example.Build.Object("Cage", null, null, "Cage").transform);
@@ -117,7 +112,7 @@ namespace Example
 			Example.Build.Object("UnitManager").AddComponent<UnitManager>();
 			Example.Build.Object("MeshBakerManager").AddComponent<MeshBakerManager>();
 			Example.Build.Add<ScriptSequenceManager>(Example.Build.Object("ScriptSequenceManager"),
-				"m_ScriptSequencePrefab", g_ScriptSequence, "m_VictorySequence", g_VictorySequence, "m_FailedSequence", g_FailedSequence);
+				"m_ScriptSequencePrefab", g_ScriptSequence, "m_VictorySequence", Sequences.Victory, "m_FailedSequence", Sequences.Failed);
 			Hive();
 			GameLoop gameLoop = Example.Build.Add<GameLoop>(Example.Build.Object("GameLoop"), "m_FastForwardTimeScale", 1.5f);
 			Example.Build.Object("NectarShortage").AddComponent<NectarShortage>();
@@ -126,13 +121,14 @@ namespace Example
 			level.AddComponent<ResourceContainer>();
 			Example.Build.Object("Marker", level.transform);
 			Example.Build.Add<Level>(level, "m_EnemySpawnerPrefab", g_Spawner, "m_ResourcePickupPrefab", g_Pickup,
-				"m_TileMarkerPrefab", g_TileMarker, "m_LevelIntroSequence", g_IntroSequence, "m_UnitSustenanceInterval", 1f);
+				"m_TileMarkerPrefab", g_TileMarker, "m_LevelIntroSequence", Sequences.Intro, "m_UnitSustenanceInterval", 1f);
+			Sequences.AddTutorialEventManager();
 
 			Hud(gameLoop);
 		}
 
-		// The HUD: the buttons to start the next wave, to pause and to fast forward; the character dialog
-		// and the overlay that highlights objects for the tutorials.
+		// The HUD: the buttons to start the next wave, to pause and to fast forward, the skip button and the
+		// task list, and the overlay that highlights objects for the tutorials.
 		private static void Hud(GameLoop in_GameLoop)
 		{
 			GameObject hud = Example.Build.Object("HUD");
@@ -145,33 +141,13 @@ namespace Example
 			pause.onClick.AddPersistentListener(pause.gameObject.AddComponent<PauseButtonController>(), "OnPauseButtonClicked");
 			Example.Build.Button(hud.transform, "FastForwardButton", null, in_GameLoop, "ToggleFastForward");
 
-			GameObject dialog = Example.Build.Object("CharacterDialog");
-			dialog.AddComponent<RectTransform>();
-			dialog.AddComponent<Canvas>();
-			Example.Build.Add<CharacterDialog>(dialog, "m_LeftCharacter", Character(dialog.transform, "LeftCharacter"), "m_RightCharacter", Character(dialog.transform, "RightCharacter"));
+			Sequences.AddHud(hud.transform);
 
 			GameObject highlight = Example.Build.Object("Highlight");
 			highlight.AddComponent<RectTransform>();
 			highlight.AddComponent<Canvas>();
 			highlight.AddComponent<RawImage>();
 			Example.Build.Add<HighlightController>(highlight, "m_PlinkCurve", new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 1f)));
-		}
-
-		// A side of the character dialog, hidden until a dialog shows it: the character's picture and
-		// its speech box.
-		private static Character Character(Transform in_Parent, string in_Name)
-		{
-			GameObject root = Example.Build.Object(in_Name, in_Parent);
-			root.AddComponent<RectTransform>();
-			GameObject picture = Example.Build.Object("Character", root.transform);
-			picture.AddComponent<Animator>();
-			GameObject speechBox = Example.Build.Object("SpeechBox", root.transform);
-			speechBox.AddComponent<Animator>();
-			Character character = Example.Build.Add<Character>(root, "m_CharacterImage", picture.AddComponent<Image>(),
-				"m_CharacterAnimator", picture.GetComponent<Animator>(), "m_SpeechBoxImage", speechBox.AddComponent<Image>(),
-				"m_SpeechBoxAnimator", speechBox.GetComponent<Animator>(), "m_SpeechBoxLabel", Example.Build.Label(speechBox.transform, "Text"));
-			root.SetActive(false);
-			return character;
 		}
 
 		// The hive: a building whose range trigger catches the enemies that reach it.
@@ -214,14 +190,6 @@ namespace Example
 				default:
 					return FieldResource.ResourceType.None;
 			}
-		}
-
-		// A script-sequence controller asset; no controller runs here, the asset only names it.
-		private static RuntimeAnimatorController Sequence(string in_Name)
-		{
-			RuntimeAnimatorController controller = new RuntimeAnimatorController();
-			controller.name = in_Name;
-			return controller;
 		}
 
 		// A mobile unit's parts: the unit data, its stock, a range trigger, the "Renderer" child with

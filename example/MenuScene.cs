@@ -45,7 +45,10 @@ namespace Example
 			List<MenuData> menuList = new List<MenuData>();
 			Menus.Add(menuList);
 			LevelContent.AddMenus(menuList);
+			menuList.Add(Sequences.StoryMenu());
 			Example.Build.Add<MenuManager>(menus, "m_Menus", menuList);
+
+			Sequences.AddDialog(canvas.transform);
 
 			GameObject dialogs = Example.Build.Object("ModalDialogManager", canvas.transform);
 			dialogs.AddComponent<RectTransform>();

@@ -1,15 +1,37 @@
 // Stand-in for the engine's Animator and animation-controller types. No animation is played: the
 // Animator keeps its parameters, and the animation events of clips (asset content) are registered
-// by the host per object and trigger with RegisterEvent.
+// by the host per object and trigger with RegisterEvent. A controller the game runs as a state
+// machine holds states with their StateMachineBehaviours and transitions on triggers.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	/// <summary>
-	/// An animator controller asset. Its states and transitions are not modelled.
+	/// An animator controller asset. The host builds its states like prefab content; the first state
+	/// added is the default one. A controller without states only names itself.
 	/// </summary>
 	public class RuntimeAnimatorController : Object
 	{
+		public class State
+		{
+			public string name;
+			public StateMachineBehaviour[] behaviours;
+			public readonly Dictionary<string, State> transitions = new Dictionary<string, State>();
+		}
+
+		public readonly List<State> states = new List<State>();
+
+		public State AddState(string in_Name, params StateMachineBehaviour[] in_Behaviours)
+		{
+			State state = new State { name = in_Name, behaviours = in_Behaviours };
+			states.Add(state);
+			return state;
+		}
+
+		public void AddTransition(State in_From, string in_Trigger, State in_To)
+		{
+			in_From.transitions[in_Trigger] = in_To;
+		}
 	}
 
 	public struct AnimatorStateInfo
@@ -17,8 +39,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// A behaviour on an animator-controller state. Nothing drives these messages here, since no
-	/// controller runs; the game's own code calls them.
+	/// A behaviour on an animator-controller state; each Animator runs its own copies.
 	/// </summary>
 	public abstract class StateMachineBehaviour : ScriptableObject
 	{
@@ -46,6 +67,7 @@ namespace UnityEngine
 		}
 
 		private static readonly List<AnimationEvent> g_Events = new List<AnimationEvent>();
+		private static readonly List<Animator> g_StateMachines = new List<Animator>();
 
 		[SerializeField]
 		private RuntimeAnimatorController m_Controller;
@@ -57,6 +79,12 @@ namespace UnityEngine
 		// consumed.
 		private Dictionary<string, bool> m_Bools = new Dictionary<string, bool>();
 		private Dictionary<string, float> m_Floats = new Dictionary<string, float>();
+
+		// The running state machine: the current state, this Animator's copies of the behaviours, and
+		// the frame the controller was set in (the default state is entered on a later frame).
+		private RuntimeAnimatorController.State m_State;
+		private Dictionary<RuntimeAnimatorController.State, StateMachineBehaviour[]> m_Behaviours;
+		private int m_ControllerFrame;
 
 		/// <summary>
 		/// Says that SetTrigger(in_Trigger) on the Animator of in_Object, or of a clone of it, calls
@@ -80,6 +108,18 @@ namespace UnityEngine
 				m_Controller = value;
 				m_Bools.Clear();
 				m_Floats.Clear();
+				m_State = null;
+				m_Behaviours = new Dictionary<RuntimeAnimatorController.State, StateMachineBehaviour[]>();
+				m_ControllerFrame = Time.frameCount;
+				if (value != null && value.states.Count > 0)
+				{
+					foreach (RuntimeAnimatorController.State state in value.states)
+					{
+						m_Behaviours[state] = System.Array.ConvertAll(state.behaviours, b => Instantiate(b));
+					}
+					g_StateMachines.Remove(this);
+					g_StateMachines.Add(this);
+				}
 			}
 		}
 
@@ -148,6 +188,70 @@ namespace UnityEngine
 		{
 			float value;
 			return m_Floats.TryGetValue(in_Name, out value) ? value : 0f;
+		}
+
+		/// <summary>
+		/// Runs once a frame, after Update: an enabled, active Animator enters its default state, takes
+		/// the transition of a trigger that is set (consuming it), or sends OnStateUpdate.
+		/// </summary>
+		internal static void StepStateMachines()
+		{
+			g_StateMachines.RemoveAll(a => a == null);
+			foreach (Animator animator in g_StateMachines.ToArray())
+			{
+				if (animator.enabled && animator.gameObject.activeInHierarchy && animator.m_Controller != null && animator.m_Controller.states.Count > 0
+					&& Time.frameCount != animator.m_ControllerFrame)
+				{
+					animator.StepStateMachine();
+				}
+			}
+		}
+
+		private void StepStateMachine()
+		{
+			if (m_State == null)
+			{
+				Enter(m_Controller.states[0]);
+				return;
+			}
+			foreach (KeyValuePair<string, RuntimeAnimatorController.State> transition in m_State.transitions)
+			{
+				if (GetBool(transition.Key))
+				{
+					m_Bools[transition.Key] = false;
+					Send(m_State, (b, a) => b.OnStateExit(a, new AnimatorStateInfo(), 0));
+					Enter(transition.Value);
+					return;
+				}
+			}
+			Send(m_State, (b, a) => b.OnStateUpdate(a, new AnimatorStateInfo(), 0));
+		}
+
+		private void Enter(RuntimeAnimatorController.State in_State)
+		{
+			m_State = in_State;
+			Send(in_State, (b, a) => b.OnStateEnter(a, new AnimatorStateInfo(), 0));
+		}
+
+		// Each behaviour gets the message; an exception is reported and the others go on, as in Unity.
+		private void Send(RuntimeAnimatorController.State in_State, System.Action<StateMachineBehaviour, Animator> in_Message)
+		{
+			RuntimeAnimatorController controller = m_Controller;
+			foreach (StateMachineBehaviour behaviour in m_Behaviours[in_State])
+			{
+				if (m_Controller != controller)
+				{
+					return;
+				}
+				try
+				{
+					in_Message(behaviour, this);
+				}
+				catch (System.Exception e)
+				{
+					Host.ReportException(e);
+				}
+			}
 		}
 
 		/// <summary>
