@@ -14,7 +14,7 @@ namespace Tests
 		private const string MapButton = "LevelSelection(Clone)/Map/";
 
 		// The screens the commands asked for, in order.
-		private static string[] Screens(string in_Output)
+		internal static string[] Screens(string in_Output)
 		{
 			return in_Output.Split("== scene ", StringSplitOptions.RemoveEmptyEntries).Skip(in_Output.StartsWith("== scene ") ? 0 : 1).ToArray();
 		}
