@@ -105,6 +105,23 @@ namespace Tests
 				Assert.Matches("(?m)wave 1/2 running, .*, honeydew 0\r?$", Start(19));
 			}
 		}
+
+		[Fact]
+		public void AReplayWithMoreHoneyPotsLeftIsTheNewBestResult()
+		{
+			using (GameProcess game = new GameProcess())
+			{
+				// The intro done before with 3 pots left in 20 seconds; the replay leaves 5 in 35.
+				SaveProfile(game, "IntroLevel", ",\"LevelCompletionDataIntroLevel\":\"<LevelCompletionData><stars>1</stars>"
+					+ "<remainigHoneyPots>3</remainigHoneyPots><playTime>20</playTime></LevelCompletionData>\"");
+				string[] screens = Screens(game.Play("click MainMenu.OnPlayPressed", "wait 2", "click Level1/LevelButton.OnClick",
+					"click LevelPreviewMenu.OnPlayPressed", "wait 5", "click StartWaveButtonController.OnButtonClicked", "wait 42",
+					"click LevelMap", "wait 2", "click Level1/LevelButton.OnClick", "screen"));
+
+				Assert.Contains("LevelPreview(Clone)/Unlocked/HoneyPots: 5/10", screens[0]);
+				Assert.Contains("LevelPreview(Clone)/Unlocked/PlayTime: 0:20", screens[0]);
+			}
+		}
 	}
 
 	/// <summary>
