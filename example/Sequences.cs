@@ -131,6 +131,7 @@ namespace Example
 			speechBox.AddComponent<RectTransform>();
 			speechBox.AddComponent<Animator>();
 			speechBox.AddComponent<CharacterAnimationEventRelay>();
+			speechBox.AddComponent<SpeechBoxClip>();
 			Animator.RegisterEvent(speechBox, "MoveIn", "OnSpeechBoxMoveInFinished", ClipTime);
 			Animator.RegisterEvent(speechBox, "MoveOut", "OnSpeechBoxMoveOutFinished", ClipTime);
 			Text label = Build.Label(speechBox.transform, "Text");
@@ -140,6 +141,20 @@ namespace Example
 				"m_SpeechBoxAnimator", speechBox.GetComponent<Animator>(), "m_SpeechBoxLabel", label);
 			root.SetActive(false);
 			return character;
+		}
+
+		// What the speech box's clips show: the box and its text come in, or go out.
+		private class SpeechBoxClip : MonoBehaviour
+		{
+			private void OnSpeechBoxMoveInFinished()
+			{
+				GetComponentInChildren<Text>(true).enabled = true;
+			}
+
+			private void OnSpeechBoxMoveOutFinished()
+			{
+				GetComponentInChildren<Text>(true).enabled = false;
+			}
 		}
 
 		// The story menu: the queen and the worker bee talk, then the level evaluation opens.
