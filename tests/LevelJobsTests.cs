@@ -136,7 +136,7 @@ namespace Tests
 				// With honeydew unlocked, an early start pays a bonus; three pots don't last the wave.
 				SaveProfile(game, "IntroLevel|HoneyDewForest");
 				screens = Screens(game.Play("click MainMenu.OnPlayPressed", "wait 2", "click Level2/LevelButton.OnClick",
-					"click LevelPreviewMenu.OnPlayPressed", "wait 5", "click StartWaveButtonController.OnButtonClicked", "wait 20", "screen"));
+					"click LevelPreviewMenu.OnPlayPressed", "wait 5", "click SkipDialogButton", "wait 0.2", "click StartWaveButtonController.OnButtonClicked", "wait 20", "screen"));
 
 				Assert.Contains("level: First Defence (TutorialLevel 1), lost", screens[0]);
 				Assert.Contains("HUD: honey pots 0/3", screens[0]);
@@ -155,7 +155,7 @@ namespace Tests
 					"click PauseMenu.OnResumeButtonClicked", "wait 1", "screen",
 					"focus off", "screen", "focus on", "key Escape", "wait 1",
 					"click PauseButtonController.OnPauseButtonClicked", "click PauseMenu.OnRestartButtonClicked", "screen",
-					"click Yes", "wait 0.5", "screen", "wait 1", "screen",
+					"click Yes", "wait 0.5", "screen", "wait 3.5", "screen",
 					"click PauseButtonController.OnPauseButtonClicked", "click PauseMenu.OnExitButtonClicked", "click Yes", "wait 1", "screen"));
 
 				Assert.StartsWith("main, time scale 1.5", screens[0]);

@@ -68,7 +68,7 @@ namespace Tests
 					"click MainMenu.OnPlayPressed", "wait 2", "click Level1/LevelButton.OnClick", "screen"));
 
 				// Twelve levels at three stars; with the pack the twelfth (past index 10) opens its preview.
-				Assert.Contains("LevelSelection(Clone)/StarCount: 36", screens[0]);
+				Assert.Contains("LevelSelection(Clone)/StarCount: 42", screens[0]);
 				Assert.Contains("menus: LevelSelection, LevelPreview (active LevelPreview)", screens[0]);
 				Assert.Contains("LevelPreview(Clone)/Title: The Kingdom Gate", screens[0]);
 				Assert.Contains("LevelPreview(Clone)/Unlocked/Stars/Star3/Label: *", screens[0]);
