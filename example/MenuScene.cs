@@ -47,7 +47,10 @@ namespace Example
 			Menus.Add(menuList);
 			LevelContent.AddMenus(menuList);
 			HelpContent.AddMenus(menuList);
+			menuList.Add(Sequences.StoryMenu());
 			Example.Build.Add<MenuManager>(menus, "m_Menus", menuList);
+
+			Sequences.AddDialog(canvas.transform);
 
 			GameObject dialogs = Example.Build.Object("ModalDialogManager", canvas.transform);
 			dialogs.AddComponent<RectTransform>();
