@@ -19,7 +19,7 @@ namespace Tests
 			return in_Output.Split("== scene ", StringSplitOptions.RemoveEmptyEntries).Skip(in_Output.StartsWith("== scene ") ? 0 : 1).ToArray();
 		}
 
-		private static string Line(string in_Screen, string in_Start)
+		internal static string Line(string in_Screen, string in_Start)
 		{
 			return (in_Screen.Split('\n').FirstOrDefault(l => l.TrimStart().StartsWith(in_Start)) ?? "").TrimEnd('\r');
 		}

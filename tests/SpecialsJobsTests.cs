@@ -45,19 +45,20 @@ namespace Tests
 				Assert.Contains(", hive infected", screens[1]);
 				Assert.Contains("unit: WorkerBee at (-1, 7), infected", screens[2]);
 
-				// The Worker Bees level: a flea cages the bee on its path; once the fleas are gone a
-				// second bee dropped on the cage frees it.
-				screens = PlayLevel(game, 3, "tap hive", "click BuildBee", "drag WorkerBee 1,4 0.5", "wait 3", "click StartWaveButtonController.OnButtonClicked",
-					"wait 22", "screen", "drag WorkerBee#2 WorkerBee 0.5", "wait 4", "screen");
+				// The Worker Bees level (its talk and the caged-bee tutorial skipped): a flea cages the bee
+				// on its path; once the fleas are gone a second bee dropped on the cage frees it.
+				screens = PlayLevel(game, 3, "click SkipDialogButton", "wait 1", "tap hive", "click BuildBee", "drag WorkerBee 1,4 0.5", "wait 3", "click StartWaveButtonController.OnButtonClicked",
+					"wait 22", "screen", "click SkipDialogButton", "wait 8", "drag WorkerBee#2 WorkerBee 0.5", "wait 4", "screen");
 				Assert.Contains("unit: WorkerBee at (1, 4), caged", screens[0]);
 				Assert.Equal(2, screens[1].Split("unit: WorkerBee at (1, 4)\n").Length - 1);
 
-				// Sunny Meadows: an MG tower kills the rhino beetle, which leaves its flea on the path.
-				screens = PlayLevel(game, 8, "tap 3,2", "click BuildMGTower", "drag WorkerBee 3,2 0.5", "wait 3", "click StartWaveButtonController.OnButtonClicked",
-					"wait 14", "screen", "wait 6", "screen");
+				// Sunny Meadows (the heavy tower's tutorial skipped): a heavy tower kills the rhino beetle,
+				// which leaves its flea on the path.
+				screens = PlayLevel(game, 8, "tap 3,2", "click BuildHeavyTower", "drag WorkerBee 3,2 0.5", "wait 4", "click SkipDialogButton", "wait 2",
+					"click StartWaveButtonController.OnButtonClicked", "wait 14", "screen", "wait 3", "screen");
 				Assert.Contains("unit: Enemy_RhinoBeetle", screens[0]);
 				Assert.DoesNotContain("Enemy_RhinoBeetle", screens[1]);
-				Assert.Contains("unit: Enemy_Flea at (1, 4)", screens[1]);
+				Assert.Contains("unit: Enemy_Flea at (2, 3)", screens[1]);
 			}
 		}
 

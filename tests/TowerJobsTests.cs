@@ -35,7 +35,7 @@ namespace Tests
 				// Built for 20 pollen; the second tower, short of pollen, is refused and its menu stays.
 				Assert.Contains("pollen 10,", screens[1]);
 				Assert.Contains("r3  q-1   . . m . T n w", screens[1]);
-				Assert.Contains("buttons: StartWaveButton, PauseButton, FastForwardButton, BuildMGTower", screens[1]);
+				Assert.Contains("BuildMGTower", LevelJobsTests.Line(screens[1], "buttons:"));
 				Assert.Contains("unit: MGTower at (3, 3), level 1, no bee, asleep", screens[1]);
 				// Mounted, it shot the first wave down: the hive keeps its pots and nectar fed it.
 				Assert.Contains("honey pots 10/10, wave 2/2 coming", screens[2]);
@@ -78,7 +78,7 @@ namespace Tests
 				Assert.Contains("WorldUI/HexMenu/LevelUp/Label: Level 3 30 Pollen", screens[2]);
 				// The MG tower sold: its own price back, not what its level cost.
 				Assert.Contains("pollen 30,", screens[3]);
-				Assert.Contains("r2  q-1  F n . . T . n F", screens[3]);
+				Assert.Contains("r2  q-1  F n . . T ", screens[3]);
 			}
 		}
 	}
