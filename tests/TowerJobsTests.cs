@@ -18,7 +18,7 @@ namespace Tests
 	{
 		private static string[] Screens(string in_Output)
 		{
-			return in_Output.Split("== scene ", StringSplitOptions.RemoveEmptyEntries).Skip(in_Output.StartsWith("== scene ") ? 0 : 1).ToArray();
+			return LevelJobsTests.Screens(in_Output);
 		}
 
 		[Fact]
@@ -48,6 +48,28 @@ namespace Tests
 				Assert.Contains("r3  q-1   . . m . . n w", screens[3]);
 				Assert.DoesNotContain("MGTower", screens[3]);
 				Assert.Contains("unit: WorkerBee", screens[3]);
+			}
+		}
+
+		[Fact]
+		public void MountedTowersCostNectarWarnWhenItRunsLowSleepWhenItIsOutAndWakeWhenABeeBringsSome()
+		{
+			using (GameProcess game = new GameProcess())
+			{
+				File.WriteAllText(game.PrefsPath, "{\"ints\":{\"FirstTimePlayPressed\":1},\"floats\":{},\"strings\":{}}");
+				// The desert's two mounted towers feed on its 50 nectar; two new bees take 40 of it. The
+				// nectar tutorials that talk are skipped.
+				string[] screens = Screens(game.Play("click MainMenu.UnlockLevelsButtonPressed", "click MainMenu.OnPlayPressed", "wait 2",
+					"click Level5/LevelButton.OnClick", "click LevelPreviewMenu.OnPlayPressed", "wait 6", "tap hive", "click BuildBee", "wait 20",
+					"tap hive", "click BuildBee", "wait 8", "screen", "click SkipDialogButton", "wait 8", "click SkipDialogButton", "wait 2", "screen",
+					"drag WorkerBee#2 -1,5 0.5", "wait 8", "screen"));
+
+				Assert.Contains("HUD/NectarFeedback/LowNectar: Nectar is running low", screens[0]);
+				Assert.Contains("HUD/NectarFeedback/NoNectar", screens[1]);
+				Assert.Contains("unit: MGTower at (2, 2), level 1, bee mounted, asleep (no nectar)", screens[1]);
+				// A bee's load from the meadow wakes them.
+				Assert.DoesNotContain("NoNectar", screens[2]);
+				Assert.Contains("unit: MGTower at (2, 2), level 1, bee mounted, awake", screens[2]);
 			}
 		}
 
