@@ -36,8 +36,9 @@ namespace Tests
 			Assert.Contains("HexMenu/BuildBee/Label: Worker Bee 20 Nectar", screens[0]);
 			Assert.DoesNotContain("BuildBee", Regex.Match(screens[0], "buttons:.*").Value);
 			Assert.Equal(2, Regex.Matches(screens[0], "unit: WorkerBee").Count);
-			// The first load of the field (20 pollen, 10 a load) is home.
-			Assert.Equal(40, Number(screens[1], "pollen (\\d+)"));
+			// The first load of the field (20 pollen, 10 a load) is home; the start bee's random place
+			// may let a second follow.
+			Assert.True(Number(screens[1], "pollen (\\d+)") >= 40);
 			// Four loads from it: it was emptied and refilled, and pollinated a desert neighbour.
 			Assert.True(Number(screens[2], "HUD:.*pollen (\\d+)") >= 70);
 			Assert.True(Regex.Matches(Regex.Match(screens[2], "fields:.*").Value, "pollen").Count > 3);
