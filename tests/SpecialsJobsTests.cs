@@ -47,7 +47,7 @@ namespace Tests
 
 				// The Worker Bees level (its talk and the caged-bee tutorial skipped): a flea cages the bee
 				// on its path; once the fleas are gone a second bee dropped on the cage frees it.
-				screens = PlayLevel(game, 3, "click SkipDialogButton", "wait 1", "tap hive", "click BuildBee", "drag WorkerBee 1,4 0.5", "wait 3", "click StartWaveButtonController.OnButtonClicked",
+				screens = PlayLevel(game, 3, "click SkipDialogButton", "wait 1", "drag WorkerBee 1,4 0.5", "tap hive", "click BuildBee", "wait 3", "click StartWaveButtonController.OnButtonClicked",
 					"wait 22", "screen", "click SkipDialogButton", "wait 8", "drag WorkerBee#2 WorkerBee 0.5", "wait 4", "screen");
 				Assert.Contains("unit: WorkerBee at (1, 4), caged", screens[0]);
 				Assert.Equal(2, screens[1].Split("unit: WorkerBee at (1, 4)\n").Length - 1);
