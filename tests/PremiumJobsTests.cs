@@ -115,6 +115,8 @@ namespace Tests
 				Assert.Contains("StatsEntry(Clone)/HoneyPots/HoneyPots1: o", screens[1]);
 				Assert.Contains("SpecialtyEntry(Clone)/Text: Comes in large numbers", screens[1]);
 				Assert.Contains("menus: TowerHelp (active TowerHelp)", screens[2]);
+				Assert.Contains("TowerHelpMenu(Clone)/Name: MG Tower", screens[2]);
+				Assert.Contains("TowerHelpMenu(Clone)/Stats/StatsEntry(Clone)/NameLabel: Fire rate:", screens[2]);
 			}
 		}
 	}
