@@ -16,6 +16,7 @@ namespace Example
 		{
 			UnitManager.UnitType.Enemy_Flea, UnitManager.UnitType.Enemy_HornetSoldier, UnitManager.UnitType.Enemy_HornetFighter,
 			UnitManager.UnitType.Enemy_BeeWolf, UnitManager.UnitType.Enemy_Moth, UnitManager.UnitType.Enemy_HornetThief,
+			UnitManager.UnitType.Enemy_InfestedBee, UnitManager.UnitType.Enemy_RhinoBeetle,
 		};
 
 		private static readonly UnitManager.UnitType[] Towers =
