@@ -15,8 +15,7 @@ namespace Tests
 		{
 			using (GameProcess game = new GameProcess())
 			{
-				string output = game.Play(new[] { "click MainMenu.OnPlayPressed", "wait 6" }.Concat(in_Commands).ToArray());
-				return output.Split("== scene ", StringSplitOptions.RemoveEmptyEntries).Skip(output.StartsWith("== scene ") ? 0 : 1).ToArray();
+				return LevelJobsTests.Screens(game.Play(new[] { "click MainMenu.OnPlayPressed", "wait 6" }.Concat(in_Commands).ToArray()));
 			}
 		}
 

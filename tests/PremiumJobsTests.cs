@@ -16,7 +16,7 @@ namespace Tests
 
 		private static string[] Screens(string in_Output)
 		{
-			return in_Output.Split("== scene ", StringSplitOptions.RemoveEmptyEntries).Skip(in_Output.StartsWith("== scene ") ? 0 : 1).ToArray();
+			return LevelJobsTests.Screens(in_Output);
 		}
 
 		private static void SaveProfile(GameProcess in_Game, string in_Ints, string in_CompletedLevels)
