@@ -78,7 +78,9 @@ namespace Tests
 		{
 			using (GameProcess game = new GameProcess())
 			{
-				SaveProfile(game, ",\"PremiumItemAmountDungBeetleBall\":3,\"PremiumItemAmountBlackNinjaWasp\":2", "IntroLevel");
+				// The levels that unlock the scorpion, the dung ball and the ninja wasp are done.
+				SaveProfile(game, ",\"PremiumItemAmountDungBeetleBall\":3,\"PremiumItemAmountBlackNinjaWasp\":2",
+					"IntroLevel|TutorialLevel 1|TutorialLevel 2|HoneyDewForest|Desert|BorderToKingdom|BeetleWoods|SunnyMeadows|RiverBank|HornetHills|RambeeRises");
 				string[] screens = Screens(game.Play(PlayFirstLevel.Concat(new[] { "tap 3,1", "screen", "click DungBeetleBall",
 					"click StartWaveButtonController.OnButtonClicked", "wait 3.5", "screen", "drag 3,1 1,1", "screen",
 					"tap hive", "screen", "click BlackNinjaWasp", "wait 3", "screen", "tap 0,3", "click Scorpion", "screen" }).ToArray()));

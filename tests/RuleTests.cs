@@ -22,9 +22,9 @@ namespace Tests
 			return in_Output.Split("== scene ", StringSplitOptions.RemoveEmptyEntries).Skip(in_Output.StartsWith("== scene ") ? 0 : 1).ToArray();
 		}
 
-		private static void SaveProfile(GameProcess in_Game, string in_CompletedLevels, string in_MoreStrings = "")
+		private static void SaveProfile(GameProcess in_Game, string in_CompletedLevels, string in_MoreStrings = "", string in_MoreInts = "")
 		{
-			File.WriteAllText(in_Game.PrefsPath, "{\"ints\":{\"FirstTimePlayPressed\":1},\"floats\":{},\"strings\":{\"CompletedLevels\":\""
+			File.WriteAllText(in_Game.PrefsPath, "{\"ints\":{\"FirstTimePlayPressed\":1" + in_MoreInts + "},\"floats\":{},\"strings\":{\"CompletedLevels\":\""
 				+ in_CompletedLevels + "\"" + in_MoreStrings + "}}");
 		}
 
@@ -103,6 +103,34 @@ namespace Tests
 				SaveProfile(game, "IntroLevel|HoneyDewForest");
 				Assert.Matches("(?m)wave 1/2 running, .*, honeydew 1\r?$", Start(8));
 				Assert.Matches("(?m)wave 1/2 running, .*, honeydew 0\r?$", Start(19));
+			}
+		}
+
+		[Fact]
+		public void TheHexMenuOffersTheScorpionTheItemsAndTheUpgradesOnlyOnceTheLevelsThatUnlockThemAreDone()
+		{
+			using (GameProcess game = new GameProcess())
+			{
+				// With a dung ball owned: the intro's tile menu, then the menu of a tower built there.
+				string[] Menus(string in_CompletedLevels)
+				{
+					SaveProfile(game, in_CompletedLevels, "", ",\"PremiumItemAmountDungBeetleBall\":1");
+					return Screens(game.Play("click MainMenu.OnPlayPressed", "wait 2", "click Level1/LevelButton.OnClick",
+						"click LevelPreviewMenu.OnPlayPressed", "wait 5", "tap 3,3", "screen", "click BuildMGTower", "tap 3,3", "screen"));
+				}
+
+				// The MG tower's first upgrade is unlocked, its button not yet.
+				string[] locked = Menus("IntroLevel|TutorialLevel 1|TutorialLevel 2");
+				Assert.DoesNotContain("HexMenu/Scorpion", locked[0]);
+				Assert.DoesNotContain("HexMenu/DungBeetleBall", locked[0]);
+				Assert.Contains("HexMenu/LevelUp", locked[1]);
+				Assert.DoesNotContain("HexMenu/Upgrade", locked[1]);
+
+				// At the start: the upgrades after HoneyDewForest, the scorpion after BorderToKingdom; the ball waits for BeetleWoods.
+				string[] unlocked = Menus("IntroLevel|TutorialLevel 1|TutorialLevel 2|HoneyDewForest|Desert|BorderToKingdom");
+				Assert.Contains("HexMenu/Scorpion/Label: Scorpion 20 Nectar 20 Pollen", unlocked[0]);
+				Assert.DoesNotContain("HexMenu/DungBeetleBall", unlocked[0]);
+				Assert.Contains("HexMenu/UpgradeMGTower_Upgrade1/Label: MG Tower I 30 Pollen", unlocked[1]);
 			}
 		}
 

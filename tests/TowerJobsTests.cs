@@ -79,8 +79,10 @@ namespace Tests
 			using (GameProcess game = new GameProcess())
 			{
 				File.WriteAllText(game.PrefsPath, "{\"ints\":{\"FirstTimePlayPressed\":1},\"floats\":{},\"strings\":{}}");
-				// The desert: 60 pollen, a mounted MG tower at (2, 2) and a marking watch tower at (3, 2).
-				string[] screens = Screens(game.Play("click MainMenu.UnlockLevelsButtonPressed", "click MainMenu.OnPlayPressed", "wait 2",
+				// The levels done, the upgrades are offered from the next start. The desert: 60 pollen, a
+				// mounted MG tower at (2, 2) and a marking watch tower at (3, 2).
+				game.Play("click MainMenu.UnlockLevelsButtonPressed");
+				string[] screens = Screens(game.Play("click MainMenu.OnPlayPressed", "wait 2",
 					"click Level5/LevelButton.OnClick", "click LevelPreviewMenu.OnPlayPressed", "wait 6",
 					"click StartWaveButtonController.OnButtonClicked", "wait 9", "tap 2,2", "click LevelUp", "screen",
 					"tap 3,2", "click Sell", "wait 1", "tap 3,2", "click BuildWatchTower", "drag WorkerBee#2 3,2 0.5", "wait 3", "screen",

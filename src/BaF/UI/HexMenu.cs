@@ -16,7 +16,8 @@ namespace DorneBex.BaF.UI
 	/// <summary>
 	/// The menu on a hex: on a free tile it builds the unlocked towers and places the scorpion and
 	/// dung beetle ball; on the hive it makes worker bees and sends the black ninja wasp; on a tower
-	/// it levels up, upgrades and sells. Each entry is a button named after its action, labelled
+	/// it levels up, upgrades and sells. The scorpion, the items and the upgrades are offered once
+	/// their feature is unlocked. Each entry is a button named after its action, labelled
 	/// with its price.
 	/// </summary>
 	public class HexMenu : MonoBehaviour
@@ -52,8 +53,11 @@ namespace DorneBex.BaF.UI
 				}
 			}
 
-			AddButton("Scorpion", "Scorpion " + FormatPrice(GameParams.globalParameters.scorpionPrice), PlaceScorpion);
-			AddPremiumItemButton(PremiumItemType.DungBeetleBall, PlaceDungBeetleBall);
+			if (PersistenceManager.IsFeatureUnlocked(FeatureType.ScorpionButton))
+			{
+				AddButton("Scorpion", "Scorpion " + FormatPrice(GameParams.globalParameters.scorpionPrice), PlaceScorpion);
+			}
+			AddPremiumItemButton(PremiumItemType.DungBeetleBall, FeatureType.DungBallButton, PlaceDungBeetleBall);
 			AddButton("Close", "Close", OnCloseButtonClicked);
 		}
 
@@ -66,7 +70,7 @@ namespace DorneBex.BaF.UI
 			{
 				FriendlyUnitAttributeContainer beeData = GameParams.unitDB.GetFriendlyUnitData(UnitManager.UnitType.WorkerBee);
 				m_BuildBeeButton = AddButton("BuildBee", GetTitle(beeData) + " " + FormatPrice(beeData.price), BuildBee);
-				AddPremiumItemButton(PremiumItemType.BlackNinjaWasp, SendBlackNinjaWasp);
+				AddPremiumItemButton(PremiumItemType.BlackNinjaWasp, FeatureType.NinjaWaspButton, SendBlackNinjaWasp);
 			}
 			else
 			{
@@ -78,7 +82,7 @@ namespace DorneBex.BaF.UI
 				}
 
 				FriendlyUnitAttributeContainer data = GameParams.unitDB.GetFriendlyUnitData(in_Building.unitType);
-				if (data != null && data.upgrades != null)
+				if (data != null && data.upgrades != null && PersistenceManager.IsFeatureUnlocked(FeatureType.UpgradeTowerHexButton))
 				{
 					foreach (FriendlyUnitAttributeContainer upgrade in data.upgrades)
 					{
@@ -245,12 +249,12 @@ namespace DorneBex.BaF.UI
 		}
 
 		/// <summary>
-		/// Premium items are offered only while the player owns some.
+		/// Premium items are offered only while the player owns some and their button is unlocked.
 		/// </summary>
-		private void AddPremiumItemButton(PremiumItemType in_Type, UnityAction in_Action)
+		private void AddPremiumItemButton(PremiumItemType in_Type, FeatureType in_Feature, UnityAction in_Action)
 		{
 			int amount = PersistenceManager.GetPremiumItemAmount(in_Type);
-			if (amount > 0)
+			if (amount > 0 && PersistenceManager.IsFeatureUnlocked(in_Feature))
 			{
 				AddButton(in_Type.ToString(), in_Type + " x" + amount, in_Action);
 			}
