@@ -135,6 +135,18 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ATapOnTheEnemiesPathOpensNoBuildMenuAndAFreeDesertTileBesideItDoes()
+		{
+			using (GameProcess game = new GameProcess())
+			{
+				// The intro's path runs through (2, 2); (3, 2) is free desert beside it.
+				string[] screens = Screens(game.Play("click MainMenu.OnPlayPressed", "wait 6", "tap 2,2", "screen", "tap 3,2", "screen"));
+				Assert.DoesNotContain("HexMenu/", screens[0]);
+				Assert.Contains("WorldUI/HexMenu/BuildMGTower/Label: MG Tower 20 Pollen", screens[1]);
+			}
+		}
+
+		[Fact]
 		public void AReplayWithMoreHoneyPotsLeftIsTheNewBestResult()
 		{
 			using (GameProcess game = new GameProcess())

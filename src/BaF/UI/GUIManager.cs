@@ -132,7 +132,7 @@ namespace DorneBex.BaF.UI
 		}
 
 		/// <summary>
-		/// Towers are built on free desert tiles; a tap on any other tile closes the menu.
+		/// Towers are built on free desert tiles off the enemies' path; a tap on any other tile closes the menu.
 		/// </summary>
 		private void HandleTileSelected(HexTile in_Tile, AxialCoords in_TileCoords)
 		{
@@ -141,7 +141,7 @@ namespace DorneBex.BaF.UI
 				CloseHexMenu();
 
 				HexGrid hexGrid = Level.Instance().GetHexGrid();
-				int blockFlags = BlockFlags.BLOCKED_BY_BUILDING | BlockFlags.BLOCKED_BY_HIVE | BlockFlags.BLOCKED_BY_FACILITY;
+				int blockFlags = BlockFlags.BLOCKED_BY_BUILDING | BlockFlags.BLOCKED_BY_HIVE | BlockFlags.BLOCKED_BY_FACILITY | BlockFlags.BLOCKED_BY_PATH;
 				if (in_Tile.hexTileType == HexTile.TileType.Desert && !hexGrid.IsTileBlocked(in_TileCoords, blockFlags) &&
 					ScriptSequenceManager.ValidateInteraction(InteractionType.OpenBuildHexmenu, new InteractionData()))
 				{
