@@ -24,9 +24,8 @@ public class AnimateCloudMaterial : MonoBehaviour
     private void Start()
     {
         // The aspect ratio is rounded to one decimal, for example 1280/720 = 1.777 gives "1.8" and
-        // 1280/960 = 1.333 gives "1.3"; the format depends on the current culture's decimal
-        // separator.
-        string cameraAspectString = Camera.main.aspect.ToString("F1");
+        // 1280/960 = 1.333 gives "1.3"; always with a dot, whatever the current culture.
+        string cameraAspectString = Camera.main.aspect.ToString("F1", System.Globalization.CultureInfo.InvariantCulture);
 
         bool isActive = true;
 

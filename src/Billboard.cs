@@ -19,8 +19,8 @@ public class Billboard : MonoBehaviour {
 	void LateUpdate() {
 		// Perlin noise gives each billboard its own small offset of up to ±m_Variance/2 along the
 		// camera's right and up axes.
-		m_TargetLookAtPosition = m_TargetCamera.transform.position + m_TargetCamera.transform.rotation * Vector3.right * (Mathf.PerlinNoise (transform.position.x, m_VarianceSpeed * Time.deltaTime) - 0.5f) * m_Variance +
-									m_TargetCamera.transform.rotation * Vector3.up * (Mathf.PerlinNoise (transform.position.y, m_VarianceSpeed * Time.deltaTime) - 0.5f) * m_Variance;
+		m_TargetLookAtPosition = m_TargetCamera.transform.position + m_TargetCamera.transform.rotation * Vector3.right * (Mathf.PerlinNoise (transform.position.x, m_VarianceSpeed * Time.time) - 0.5f) * m_Variance +
+									m_TargetCamera.transform.rotation * Vector3.up * (Mathf.PerlinNoise (transform.position.y, m_VarianceSpeed * Time.time) - 0.5f) * m_Variance;
 		// The look-at point is smoothed so the jitter eases in instead of snapping.
 		m_CurrentLookAtPosition = Vector3.Lerp(m_CurrentLookAtPosition, m_TargetLookAtPosition, Time.deltaTime * m_TargetSmoothing);
 

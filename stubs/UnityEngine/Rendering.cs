@@ -85,6 +85,12 @@ namespace UnityEngine
 			get { return m_Mesh; }
 			set { m_Mesh = value; }
 		}
+
+		public Mesh sharedMesh
+		{
+			get { return m_Mesh; }
+			set { m_Mesh = value; }
+		}
 	}
 
 	public class Mesh : Object

@@ -15,6 +15,8 @@ namespace UnityEngine
 
 		public static float unscaledDeltaTime => g_UnscaledDeltaTime;
 
+		public static float time => (float)g_Time;
+
 		public static float timeScale { get { return g_TimeScale; } set { g_TimeScale = value < 0f ? 0f : value; } }
 
 		public static float realtimeSinceStartup => (float)g_UnscaledTime;

@@ -28,7 +28,8 @@ namespace DorneBex.BaF.Config
 		
 		public void Awake()
 		{
-			if(g_Instance == null)
+			// A getter read before this Awake may already have found this same object.
+			if(g_Instance == null || g_Instance == this)
 			{
 				g_Instance = this;
 				

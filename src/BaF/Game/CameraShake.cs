@@ -25,8 +25,10 @@ namespace DorneBex.BaF.Game {
 		}
 
 		private void OnDestroy() {
-			// This clears the static even if another instance registered it.
-			g_Instance = null;
+			// Only the registered instance clears the static.
+			if(g_Instance == this) {
+				g_Instance = null;
+			}
 			if(m_Camera != null) {
 				m_Camera.OnCameraPositionUpdated -= OnCameraPositionUpdated;
 			}

@@ -154,6 +154,12 @@ namespace DorneBex.BaF.Game
 			GestureManager.OnGestureDetected += OnGestureDetected;
 			GUIManager.OnHexMenuOpened += OnHexMenuOpened;
 
+			// OnDisable detaches it; the registered camera attaches it again.
+			if (g_Instance == this)
+			{
+				Level.OnLevelLoaded -= OnLevelLoaded;
+				Level.OnLevelLoaded += OnLevelLoaded;
+			}
 		}
 
 		void OnDisable()
@@ -201,8 +207,8 @@ namespace DorneBex.BaF.Game
 					float offset = m_DistanceToPivot - m_AutoZoomDistance;
 
 					// Zoom step is proportional to the remaining offset, so it slows as it nears
-					// the requested distance.
-					Zoom(Time.deltaTime * offset * 20.0f);
+					// the requested distance; unscaled like the move, so it also runs while paused.
+					Zoom(Time.unscaledDeltaTime * offset * 20.0f);
 
 					if (Mathf.Abs(offset) < 0.1f)
 					{

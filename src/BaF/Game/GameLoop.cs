@@ -77,19 +77,23 @@ namespace DorneBex.BaF.Game
 
 		private void OnEnable()
 		{
-			// Listen to the events for the level being completed and failed.
+			// Listen to the events for the level being loaded, completed and failed.
 			Level.OnLevelCompleted -= OnLevelCompleted;
 			// Removing before adding keeps one subscription if OnEnable runs more than once.
 			Level.OnLevelCompleted += OnLevelCompleted;
 			
 			Level.OnLevelFailed -= OnLevelFailed;
 			Level.OnLevelFailed	+= OnLevelFailed;
+
+			Level.OnLevelLoaded -= OnLevelLoaded;
+			Level.OnLevelLoaded += OnLevelLoaded;
 		}
 
 		private void OnDisable()
 		{
 			Level.OnLevelCompleted -= OnLevelCompleted;	
 			Level.OnLevelFailed -= OnLevelFailed;
+			Level.OnLevelLoaded -= OnLevelLoaded;
 		}
 
 		private void Update()

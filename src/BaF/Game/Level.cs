@@ -179,9 +179,6 @@ namespace DorneBex.BaF.Game
 		{
 			g_Instance = this;
 			m_ResourceContainer = GetComponent<ResourceContainer>();
-			// The config is cleared so that it comes from the loaded level file. It is not kept
-			// from the serialized field.
-			m_Config = null;
 
 			if (LevelManager.levelToLoad != null)
 			{
@@ -191,6 +188,9 @@ namespace DorneBex.BaF.Game
 			// Otherwise the scene's existing grid is kept and Initialise runs without level data.
 			if (m_HexGrid == null || levelFile != null)
 			{
+				// The config is cleared so that it comes from the loaded level file. It is not kept
+				// from the serialized field, which the scene's own grid uses.
+				m_Config = null;
 				LoadLevelData(levelFile);
 			}
 			else
@@ -267,10 +267,16 @@ namespace DorneBex.BaF.Game
 			PersistenceManager.OnPermanentUpgradeUnlocked += HandlePermanentUpgradeUnlocked;
 
 			StartCoroutine(PayUnitSustenance());
+			// A boost that OnDisable stopped runs on.
+			if (m_BoostActive)
+			{
+				StartCoroutine(Boost());
+			}
 		}
 
 		/// <summary>
-		/// Coroutines are stopped first, which also ends the sustenance loop and any running boost.
+		/// Coroutines are stopped first, which also ends the sustenance loop and any running boost
+		/// (OnEnable starts both again).
 		/// </summary>
 		private void OnDisable()
 		{
@@ -370,9 +376,8 @@ namespace DorneBex.BaF.Game
 
 		private void InitialiseForRuntime(LevelFile in_LevelData)
 		{
-			// This reads the level data's script sequence before the null check below, so the
-			// level data must not be null here.
-			ScriptSequenceManager.SetLevelScriptSequence_(in_LevelData.scriptSequence);
+			// Without level data (the scene's own grid) there is no level script sequence.
+			ScriptSequenceManager.SetLevelScriptSequence_(in_LevelData != null ? in_LevelData.scriptSequence : null);
 			ScriptSequenceManager.SetLevelScriptSequence_(m_LevelIntroSequence);
 
 			if (in_LevelData != null)
@@ -387,7 +392,7 @@ namespace DorneBex.BaF.Game
 			BeeHive.Instance().OnUnitEnterRange += OnAttackerReachedHive;
 
 			// Create starting worker bees
-			for (int i = in_LevelData.honeyBeeStartCount; i > 0; i--)
+			for (int i = in_LevelData != null ? in_LevelData.honeyBeeStartCount : 0; i > 0; i--)
 			{
 				// Starting worker bees are placed one hex from the hive at (q-1, r+1), with a
 				// random offset of up to half a unit and a rotation of 150 degrees plus or minus
@@ -869,9 +874,8 @@ namespace DorneBex.BaF.Game
 
 		public ResourcePackage TransferHarvestedResources(ResourceContainer in_HarvestedResources)
 		{
-			// The accumulator is reset on every transfer. It therefore holds only the latest
-			// transfer, and Update turns that into the rate, not a sum over the whole interval.
-			m_AccumulatedHarvestedResources.Reset();
+			// The accumulator sums the transfers of the whole interval; Update turns that sum into
+			// the rate and resets it.
 			FieldResource.ResourceType[] resourceTypes = FieldResource.GetTypes();
 			foreach (FieldResource.ResourceType type in resourceTypes)
 			{

@@ -101,9 +101,9 @@ namespace DorneBex.BaF.Game
 			{
 				float resourceLevel = GetResourceLevel();
 				Mesh newMesh = GetMesh(resourceLevel);
-				// The name is compared with Contains because reading MeshFilter.mesh returns an
-				// instance copy whose name has " Instance" appended.
-				if(m_MeshFilter.mesh.name.Contains(newMesh.name) == false)
+				// The shared mesh is read, as reading MeshFilter.mesh would make an instance copy
+				// (named with " Instance" appended) that is never destroyed.
+				if(m_MeshFilter.sharedMesh.name.Contains(newMesh.name) == false)
 				{
 					m_MeshFilter.mesh = newMesh;
 					// Rebaking is done only when the mesh actually changes, since it updates the

@@ -117,7 +117,11 @@ namespace DorneBex.Utils.Gestures
                     }
                     break;
                 case 1:
-                    HandleSingleFingerGestures();
+                    // A touch that also reads as the held mouse is handled once, below.
+                    if (!m_MouseTouch.mouseButtonDown)
+                    {
+                        HandleSingleFingerGestures();
+                    }
                     break;
                 case 2:
                     HandleTwoFingerGestures();
