@@ -27,8 +27,12 @@ namespace Tests
 		[Fact]
 		public void J11_BeesAreBuiltAndHarvestFieldsThatRefillAndPollinateAndWaterBoosts()
 		{
-			string[] screens = PlayIntroLevel("drag WorkerBee -1,5 0.5", "tap hive", "click BuildBee", "wait 1", "tap hive", "screen",
+			// A touch resting 0.2 s, under the 0.25 s of a long touch, gives the bee no order.
+			string[] all = PlayIntroLevel("drag WorkerBee -1,5 0.2", "wait 2", "screen",
+				"drag WorkerBee -1,5 0.5", "tap hive", "click BuildBee", "wait 1", "tap hive", "screen",
 				"wait 6", "screen", "drag WorkerBee#2 4,4 0.5", "wait 25", "screen", "click WaterBoostButton", "wait 1", "screen");
+			Assert.DoesNotContain("carries", all[0]);
+			string[] screens = all.Skip(1).ToArray();
 
 			// The bee costs 20 nectar, and its button is out of reach for the cooldown.
 			Assert.Contains("nectar 30,", screens[0]);
