@@ -2,8 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using DorneBex.BaF.Config;
 using DorneBex.BaF.Game;
 using DorneBex.BaF.Hex;
+using DorneBex.Utils;
 using DorneBex.Utils.PathFinding;
 using DorneBex.Utils.SystemTime;
 using UnityEngine;
@@ -274,6 +276,165 @@ namespace Tests
 			grid.AddBlockFlags(gap, BlockFlags.BLOCKED_BY_TERRAIN);
 			Assert.Empty(grid.GetPath(start, goal, BlockFlags.BLOCKED_BY_TERRAIN));
 			Assert.Empty(grid.GetPath(start, new AxialCoords(9, 9), 0));
+		}
+
+		private static bool g_ScenesRegistered;
+
+		// A fresh start of the example's game, in this process, up to the intro a first Play loads.
+		private static void Restart()
+		{
+			Host.Reset();
+			if (!g_ScenesRegistered)
+			{
+				Example.Scenes.Register();
+				g_ScenesRegistered = true;
+			}
+		}
+
+		private static Level PlayIntro()
+		{
+			Restart();
+			Host.LoadScene("menu");
+			Host.Step();
+			UnityEngine.Object.FindObjectOfType<DorneBex.BaF.UI.MainMenu>().OnPlayPressed();
+			Host.Run(6f);
+			return Level.Instance();
+		}
+
+		private class EarlyParamsReader : MonoBehaviour
+		{
+			private void Awake()
+			{
+				Assert.NotNull(GameParams.globalParameters);
+			}
+		}
+
+		[Fact]
+		public void GameParamsReadBeforeItsAwakeStaysTheKeptInstance()
+		{
+			Restart();
+			// The menu scene with a script ahead of GameParams that reads it in its Awake.
+			Host.RegisterScene("EarlyParams", () =>
+			{
+				new GameObject("Reader").AddComponent<EarlyParamsReader>();
+				Example.MenuScene.Build();
+			});
+			Host.LoadScene("EarlyParams");
+			Host.Step();
+			Assert.Empty(Host.Exceptions);
+			Assert.NotNull(GameParams.globalParameters);
+		}
+
+		[Fact]
+		public void TheHarvestRateSumsEveryTransferOfItsInterval()
+		{
+			Level level = PlayIntro();
+			// Two loads of 10 pollen in one frame, half a second before the 5 s interval ends.
+			Host.SetField(level, "m_HarvestRateTimer", 0.5f);
+			for (int i = 0; i < 2; i++)
+			{
+				ResourceContainer load = new GameObject("Load").AddComponent<ResourceContainer>();
+				load.ChangeResourceCapacity(FieldResource.ResourceType.Pollen, 10f);
+				load.SetAvailableResources(FieldResource.ResourceType.Pollen, 10f);
+				level.TransferHarvestedResources(load);
+			}
+			Host.Run(0.6f);
+			Assert.Equal(4f, level.currentHarvestRate.pollen, 2);
+		}
+
+		[Fact]
+		public void AFlyToWithZoomWhilePausedArrivesAtItsDistance()
+		{
+			PlayIntro();
+			GameCam cam = GameCam.Instance();
+			int finished = 0;
+			cam.OnAutoMovementFinished += () => finished++;
+			PauseManager.SetPauseEnabled(PauseManager.PauseType.GamePaused, true);
+			try
+			{
+				cam.MoveTo(cam.pivotPosition + new Vector3(1f, 0f, 0f), false, true, 10f);
+				Host.Run(3f);
+			}
+			finally
+			{
+				PauseManager.SetPauseEnabled(PauseManager.PauseType.GamePaused, false);
+			}
+			Assert.Equal(1, finished);
+			Assert.Equal(10f, cam.distanceToPivot, 0);
+		}
+
+		[Fact]
+		public void ALevelOnTheScenesOwnGridStartsWithTheScenesConfig()
+		{
+			Level level = PlayIntro();
+			// The scene holds the level's grid and config, and no level file is queued.
+			Singleton<LevelManager>.Instance.AutoLoadLevel(null);
+			level.levelFile = null;
+			Host.Exceptions.Clear();
+			Level own = UnityEngine.Object.Instantiate(level.gameObject).GetComponent<Level>();
+			Assert.Empty(Host.Exceptions);
+			Assert.True(own.running);
+			Assert.Equal(Level.Instance(), own);
+		}
+
+		private class CountingState : DorneBex.Utils.FSM.FSMState
+		{
+			public int entered;
+
+			public override void OnEnter()
+			{
+				entered++;
+			}
+
+			public override void OnUpdate()
+			{
+			}
+
+			public override void OnExit()
+			{
+			}
+		}
+
+		[Fact]
+		public void ClearingTheStateStackEntersTheDefaultStateAgain()
+		{
+			GameObject unit = new GameObject("Unit");
+			unit.SetActive(false);
+			CountingState idle = unit.AddComponent<CountingState>();
+			DorneBex.Utils.FSM.StackFSM fsm = unit.AddComponent<DorneBex.Utils.FSM.StackFSM>();
+			Host.SetField(fsm, "m_DefaultState", idle);
+			unit.SetActive(true);
+			fsm.PushState<CountingState>();
+			fsm.PushState<CountingState>();
+			Assert.Equal(1, idle.entered);
+
+			fsm.Clear();
+			Assert.Same(idle, fsm.GetCurrentState());
+			Assert.Equal(2, idle.entered);
+		}
+
+		[Fact]
+		public void TheCloudsHideOnA16To9ScreenWhateverTheDecimalSeparator()
+		{
+			System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+			System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+			try
+			{
+				GameObject camera = new GameObject("Camera");
+				camera.tag = "MainCamera";
+				camera.AddComponent<Camera>();
+				GameObject cloud = new GameObject("Cloud");
+				GameObject sky = new GameObject("Sky");
+				sky.SetActive(false);
+				Host.SetField(sky.AddComponent<AnimateCloudMaterial>(), "m_Clouds", new[] { cloud });
+				sky.SetActive(true);
+				Host.Step();
+				Assert.False(cloud.activeSelf);
+			}
+			finally
+			{
+				System.Globalization.CultureInfo.CurrentCulture = culture;
+			}
 		}
 	}
 

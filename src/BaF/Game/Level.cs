@@ -358,7 +358,8 @@ namespace DorneBex.BaF.Game
 			if (OnLevelLoaded != null)
 				OnLevelLoaded();
 
-			if (Application.isPlaying)
+			// A level on the scene's own grid has no level file to number or report.
+			if (Application.isPlaying && in_LevelData != null)
 			{
 				m_LevelNumber = Singleton<LevelManager>.Instance.GetLevelIndex(in_LevelData);
 				Debug.Log("level number = " + m_LevelNumber);
