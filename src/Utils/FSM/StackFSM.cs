@@ -111,7 +111,7 @@ namespace DorneBex.Utils.FSM
 					// Destroy the MonoBehaviour component
 					Destroy(state);
 
-					// The default state, exited when covered, is current again
+					// The default state, exited when covered, is current again.
 					if (m_StateStack.Count == 1 && GetCurrentState() != null)
 					{
 						GetCurrentState().OnEnter();
