@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using DorneBex.BaF.Game;
 using DorneBex.BaF.Hex;
+using DorneBex.BaF.ScriptSequence;
 using DorneBex.Utils.PathFinding;
 using DorneBex.Utils.SystemTime;
 using UnityEngine;
@@ -274,6 +275,73 @@ namespace Tests
 			grid.AddBlockFlags(gap, BlockFlags.BLOCKED_BY_TERRAIN);
 			Assert.Empty(grid.GetPath(start, goal, BlockFlags.BLOCKED_BY_TERRAIN));
 			Assert.Empty(grid.GetPath(start, new AxialCoords(9, 9), 0));
+		}
+
+		// A tutorial event that may run again, so nothing is stored for it.
+		private class AnyTutorialEvent : TutorialEvent
+		{
+			public AnyTutorialEvent()
+			{
+				m_TriggerOnlyOnce = false;
+			}
+
+			protected override void Register()
+			{
+			}
+
+			protected override void Unregister()
+			{
+			}
+		}
+
+		private static RuntimeAnimatorController Sequence(string in_Name, params BaseState[] in_Steps)
+		{
+			RuntimeAnimatorController controller = new RuntimeAnimatorController();
+			controller.name = in_Name;
+			for (int i = 0; i < in_Steps.Length; i++)
+			{
+				RuntimeAnimatorController.State state = controller.AddState("Step" + i, in_Steps[i]);
+				if (i > 0)
+				{
+					controller.AddTransition(controller.states[i - 1], "Next", state);
+				}
+			}
+			return controller;
+		}
+
+		[Fact]
+		public void TutorialsQueuedDuringATalkAllStartOnceItEndsAndAFinishedSequenceIsRemoved()
+		{
+			Host.Reset();
+			ScriptSequence prefab = Host.Prefab(() =>
+			{
+				GameObject root = new GameObject("ScriptSequence");
+				root.AddComponent<Animator>();
+				return root.AddComponent<ScriptSequence>();
+			});
+			GameObject manager = new GameObject("ScriptSequenceManager");
+			Host.SetField(manager.AddComponent<ScriptSequenceManager>(), "m_ScriptSequencePrefab", prefab);
+			// The level's sequence: a step that may not be interrupted until the wave starts, then play on.
+			WaitForInteractionState talk = ScriptableObject.CreateInstance<WaitForInteractionState>();
+			Host.SetField(talk, "m_Interaction", InteractionType.StartWave);
+			Host.SetField(talk, "m_Interuptable", false);
+			ScriptSequenceManager.SetLevelScriptSequence_(Sequence("Level", talk, ScriptableObject.CreateInstance<PlayOnState>()));
+			Host.Run(0.1f);
+
+			// Two tutorials wait for the step; both start once it ends.
+			ScriptSequenceManager.SetTutorialEventControllerActive(Sequence("Tutorial1", ScriptableObject.CreateInstance<PlayOnState>()), new AnyTutorialEvent());
+			ScriptSequenceManager.SetTutorialEventControllerActive(Sequence("Tutorial2", ScriptableObject.CreateInstance<PlayOnState>()), new AnyTutorialEvent());
+			Assert.Equal(1, manager.transform.childCount);
+			manager.GetComponentInChildren<ScriptSequence>().ValidateInteraction(InteractionType.StartWave, new InteractionData());
+			Host.Run(0.5f);
+			Assert.Equal(3, manager.transform.childCount);
+
+			// Finished, each tutorial leaves with its object; the level's sequence stays.
+			ScriptSequenceManager.ControllerFinished();
+			ScriptSequenceManager.ControllerFinished();
+			Host.Step();
+			Assert.Equal(1, manager.transform.childCount);
+			Assert.Equal("Level", manager.transform.GetChild(0).name);
 		}
 	}
 

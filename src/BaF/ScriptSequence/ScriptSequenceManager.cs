@@ -84,13 +84,13 @@ namespace DorneBex.BaF.ScriptSequence
 		}
 		
 		/// <summary>
-		/// Destroy is given the component rather than its GameObject, so only the ScriptSequence
-		/// component is removed.
+		/// The finished sequence's GameObject goes with it, so its Animator stops running the
+		/// controller.
 		/// </summary>
 		public static void ControllerFinished()
 		{
 			ScriptSequence destroyMe = g_Instance.m_SequenceStack.Pop();
-			Destroy(destroyMe);
+			Destroy(destroyMe.gameObject);
 			
 			if(g_Instance.m_SequenceStack.Count == 0)
 				return;
@@ -226,9 +226,11 @@ namespace DorneBex.BaF.ScriptSequence
 		{
 			m_SequenceStack.Peek().OnInteruptable -= OnInteruptable;
 
+			// Each queued controller is pushed as it is: after the first push the top sequence has
+			// no active state yet and would not count as interruptible.
 			while(m_WaitingController.Count > 0)
 			{
-				SetTutorialEventControllerActive(m_WaitingController.Dequeue(), null);
+				PushScriptSequence(m_WaitingController.Dequeue());
 			}
 		}
 		
