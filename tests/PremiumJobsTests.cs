@@ -107,7 +107,8 @@ namespace Tests
 				SaveProfile(game, "", "IntroLevel");
 				string[] screens = Screens(game.Play(PlayFirstLevel.Concat(new[] { "click PauseButtonController.OnPauseButtonClicked", "wait 1",
 					"click Help", "wait 1", "screen", "click Enemy_Flea", "wait 1", "screen", "click EnemyHelpMenu.OnBackPressed", "wait 1",
-					"click TowersTab", "click MGTower", "wait 1", "screen" }).ToArray()));
+					"click TowersTab", "click MGTower", "wait 1", "screen", "click TowerHelpMenu.OnBackPressed", "wait 1",
+					"click HelpMenu.OnCancelPressed", "wait 1", "key Escape", "wait 2", "screen" }).ToArray()));
 
 				Assert.Contains("menus: Help (active Help)", screens[0]);
 				Assert.Contains("Enemy_HornetThief/IconOutline/LockedImage/Label: locked", screens[0]);
@@ -119,6 +120,9 @@ namespace Tests
 				Assert.Contains("menus: TowerHelp (active TowerHelp)", screens[2]);
 				Assert.Contains("TowerHelpMenu(Clone)/Name: MG Tower", screens[2]);
 				Assert.Contains("TowerHelpMenu(Clone)/Stats/StatsEntry(Clone)/NameLabel: Fire rate:", screens[2]);
+				// Back through the help to the pause menu, whose Escape resumes the level.
+				Assert.StartsWith("main, time scale 1", screens[3]);
+				Assert.Contains("menus:  (active NONE)", screens[3]);
 			}
 		}
 	}

@@ -5,9 +5,11 @@ using System.Linq;
 using DorneBex.BaF.Game;
 using DorneBex.BaF.Hex;
 using DorneBex.BaF.ScriptSequence;
+using DorneBex.BaF.UI;
 using DorneBex.Utils.PathFinding;
 using DorneBex.Utils.SystemTime;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
@@ -342,6 +344,44 @@ namespace Tests
 			Host.Step();
 			Assert.Equal(1, manager.transform.childCount);
 			Assert.Equal("Level", manager.transform.GetChild(0).name);
+		}
+
+		[Fact]
+		public void ATaskShownBeforeTheDelayedHideOfTheTaskDoneStaysShown()
+		{
+			Host.Reset();
+			T Child<T>(GameObject in_Parent, string in_Name) where T : Component
+			{
+				GameObject child = new GameObject(in_Name);
+				child.transform.SetParent(in_Parent.transform);
+				return child.AddComponent<T>();
+			}
+			PlayerTaskEntryController line = Host.Prefab(() =>
+			{
+				GameObject entry = new GameObject("PlayerTaskEntry");
+				entry.AddComponent<RectTransform>();
+				entry.AddComponent<Animator>();
+				PlayerTaskEntryController controller = entry.AddComponent<PlayerTaskEntryController>();
+				Host.SetField(controller, "m_CheckedImage", Child<Image>(entry, "Checked"));
+				Host.SetField(controller, "m_Label", Child<Text>(entry, "Label"));
+				return controller;
+			});
+			GameObject tasks = new GameObject("PlayerTasks");
+			tasks.SetActive(false);
+			tasks.AddComponent<Animator>();
+			Animator.RegisterEvent(tasks, "Hide", "OnHideAnimationEnded", 0.2f);
+			PlayerTaskOverviewController overview = tasks.AddComponent<PlayerTaskOverviewController>();
+			Host.SetField(overview, "m_LinePrefab", line);
+			Host.SetField(overview, "m_ContentRoot", Child<RectTransform>(tasks, "Content"));
+			tasks.SetActive(true);
+
+			// The next task comes before the done one's hide, 1 s later, is due.
+			overview.Show("Start the first wave.");
+			Host.Run(0.5f);
+			overview.MarkTaskAsDone(1f);
+			overview.Show("Build a tower.");
+			Host.Run(2f);
+			Assert.Equal("Build a tower.", tasks.GetComponentInChildren<PlayerTaskEntryController>(true).text);
 		}
 	}
 

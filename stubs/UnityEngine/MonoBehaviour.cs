@@ -34,6 +34,12 @@ namespace UnityEngine
 		{
 			Coroutines.g_Invokes.Add(new Coroutines.Invocation { m_Owner = this, m_Method = in_MethodName, m_Time = Time.g_Time + in_Time, m_Frame = Time.frameCount + 1 });
 		}
+
+		// Drops the pending Invokes of the named method on this behaviour.
+		public void CancelInvoke(string in_MethodName)
+		{
+			Coroutines.g_Invokes.RemoveAll(in_Invocation => ReferenceEquals(in_Invocation.m_Owner, this) && in_Invocation.m_Method == in_MethodName);
+		}
 	}
 
 	internal static class Lifecycle

@@ -296,7 +296,14 @@ namespace DorneBex.BaF.UI
 						if( m_ActiveMenus.Peek().IsExclusive() )
 						{
 							MenuID menuID = m_History.Pop();
+							int historyCount = m_History.Count;
 							OpenMenu( menuID );
+							
+							// The menu left by going back is not one to return to.
+							if( m_History.Count > historyCount )
+							{
+								m_History.Pop();
+							}
 						}
 						else
 						{

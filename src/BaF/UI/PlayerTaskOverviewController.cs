@@ -87,6 +87,8 @@ namespace DorneBex.BaF.UI
 		/// <param name="in_Text">new player task text</param>
 		public void Show(string in_Text)
 		{
+			// The delayed hide of a task done before must not hide this one.
+			CancelInvoke("Hide");
 			if (!m_IsVisible)
 			{
 				m_Animator.SetTrigger("Show");
