@@ -383,6 +383,42 @@ namespace Tests
 			Host.Run(2f);
 			Assert.Equal("Build a tower.", tasks.GetComponentInChildren<PlayerTaskEntryController>(true).text);
 		}
+
+		[Fact]
+		public void AHighlightAskedForBeforeTheFirstFrameCentresOnTheBoundsSeenAtAnAngle()
+		{
+			Host.Reset();
+			GameObject view = new GameObject("Camera");
+			view.tag = "MainCamera";
+			view.transform.rotation = Quaternion.Euler(40f, 30f, 0f);
+			Camera camera = view.AddComponent<Camera>();
+			GameObject bee = new GameObject("Bee");
+			bee.transform.position = view.transform.rotation * new Vector3(2f, 1f, 10f);
+			bee.transform.localScale = new Vector3(2f, 1f, 3f);
+			bee.AddComponent<MeshRenderer>();
+			GameObject highlight = new GameObject("Highlight");
+			highlight.AddComponent<Canvas>();
+			RawImage image = highlight.AddComponent<RawImage>();
+			highlight.AddComponent<HighlightController>();
+
+			// Asked for before any frame ran; the centre of the bounds' eight corners on screen.
+			HighlightController.Instance.GetGameObjectHighlight(bee, 0.5f);
+			Bounds bounds = bee.GetComponent<Renderer>().bounds;
+			float minX = float.MaxValue, maxX = float.MinValue, minY = float.MaxValue, maxY = float.MinValue;
+			for (int corner = 0; corner < 8; corner++)
+			{
+				Vector3 screen = camera.WorldToScreenPoint(new Vector3((corner & 1) == 0 ? bounds.min.x : bounds.max.x,
+					(corner & 2) == 0 ? bounds.min.y : bounds.max.y, (corner & 4) == 0 ? bounds.min.z : bounds.max.z));
+				minX = Math.Min(minX, screen.x);
+				maxX = Math.Max(maxX, screen.x);
+				minY = Math.Min(minY, screen.y);
+				maxY = Math.Max(maxY, screen.y);
+			}
+			// The first highlight takes the last free slot, the second.
+			Vector4 position = image.material.GetVector("_Position2");
+			Assert.Equal((minX + maxX) / 2f / Screen.width, position.x, 4);
+			Assert.Equal((minY + maxY) / 2f / Screen.height, position.y, 4);
+		}
 	}
 
 	/// <summary>

@@ -102,8 +102,10 @@ namespace UnityEngine
 			set { m_Color = value; }
 		}
 
+		private readonly System.Collections.Generic.Dictionary<string, Vector4> m_Vectors = new System.Collections.Generic.Dictionary<string, Vector4>();
+
 		/// <summary>
-		/// Shader inputs have no effect without a renderer.
+		/// Shader inputs have no effect without a renderer; vectors are kept and read back.
 		/// </summary>
 		public void SetFloat(string in_Name, float in_Value)
 		{
@@ -111,6 +113,13 @@ namespace UnityEngine
 
 		public void SetVector(string in_Name, Vector4 in_Value)
 		{
+			m_Vectors[in_Name] = in_Value;
+		}
+
+		public Vector4 GetVector(string in_Name)
+		{
+			Vector4 value;
+			return m_Vectors.TryGetValue(in_Name, out value) ? value : new Vector4();
 		}
 	}
 

@@ -151,9 +151,8 @@ namespace DorneBex.BaF.UI
 
 					if( m_NewContentImage != null )
 					{
-						// Shows an existing badge again without asking whether new content is
-						// still available.
-						m_NewContentImage.gameObject.SetActive( true );
+						// An existing badge shows again only while new content is available.
+						m_NewContentImage.gameObject.SetActive( PersistenceManager.IsNewFeatureContentAvailable( m_FeatureType ) );
 					}
 				}
 			}

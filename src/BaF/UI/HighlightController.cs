@@ -7,8 +7,8 @@ namespace DorneBex.BaF.UI {
 	// Ingame Highlightning for Object during tutorials etc.
 	public class HighlightController : MonoBehaviour {
 		/// <summary>
-		/// Set in Start and found lazily otherwise, so calls made before Start can still reach the
-		/// scene instance.
+		/// Set in Awake, with the slots, so other scripts' Start can already ask for highlights;
+		/// found lazily otherwise.
 		/// </summary>
 		private static HighlightController g_Instance = null;
 
@@ -49,7 +49,7 @@ namespace DorneBex.BaF.UI {
 		private int m_ScreenWidth;
 		private int m_ScreenHeight;
 
-		private void Start() {
+		private void Awake() {
 			g_Instance = this;
 
 			// Two slots only, matching the _Position1/_Scale1 and _Position2/_Scale2 shader pairs.
@@ -281,7 +281,8 @@ namespace DorneBex.BaF.UI {
 		private IEnumerator StopHighlighting() {
 
 			float fadeTime = m_FadeInTime;
-			while(fadeTime > 0f) {
+			// A new highlight cuts the fade-out off, and Update fades in again.
+			while(fadeTime > 0f && !m_IsActiveHighlight) {
 				fadeTime -= Time.unscaledDeltaTime;
 
 				// Lerp Highlight to 0 when fading
@@ -419,8 +420,11 @@ namespace DorneBex.BaF.UI {
 					m_Renderer = m_GameObject.GetComponentInChildren<Renderer> ();
 				}
 
-				if(m_Renderer != null)
+				if(m_Renderer != null) {
 					m_BoundingBoxOffset = (Vector4)(ScreenSpacedBoundingBoxCenter () - m_Camera.WorldToScreenPoint (m_GameObject.transform.position));
+					// Only x and y are offset, so z stays the camera depth.
+					m_BoundingBoxOffset.z = 0;
+				}
 			}
 
 			private Vector3 ScreenSpacedBoundingBoxCenter() {
@@ -438,7 +442,7 @@ namespace DorneBex.BaF.UI {
 				points[3] = new Vector3(bounds.max.x, bounds.min.y, bounds.min.z);
 				points[4] = new Vector3(bounds.min.x, bounds.max.y, bounds.max.z);
 				points[5] = new Vector3(bounds.min.x, bounds.max.y, bounds.min.z);
-				points[6] = new Vector3(bounds.min.x, bounds.min.y, bounds.min.z);
+				points[6] = new Vector3(bounds.min.x, bounds.min.y, bounds.max.z);
 				points[7] = bounds.min;
 
 				// find min and max extends to center point 

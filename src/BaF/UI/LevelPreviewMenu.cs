@@ -92,6 +92,13 @@ namespace DorneBex.BaF.UI
 		{
 			int totalStarCount = PersistenceManager.GetTotalStarCount();
 			
+			// A level given before leaves no countdown and no stars behind.
+			m_Countdown = null;
+			for( int i = 0; i < m_Stars.Length; ++i )
+			{
+				m_Stars[i].gameObject.SetActive( false );
+			}
+			
 			// A level is unlocked once the player's total stars across all levels reach its
 			// starsToUnlock.
 			bool levelUnlocked = totalStarCount >= m_LevelFile.starsToUnlock;
