@@ -5,10 +5,13 @@ using System.Linq;
 using DorneBex.BaF.Config;
 using DorneBex.BaF.Game;
 using DorneBex.BaF.Hex;
+using DorneBex.BaF.ScriptSequence;
+using DorneBex.BaF.UI;
 using DorneBex.Utils;
 using DorneBex.Utils.PathFinding;
 using DorneBex.Utils.SystemTime;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
@@ -435,6 +438,147 @@ namespace Tests
 			{
 				System.Globalization.CultureInfo.CurrentCulture = culture;
 			}
+		}
+
+		// A tutorial event that may run again, so nothing is stored for it.
+		private class AnyTutorialEvent : TutorialEvent
+		{
+			public AnyTutorialEvent()
+			{
+				m_TriggerOnlyOnce = false;
+			}
+
+			protected override void Register()
+			{
+			}
+
+			protected override void Unregister()
+			{
+			}
+		}
+
+		private static RuntimeAnimatorController Sequence(string in_Name, params BaseState[] in_Steps)
+		{
+			RuntimeAnimatorController controller = new RuntimeAnimatorController();
+			controller.name = in_Name;
+			for (int i = 0; i < in_Steps.Length; i++)
+			{
+				RuntimeAnimatorController.State state = controller.AddState("Step" + i, in_Steps[i]);
+				if (i > 0)
+				{
+					controller.AddTransition(controller.states[i - 1], "Next", state);
+				}
+			}
+			return controller;
+		}
+
+		[Fact]
+		public void TutorialsQueuedDuringATalkAllStartOnceItEndsAndAFinishedSequenceIsRemoved()
+		{
+			Host.Reset();
+			ScriptSequence prefab = Host.Prefab(() =>
+			{
+				GameObject root = new GameObject("ScriptSequence");
+				root.AddComponent<Animator>();
+				return root.AddComponent<ScriptSequence>();
+			});
+			GameObject manager = new GameObject("ScriptSequenceManager");
+			Host.SetField(manager.AddComponent<ScriptSequenceManager>(), "m_ScriptSequencePrefab", prefab);
+			// The level's sequence: a step that may not be interrupted until the wave starts, then play on.
+			WaitForInteractionState talk = ScriptableObject.CreateInstance<WaitForInteractionState>();
+			Host.SetField(talk, "m_Interaction", InteractionType.StartWave);
+			Host.SetField(talk, "m_Interuptable", false);
+			ScriptSequenceManager.SetLevelScriptSequence_(Sequence("Level", talk, ScriptableObject.CreateInstance<PlayOnState>()));
+			Host.Run(0.1f);
+
+			// Two tutorials wait for the step; both start once it ends.
+			ScriptSequenceManager.SetTutorialEventControllerActive(Sequence("Tutorial1", ScriptableObject.CreateInstance<PlayOnState>()), new AnyTutorialEvent());
+			ScriptSequenceManager.SetTutorialEventControllerActive(Sequence("Tutorial2", ScriptableObject.CreateInstance<PlayOnState>()), new AnyTutorialEvent());
+			Assert.Equal(1, manager.transform.childCount);
+			manager.GetComponentInChildren<ScriptSequence>().ValidateInteraction(InteractionType.StartWave, new InteractionData());
+			Host.Run(0.5f);
+			Assert.Equal(3, manager.transform.childCount);
+
+			// Finished, each tutorial leaves with its object; the level's sequence stays.
+			ScriptSequenceManager.ControllerFinished();
+			ScriptSequenceManager.ControllerFinished();
+			Host.Step();
+			Assert.Equal(1, manager.transform.childCount);
+			Assert.Equal("Level", manager.transform.GetChild(0).name);
+		}
+
+		[Fact]
+		public void ATaskShownBeforeTheDelayedHideOfTheTaskDoneStaysShown()
+		{
+			Host.Reset();
+			T Child<T>(GameObject in_Parent, string in_Name) where T : Component
+			{
+				GameObject child = new GameObject(in_Name);
+				child.transform.SetParent(in_Parent.transform);
+				return child.AddComponent<T>();
+			}
+			PlayerTaskEntryController line = Host.Prefab(() =>
+			{
+				GameObject entry = new GameObject("PlayerTaskEntry");
+				entry.AddComponent<RectTransform>();
+				entry.AddComponent<Animator>();
+				PlayerTaskEntryController controller = entry.AddComponent<PlayerTaskEntryController>();
+				Host.SetField(controller, "m_CheckedImage", Child<Image>(entry, "Checked"));
+				Host.SetField(controller, "m_Label", Child<Text>(entry, "Label"));
+				return controller;
+			});
+			GameObject tasks = new GameObject("PlayerTasks");
+			tasks.SetActive(false);
+			tasks.AddComponent<Animator>();
+			Animator.RegisterEvent(tasks, "Hide", "OnHideAnimationEnded", 0.2f);
+			PlayerTaskOverviewController overview = tasks.AddComponent<PlayerTaskOverviewController>();
+			Host.SetField(overview, "m_LinePrefab", line);
+			Host.SetField(overview, "m_ContentRoot", Child<RectTransform>(tasks, "Content"));
+			tasks.SetActive(true);
+
+			// The next task comes before the done one's hide, 1 s later, is due.
+			overview.Show("Start the first wave.");
+			Host.Run(0.5f);
+			overview.MarkTaskAsDone(1f);
+			overview.Show("Build a tower.");
+			Host.Run(2f);
+			Assert.Equal("Build a tower.", tasks.GetComponentInChildren<PlayerTaskEntryController>(true).text);
+		}
+
+		[Fact]
+		public void AHighlightAskedForBeforeTheFirstFrameCentresOnTheBoundsSeenAtAnAngle()
+		{
+			Host.Reset();
+			GameObject view = new GameObject("Camera");
+			view.tag = "MainCamera";
+			view.transform.rotation = Quaternion.Euler(40f, 30f, 0f);
+			Camera camera = view.AddComponent<Camera>();
+			GameObject bee = new GameObject("Bee");
+			bee.transform.position = view.transform.rotation * new Vector3(2f, 1f, 10f);
+			bee.transform.localScale = new Vector3(2f, 1f, 3f);
+			bee.AddComponent<MeshRenderer>();
+			GameObject highlight = new GameObject("Highlight");
+			highlight.AddComponent<Canvas>();
+			RawImage image = highlight.AddComponent<RawImage>();
+			highlight.AddComponent<HighlightController>();
+
+			// Asked for before any frame ran; the centre of the bounds' eight corners on screen.
+			HighlightController.Instance.GetGameObjectHighlight(bee, 0.5f);
+			Bounds bounds = bee.GetComponent<Renderer>().bounds;
+			float minX = float.MaxValue, maxX = float.MinValue, minY = float.MaxValue, maxY = float.MinValue;
+			for (int corner = 0; corner < 8; corner++)
+			{
+				Vector3 screen = camera.WorldToScreenPoint(new Vector3((corner & 1) == 0 ? bounds.min.x : bounds.max.x,
+					(corner & 2) == 0 ? bounds.min.y : bounds.max.y, (corner & 4) == 0 ? bounds.min.z : bounds.max.z));
+				minX = Math.Min(minX, screen.x);
+				maxX = Math.Max(maxX, screen.x);
+				minY = Math.Min(minY, screen.y);
+				maxY = Math.Max(maxY, screen.y);
+			}
+			// The first highlight takes the last free slot, the second.
+			Vector4 position = image.material.GetVector("_Position2");
+			Assert.Equal((minX + maxX) / 2f / Screen.width, position.x, 4);
+			Assert.Equal((minY + maxY) / 2f / Screen.height, position.y, 4);
 		}
 	}
 
