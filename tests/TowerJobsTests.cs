@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using DorneBex.BaF.Units;
 using DorneBex.Utils.ObjectPooling;
 using UnityEngine;
@@ -108,11 +109,52 @@ namespace Tests
 	}
 
 	/// <summary>
-	/// The targeting order and the armour, run in this process on enemies built for the test.
+	/// The targeting order and the armour, run in this process on enemies built for the test, and
+	/// the towers' and items' rules, run in this process in a level the example's player plays.
 	/// </summary>
 	[Collection("GameLogic")]
-	public class TowerRuleTests
+	public class TowerRuleTests : IDisposable
 	{
+		private readonly string m_PrefsPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "bees-" + Guid.NewGuid().ToString("N") + ".prefs");
+
+		public void Dispose()
+		{
+			File.Delete(m_PrefsPath);
+		}
+
+		// The example's player, started afresh in this process from a profile with these PlayerPrefs.
+		internal static void Start(string in_PrefsPath, string in_Prefs)
+		{
+			File.WriteAllText(in_PrefsPath, in_Prefs);
+			Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", in_PrefsPath);
+			Host.Reset();
+			Host.LogToConsole = false;
+			Example.Scenes.Register();
+			Host.LoadScene("menu");
+			Host.Step();
+		}
+
+		// Runs the player's commands, one each; the scene stays for the test to look into.
+		internal static string Play(params string[] in_Commands)
+		{
+			MethodInfo run = typeof(Example.Program).GetMethod("Run", BindingFlags.NonPublic | BindingFlags.Static);
+			TextWriter console = Console.Out;
+			StringWriter output = new StringWriter();
+			Console.SetOut(output);
+			try
+			{
+				foreach (string command in in_Commands)
+				{
+					run.Invoke(null, new object[] { command.Split(' ') });
+				}
+			}
+			finally
+			{
+				Console.SetOut(console);
+			}
+			return output.ToString();
+		}
+
 		private static EnemyUnitData Enemy(float in_Health, float in_Armor)
 		{
 			GameObject go = new GameObject("Enemy");
@@ -167,6 +209,45 @@ namespace Tests
 			Assert.Equal(6f, enemy.healthPoints);
 			enemy.ChangeHealthPoints(-10);
 			Assert.Equal(0f, enemy.healthPoints);
+		}
+
+		[Fact]
+		public void AMountedTowerIsActiveAndKeepsItsChosenTargetWhenAnotherEnemyInRangeDies()
+		{
+			// The intro: an MG tower at (3, 3) beside the path, the wave started once it is mounted.
+			Start(m_PrefsPath, "{\"ints\":{},\"floats\":{},\"strings\":{}}");
+			Play("click MainMenu.OnPlayPressed", "wait 6", "tap 3,3", "click BuildMGTower");
+			Tower tower = UnityEngine.Object.FindObjectOfType<Tower>();
+			Assert.False(tower.isActive);
+			Play("drag WorkerBee 3,3 0.5", "wait 3", "click StartWaveButtonController.OnButtonClicked");
+			Assert.True(tower.isActive);
+
+			// The first flea in range, the second set down beside the tower: the player's choice is
+			// the second; the first dies at the hive.
+			for (int frame = 0; frame < 900 && (tower.GetUnitsInAttackRadius().Count < 1 || UnityEngine.Object.FindObjectsOfType<EnemyMobileUnit>().Length < 2); frame++)
+			{
+				Host.Step();
+			}
+			EnemyMobileUnit second = UnityEngine.Object.FindObjectsOfType<EnemyMobileUnit>().First(e => !tower.GetUnitsInAttackRadius().Contains(e));
+			second.transform.position = tower.transform.position;
+			Host.Step();
+			List<Unit> inRange = tower.GetUnitsInAttackRadius().ToList();
+			TowerBaseState state = tower.GetComponentInChildren<TowerBaseState>();
+			state.manualTarget = inRange[1];
+			inRange[0].Destroy();
+			Assert.Same(inRange[1], state.manualTarget);
+		}
+
+		[Fact]
+		public void ATowerWithoutATurretNeedsNoTurnAndShootsTheWaveDown()
+		{
+			Start(m_PrefsPath, "{\"ints\":{},\"floats\":{},\"strings\":{}}");
+			Play("click MainMenu.OnPlayPressed", "wait 6", "tap 3,3", "click BuildMGTower");
+			Host.SetField(UnityEngine.Object.FindObjectOfType<Tower>(), "m_Turret", null);
+			string screen = Play("drag WorkerBee 3,3 0.5", "click StartWaveButtonController.OnButtonClicked", "wait 12", "screen");
+
+			Assert.Empty(Host.Exceptions);
+			Assert.Contains("honey pots 10/10, wave 2/2 coming", screen);
 		}
 	}
 }

@@ -267,8 +267,8 @@ namespace DorneBex.BaF.Units
 		/// </summary>
 		public void StopNectarShortage()
 		{
-			// Wake up.
-			if (OnTowerActivated != null)
+			// Wake up; a tower without a bee stays asleep, so it tells no one.
+			if (OnTowerActivated != null && isMounted)
 			{
 				OnTowerActivated(this);
 			}
@@ -276,8 +276,8 @@ namespace DorneBex.BaF.Units
 		}
 
 		/// <summary>
-		/// Without an AI controller a tower always counts as active; otherwise the status icon's
-		/// absence is the test.
+		/// Without an AI controller a tower always counts as active; otherwise it is active while
+		/// its AI is not idle, as Activate leaves it and Deactivate does not.
 		/// </summary>
 		public bool isActive
 		{
@@ -286,8 +286,8 @@ namespace DorneBex.BaF.Units
 				// See if we have an AIController.
 				if ( m_AIController != null )
 				{
-					// Return if there is no status icon.
-					return m_StatusIconInstance == null;
+					// Return if the AI is not idle.
+					return !m_AIController.isIdle;
 				}
 
 				return true;

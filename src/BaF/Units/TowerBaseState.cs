@@ -153,6 +153,13 @@ namespace DorneBex.BaF.Units
 				m_AIController.unit.OnUnitExitRange -= new Unit.DelegateUnitExitRange(OnUnitExitRange);
 				(m_AIController.unitData as FriendlyUnitData).OnUnitLevelUp -= new FriendlyUnitData.DelegateUnitLevelUp(OnLevelUp);
 
+				TowerTouchControl towerControl = m_AIController.unit.GetComponent<TowerTouchControl>();
+				if (towerControl != null)
+				{
+					towerControl.OnEnemyTargetSelected -= new TowerTouchControl.DelegateEnemyTargetSelected(OnManualTargetSelected);
+					towerControl.OnEnemyTargetDeselected -= new TowerTouchControl.DelegateEnemyTargetDeselected(OnManualTargetDeselected);
+				}
+
 				Tower tower = m_AIController.unit as Tower;
 				if (tower != null)
 				{
@@ -265,7 +272,8 @@ namespace DorneBex.BaF.Units
 				m_TurretRotation = Quaternion.Lerp(m_Turret.rotation, turretRotation, m_RotationSmoothing * Time.deltaTime);
 			}
 
-			return Quaternion.Angle(m_Turret.rotation, turretRotation);
+			// Without a turret nothing turns, so there is no angle left.
+			return m_Turret != null ? Quaternion.Angle(m_Turret.rotation, turretRotation) : 0.0f;
 		}
 
 		public Unit manualTarget
@@ -401,11 +409,14 @@ namespace DorneBex.BaF.Units
 		{
 			try
 			{
-				// Any destroyed unit in range clears the manual target, even when it was not the
-				// one selected.
+				// Only the destroyed unit itself clears the manual target; another enemy in range
+				// leaves the selection.
 				in_Unit.OnUnitDestroyed -= new Unit.DelegateUnitDestroyed(OnUnitDestroyed);
 				m_TargetingPriorityHeap.Remove(in_Unit);
-				m_ManualTarget = null;
+				if (in_Unit == m_ManualTarget)
+				{
+					m_ManualTarget = null;
+				}
 			}
 			catch (System.Exception ex)
 			{

@@ -97,7 +97,8 @@ namespace DorneBex.BaF.Units
 				m_TurretRotation = Quaternion.Lerp(m_Turret.rotation, turretRotation, m_RotationSmoothing * Time.deltaTime);
 			}
 
-			return Quaternion.Angle(m_Turret.rotation, turretRotation);
+			// Without a turret nothing turns, so there is no angle left.
+			return m_Turret != null ? Quaternion.Angle(m_Turret.rotation, turretRotation) : 0.0f;
 		}
 
 		public override void OnExit()
