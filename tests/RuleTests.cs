@@ -4,6 +4,8 @@ using System.IO;
 using System.Linq;
 using DorneBex.BaF.Game;
 using DorneBex.BaF.Hex;
+using DorneBex.BaF.Units;
+using DorneBex.Utils.FSM;
 using DorneBex.Utils.PathFinding;
 using DorneBex.Utils.SystemTime;
 using UnityEngine;
@@ -240,6 +242,35 @@ namespace Tests
 			Countdown.DeleteSerializedCountdown("Running");
 			Assert.Null(Countdown.LoadCountdown("Running"));
 			Assert.False(Countdown.IsLevelCountdownActive(running));
+		}
+
+		[Fact]
+		public void AUnitInTheWinStateCheersOnceAfterItsDelay()
+		{
+			Host.Reset();
+			GameObject ai = new GameObject("AI");
+			ai.transform.SetParent(new GameObject("WorkerBee").transform);
+			ai.SetActive(false);
+			UnitAIController controller = ai.AddComponent<UnitAIController>();
+			Host.SetField(controller, "m_Animator", ai.AddComponent<Animator>());
+			Host.SetField(ai.AddComponent<StackFSM>(), "m_DefaultState", ai.AddComponent<UnitAIFSMState>());
+			ai.SetActive(true);
+
+			// The delay is up to 3 seconds; the Win trigger then comes once, not again each frame.
+			controller.ExecuteTaskCommand(new UnitAIController.SetStateTaskCommand<WinState>());
+			Host.Run(3.5f);
+			Assert.True(controller.animator.GetBool("Win"));
+			controller.animator.ResetTrigger("Win");
+			Host.Run(3.5f);
+			Assert.False(controller.animator.GetBool("Win"));
+
+			// Entered again and left for another state before its delay is up: no late Win.
+			UnityEngine.Random.seed = 1;
+			controller.ExecuteTaskCommand(new UnitAIController.SetStateTaskCommand<WinState>());
+			Host.Step();
+			ai.GetComponent<StackFSM>().PushState<UnitAIFSMState>();
+			Host.Run(3.5f);
+			Assert.False(controller.animator.GetBool("Win"));
 		}
 
 		[Fact]

@@ -1,8 +1,10 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading.Tasks;
 using DorneBex.BaF.Units;
 using DorneBex.Utils.ObjectPooling;
 using UnityEngine;
@@ -236,6 +238,45 @@ namespace Tests
 			state.manualTarget = inRange[1];
 			inRange[0].Destroy();
 			Assert.Same(inRange[1], state.manualTarget);
+		}
+
+		[Fact]
+		public void TheNinjaWaspEndsItsAttackWhenTheOnlyEnemyNearItIsDisabled()
+		{
+			Host.Reset();
+			EnemyUnitData dying = Enemy(20, 0);
+			dying.gameObject.AddComponent<SphereCollider>();
+			dying.GetComponent<EnemyMobileUnit>().enabled = false;
+			BlackNinjaWasp wasp = new GameObject("Wasp").AddComponent<BlackNinjaWasp>();
+			Host.SetField(wasp, "m_EnemyLayer", new LayerMask { value = ~0 });
+			wasp.transform.position = dying.transform.position;
+			IEnumerator attack = (IEnumerator)typeof(BlackNinjaWasp).GetMethod("AttackRangeRoutine", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(wasp, null);
+
+			// Past the first two seconds the search for enemies must come back, on a thread of its
+			// own since a search that never yields would hang the test; then the attack ends.
+			Assert.True(attack.MoveNext());
+			Task<bool> search = Task.Run(() => attack.MoveNext());
+			Assert.True(search.Wait(5000));
+			Assert.True(search.Result);
+			Assert.False(attack.MoveNext());
+		}
+
+		[Fact]
+		public void ARangeRingListensForBoostsWhileItLivesAndNoLongerOnceDestroyed()
+		{
+			GameObject root = new GameObject("RangeOfInfluence");
+			root.SetActive(false);
+			RangeOfInfluenceVisController ring = root.AddComponent<RangeOfInfluenceVisController>();
+			Host.SetField(ring, "m_Renderer", new GameObject("Renderer").transform);
+			root.SetActive(true);
+			IEnumerable<object> Listeners() => new[] { "OnBoostStarted", "OnBoostEnded" }
+				.SelectMany(e => ((Delegate)typeof(DorneBex.BaF.Game.Level).GetField(e, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))?.GetInvocationList() ?? new Delegate[0])
+				.Select(d => d.Target);
+
+			root.SetActive(false);
+			Assert.Equal(2, Listeners().Count(t => t == (object)ring));
+			UnityEngine.Object.DestroyImmediate(root);
+			Assert.DoesNotContain(Listeners(), t => t == (object)ring);
 		}
 
 		[Fact]

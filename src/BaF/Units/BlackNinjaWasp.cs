@@ -113,11 +113,11 @@ namespace DorneBex.BaF.Units
 				// repeat 
 				enemys = GetEnemysInRange();
 				// With nothing near its current position, it falls back to any enemy in the scene;
-				// the loop ends only when no enemy exists at all.
+				// the loop ends when that finds none or a disabled one, which no pass would hit.
 				if (enemys.Count == 0)
 				{
 					currentEnemy = FindObjectOfType<EnemyMobileUnit>();
-					if (currentEnemy != null)
+					if (currentEnemy != null && currentEnemy.enabled)
 					{
 						enemys.Add(currentEnemy);
 					}
@@ -138,12 +138,13 @@ namespace DorneBex.BaF.Units
 		{
 			List<EnemyMobileUnit> enemys = new List<EnemyMobileUnit>();
 
-			// Only colliders on the configured enemy layer within two units are considered.
+			// Only enabled enemies on the configured enemy layer within two units are considered, as the
+			// attack loop skips disabled ones.
 			Collider[] col = Physics.OverlapSphere(transform.position, m_SearchForEnemyRange, m_EnemyLayer.value);
 			for (int i = 0; i < col.Length; i++)
 			{
 				EnemyMobileUnit enemy = col[i].GetComponent<EnemyMobileUnit>();
-				if(enemy != null)
+				if(enemy != null && enemy.enabled)
 				{
 					enemys.Add(enemy);
 				}

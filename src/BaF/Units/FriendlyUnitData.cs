@@ -82,8 +82,8 @@ namespace DorneBex.BaF.Units
                 m_RangeOfInfluence = friendlyUnitData.rangeOfInfluence;
                 m_TurnSpeed = friendlyUnitData.turnSpeed;
                 m_Price = friendlyUnitData.price;
-                // Added to rather than assigned, so any amount already held in m_EntirePrice stays
-                // in the total.
+                // Started anew, like the level, so a reused unit does not keep its old total.
+                m_EntirePrice = new ResourcePackage();
                 m_EntirePrice.Add( friendlyUnitData.price );
                 m_PrioritySettings = friendlyUnitData.prioritySettings;
 

@@ -75,7 +75,7 @@ namespace DorneBex.BaF.Units
 				m_ContextObject.OnContextObjectDeselected += OnContextObjectDeselected;
 			}
 
-			// Boost handlers are never removed in OnDisable, so boosts still update the size while
+			// Boost handlers are removed only in OnDestroy, so boosts still update the size while
 			// this object is disabled.
 			Level.OnBoostStarted -= HandleBoostStarted; 
 			Level.OnBoostStarted += HandleBoostStarted; 
@@ -105,6 +105,12 @@ namespace DorneBex.BaF.Units
 			}
 
 			GUIManager.OnHexMenuClosed -= OnHexMenuClosed;
+		}
+
+		private void OnDestroy()
+		{
+			Level.OnBoostStarted -= HandleBoostStarted;
+			Level.OnBoostEnded -= HandleBoostEnded;
 		}
 			
 		private void Update()

@@ -63,7 +63,12 @@ namespace DorneBex.BaF.Units
 					// is removed.
 					Destroy(gameObject, 5.0f);
 					// Turning the collider off stops further enter and exit callbacks for the
-					// remaining seconds.
+					// remaining seconds, and sends no exit: the workers still inside leave here.
+					Bounds area = GetComponent<SphereCollider>().bounds;
+					foreach (Collider other in Physics.OverlapSphere(area.center, area.extents.x, ~0))
+					{
+						OnTriggerExit(other);
+					}
 					GetComponent<SphereCollider>().enabled = false;
 					GetComponentInChildren<ParticleSystem>().enableEmission = false;
 

@@ -75,7 +75,11 @@ namespace DorneBex.BaF.Units
 
 		void OnEnable()
 		{
-			// Reset units in range collider.
+			// Reset units in range collider, and drop the subscriptions that went with it.
+			foreach (Unit unit in m_UnitsInRangeList)
+			{
+				unit.OnUnitDestroyed -= OnOtherUnitDestroyed;
+			}
 			m_UnitsInRange.Clear();
 			m_UnitsInRangeList.Clear();
 
@@ -360,6 +364,7 @@ namespace DorneBex.BaF.Units
 			try
 			{
 				// Remove null reference from our unit collider if the unit was destroyed.
+				in_Unit.OnUnitDestroyed -= OnOtherUnitDestroyed;
 				if (m_UnitsInRange.Contains(in_Unit))
 				{
 					m_UnitsInRange.Remove(in_Unit);

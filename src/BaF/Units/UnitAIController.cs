@@ -56,6 +56,7 @@ namespace DorneBex.BaF.Units
 			{
 				m_CurrentTaskCommand.StopTask();
 			}
+			m_CurrentTaskCommand = null;
 		}
 
 		public UnitAIFSMState GetCurrentState()

@@ -15,19 +15,20 @@ namespace DorneBex.BaF.Units
 		public override void OnEnter()
 		{
 			base.OnEnter();
+
+			// Started once on each entry; OnExit stops it, so a left state fires no late Win.
+			base.StartCoroutine(StartWinPlayBack());
 		}
 
 		public override void OnUpdate()
 		{
 			base.OnUpdate();
-
-			// Runs on every update, so a new coroutine starts each frame that this state stays
-			// active.
-			base.StartCoroutine(StartWinPlayBack());
 		}
 
 		public override void OnExit()
 		{
+			base.StopAllCoroutines();
+
 			m_AIController.animator.ResetTrigger("Idle");
 			m_AIController.animator.ResetTrigger("Collect");
 			m_AIController.animator.ResetTrigger("Fly");

@@ -341,13 +341,17 @@ namespace DorneBex.BaF.Units
 		}
 
 		/// <summary>
-		/// Only infected bees start a heal; m_HealCoroutine keeps the last one started, which is
-		/// the one LeaveScorpionHealRadius stops.
+		/// Only infected bees start a heal; a heal still running is stopped first, so
+		/// m_HealCoroutine is the only one, which LeaveScorpionHealRadius stops.
 		/// </summary>
 		public void EnterScorpionHealRadius()
 		{
 			if (m_IsInfected)
 			{
+				if (m_HealCoroutine != null)
+				{
+					StopCoroutine(m_HealCoroutine);
+				}
 				m_HealCoroutine = StartCoroutine(HealInfection());
 			}
 		}

@@ -7,9 +7,15 @@ namespace DorneBex.BaF.Units
     {
         private readonly float PITCH = 1.0f;
         /// <summary>
-        /// Chosen once per bee, so each bee keeps one pitch between 1.1 and 1.5 for all its sounds.
+        /// Chosen once per bee in Awake (the engine's random may not run in a field initialiser),
+        /// so each bee keeps one pitch between 1.1 and 1.5 for all its sounds.
         /// </summary>
-        private float m_PitchOffset = Random.Range(0.1f, 0.5f);
+        private float m_PitchOffset;
+
+        private void Awake()
+        {
+            m_PitchOffset = Random.Range(0.1f, 0.5f);
+        }
 
         public void PlaySelectSound()
         {
