@@ -244,8 +244,9 @@ namespace Tests
 			Assert.False(Countdown.IsLevelCountdownActive(running));
 		}
 
-		[Fact]
-		public void AUnitInTheWinStateCheersOnceAfterItsDelay()
+		// A unit's AI as the unit prefabs hold it: the controller with its animator and the state
+		// machine with an idle default state, on a child of the unit.
+		private static UnitAIController AIController()
 		{
 			Host.Reset();
 			GameObject ai = new GameObject("AI");
@@ -255,6 +256,47 @@ namespace Tests
 			Host.SetField(controller, "m_Animator", ai.AddComponent<Animator>());
 			Host.SetField(ai.AddComponent<StackFSM>(), "m_DefaultState", ai.AddComponent<UnitAIFSMState>());
 			ai.SetActive(true);
+			return controller;
+		}
+
+		// A task that counts the frames it is ticked.
+		private class CountingTask : UnitAIController.TaskCommand
+		{
+			public int m_Updates;
+
+			public override void Execute(UnitAIController in_AIController)
+			{
+			}
+
+			public override void StopTask()
+			{
+			}
+
+			public override void Update()
+			{
+				m_Updates++;
+			}
+		}
+
+		[Fact]
+		public void AResetUnitTicksItsStoppedTaskNoMore()
+		{
+			UnitAIController controller = AIController();
+			CountingTask task = new CountingTask();
+			controller.ExecuteTaskCommand(task);
+			Host.Run(0.1f);
+			Assert.Equal(3, task.m_Updates);
+
+			controller.Reset();
+			Host.Run(0.1f);
+			Assert.Equal(3, task.m_Updates);
+		}
+
+		[Fact]
+		public void AUnitInTheWinStateCheersOnceAfterItsDelay()
+		{
+			UnitAIController controller = AIController();
+			GameObject ai = controller.gameObject;
 
 			// The delay is up to 3 seconds; the Win trigger then comes once, not again each frame.
 			controller.ExecuteTaskCommand(new UnitAIController.SetStateTaskCommand<WinState>());
