@@ -282,10 +282,11 @@ namespace Tests
 		[Fact]
 		public void ATowerWithoutATurretNeedsNoTurnAndShootsTheWaveDown()
 		{
+			// The MG tower's prefab without its turret.
 			Start(m_PrefsPath, "{\"ints\":{},\"floats\":{},\"strings\":{}}");
-			Play("click MainMenu.OnPlayPressed", "wait 6", "tap 3,3", "click BuildMGTower");
-			Host.SetField(UnityEngine.Object.FindObjectOfType<Tower>(), "m_Turret", null);
-			string screen = Play("drag WorkerBee 3,3 0.5", "click StartWaveButtonController.OnButtonClicked", "wait 12", "screen");
+			Host.SetField(Assets.Load<Tower>("MGTower"), "m_Turret", null);
+			string screen = Play("click MainMenu.OnPlayPressed", "wait 6", "tap 3,3", "click BuildMGTower", "drag WorkerBee 3,3 0.5",
+				"click StartWaveButtonController.OnButtonClicked", "wait 12", "screen");
 
 			Assert.Empty(Host.Exceptions);
 			Assert.Contains("honey pots 10/10, wave 2/2 coming", screen);

@@ -138,8 +138,8 @@ namespace DorneBex.BaF.Units
 		{
 			List<EnemyMobileUnit> enemys = new List<EnemyMobileUnit>();
 
-			// Only enabled enemies on the configured enemy layer within two units are considered, as the
-			// attack loop skips disabled ones.
+			// Only enabled enemies on the configured enemy layer within two units are considered,
+			// as the attack loop skips disabled ones.
 			Collider[] col = Physics.OverlapSphere(transform.position, m_SearchForEnemyRange, m_EnemyLayer.value);
 			for (int i = 0; i < col.Length; i++)
 			{

@@ -277,7 +277,7 @@ namespace DorneBex.BaF.Units
 
 		/// <summary>
 		/// Without an AI controller a tower always counts as active; otherwise it is active while
-		/// its AI is not idle, as Activate leaves it and Deactivate does not.
+		/// its AI is not idle: Activate clears the idle flag, Deactivate sets it.
 		/// </summary>
 		public bool isActive
 		{
@@ -523,8 +523,8 @@ namespace DorneBex.BaF.Units
 				t_Radius++;
 			}
 
-			// See if we found a path tile.
-			if (t_PathTileFound)
+			// See if we found a path tile, and have a turret to turn.
+			if (t_PathTileFound && m_Turret != null)
 			{
 				// Get path and own world position and find out in wich direction we need to turn.
 				Vector3 t_PathWorldPosition = Level.Instance().GetHexGrid().ConvertAxialCoordsToWorldCoords(t_Result);

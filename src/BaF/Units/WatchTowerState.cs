@@ -34,7 +34,10 @@ namespace DorneBex.BaF.Units
 			m_LookTimer = UnityEngine.Random.Range(5, 10);
 
 			// Begins by looking one unit ahead on the flat, so the first idle turn is small.
-			m_RandomizedTargetPosition = m_Turret.position + new Vector3(m_Turret.forward.x, 0, m_Turret.forward.z);
+			if (m_Turret != null)
+			{
+				m_RandomizedTargetPosition = m_Turret.position + new Vector3(m_Turret.forward.x, 0, m_Turret.forward.z);
+			}
 		}
 
 		public override void OnUpdate()
