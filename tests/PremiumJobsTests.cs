@@ -104,11 +104,12 @@ namespace Tests
 		{
 			using (GameProcess game = new GameProcess())
 			{
-				// Honeydew Forest: the infested bees infect the hive, and a new bee starts infected. The
-				// scorpion lives 10 s and heals in 3; the bee sent to it 4 s after it came is too late.
+				// Honeydew Forest: the infested bees infect the hive, and a new bee starts infected there
+				// (the start bee is sent aside first). The scorpion lives 10 s and heals in 3; the new
+				// bee sent to it 4 s after it came is too late.
 				SaveProfile(game, "", "IntroLevel|TutorialLevel 1|TutorialLevel 2|HoneyDewForest|Desert|BorderToKingdom");
 				string[] screens = Screens(game.Play("click MainMenu.OnPlayPressed", "wait 2", "click Level4/LevelButton.OnClick",
-					"click LevelPreviewMenu.OnPlayPressed", "wait 6", "click StartWaveButtonController.OnButtonClicked", "wait 26", "tap hive",
+					"click LevelPreviewMenu.OnPlayPressed", "wait 6", "drag WorkerBee -1,6 0.5", "click StartWaveButtonController.OnButtonClicked", "wait 26", "tap hive",
 					"click BuildBee", "wait 2", "tap 2,5", "click Scorpion", "wait 4", "drag WorkerBee#2 2,5 0.5", "wait 8", "screen"));
 
 				Assert.Contains("scorpion at (2, 5), leaving", screens[0]);
