@@ -7,7 +7,9 @@ using DorneBex.BaF.Game;
 using DorneBex.BaF.Hex;
 using DorneBex.BaF.ScriptSequence;
 using DorneBex.BaF.UI;
+using DorneBex.BaF.Units;
 using DorneBex.Utils;
+using DorneBex.Utils.FSM;
 using DorneBex.Utils.PathFinding;
 using DorneBex.Utils.SystemTime;
 using UnityEngine;
@@ -247,6 +249,77 @@ namespace Tests
 			Assert.False(Countdown.IsLevelCountdownActive(running));
 		}
 
+		// A unit's AI as the unit prefabs hold it: the controller with its animator and the state
+		// machine with an idle default state, on a child of the unit.
+		private static UnitAIController AIController()
+		{
+			Host.Reset();
+			GameObject ai = new GameObject("AI");
+			ai.transform.SetParent(new GameObject("WorkerBee").transform);
+			ai.SetActive(false);
+			UnitAIController controller = ai.AddComponent<UnitAIController>();
+			Host.SetField(controller, "m_Animator", ai.AddComponent<Animator>());
+			Host.SetField(ai.AddComponent<StackFSM>(), "m_DefaultState", ai.AddComponent<UnitAIFSMState>());
+			ai.SetActive(true);
+			return controller;
+		}
+
+		// A task that counts the frames it is ticked.
+		private class CountingTask : UnitAIController.TaskCommand
+		{
+			public int m_Updates;
+
+			public override void Execute(UnitAIController in_AIController)
+			{
+			}
+
+			public override void StopTask()
+			{
+			}
+
+			public override void Update()
+			{
+				m_Updates++;
+			}
+		}
+
+		[Fact]
+		public void AResetUnitTicksItsStoppedTaskNoMore()
+		{
+			UnitAIController controller = AIController();
+			CountingTask task = new CountingTask();
+			controller.ExecuteTaskCommand(task);
+			Host.Run(0.1f);
+			Assert.Equal(3, task.m_Updates);
+
+			controller.Reset();
+			Host.Run(0.1f);
+			Assert.Equal(3, task.m_Updates);
+		}
+
+		[Fact]
+		public void AUnitInTheWinStateCheersOnceAfterItsDelay()
+		{
+			UnitAIController controller = AIController();
+			GameObject ai = controller.gameObject;
+
+			// The delay is up to 3 seconds; the Win trigger then comes once, not again each frame.
+			controller.ExecuteTaskCommand(new UnitAIController.SetStateTaskCommand<WinState>());
+			Host.Run(3.5f);
+			Assert.True(controller.animator.GetBool("Win"));
+			controller.animator.ResetTrigger("Win");
+			Host.Run(3.5f);
+			Assert.False(controller.animator.GetBool("Win"));
+
+			// Entered again and left for another state before its delay is up: no late Win.
+			UnityEngine.Random.seed = 1;
+			controller.ExecuteTaskCommand(new UnitAIController.SetStateTaskCommand<WinState>());
+			Host.Step();
+			ai.GetComponent<StackFSM>().PushState<UnitAIFSMState>();
+			Host.Run(3.5f);
+			Assert.False(controller.animator.GetBool("Win"));
+		}
+
 		[Fact]
 		public void PathsGoAroundTerrainIntoABlockedGoalAndAreEmptyWhenWalledOff()
 		{
@@ -281,17 +354,11 @@ namespace Tests
 			Assert.Empty(grid.GetPath(start, new AxialCoords(9, 9), 0));
 		}
 
-		private static bool g_ScenesRegistered;
-
-		// A fresh start of the example's game, in this process, up to the intro a first Play loads.
+		// A fresh start of the example's game, in this process, with its scenes and prefabs as built.
 		private static void Restart()
 		{
 			Host.Reset();
-			if (!g_ScenesRegistered)
-			{
-				Example.Scenes.Register();
-				g_ScenesRegistered = true;
-			}
+			Example.Scenes.Register();
 		}
 
 		private static Level PlayIntro()

@@ -1,7 +1,10 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
 using DorneBex.BaF.Units;
 using DorneBex.Utils.ObjectPooling;
 using UnityEngine;
@@ -108,11 +111,52 @@ namespace Tests
 	}
 
 	/// <summary>
-	/// The targeting order and the armour, run in this process on enemies built for the test.
+	/// The targeting order and the armour, run in this process on enemies built for the test, and
+	/// the towers' and items' rules, run in this process in a level the example's player plays.
 	/// </summary>
 	[Collection("GameLogic")]
-	public class TowerRuleTests
+	public class TowerRuleTests : IDisposable
 	{
+		private readonly string m_PrefsPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "bees-" + Guid.NewGuid().ToString("N") + ".prefs");
+
+		public void Dispose()
+		{
+			File.Delete(m_PrefsPath);
+		}
+
+		// The example's player, started afresh in this process from a profile with these PlayerPrefs.
+		internal static void Start(string in_PrefsPath, string in_Prefs)
+		{
+			File.WriteAllText(in_PrefsPath, in_Prefs);
+			Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", in_PrefsPath);
+			Host.Reset();
+			Host.LogToConsole = false;
+			Example.Scenes.Register();
+			Host.LoadScene("menu");
+			Host.Step();
+		}
+
+		// Runs the player's commands, one each; the scene stays for the test to look into.
+		internal static string Play(params string[] in_Commands)
+		{
+			MethodInfo run = typeof(Example.Program).GetMethod("Run", BindingFlags.NonPublic | BindingFlags.Static);
+			TextWriter console = Console.Out;
+			StringWriter output = new StringWriter();
+			Console.SetOut(output);
+			try
+			{
+				foreach (string command in in_Commands)
+				{
+					run.Invoke(null, new object[] { command.Split(' ') });
+				}
+			}
+			finally
+			{
+				Console.SetOut(console);
+			}
+			return output.ToString();
+		}
+
 		private static EnemyUnitData Enemy(float in_Health, float in_Armor)
 		{
 			GameObject go = new GameObject("Enemy");
@@ -167,6 +211,85 @@ namespace Tests
 			Assert.Equal(6f, enemy.healthPoints);
 			enemy.ChangeHealthPoints(-10);
 			Assert.Equal(0f, enemy.healthPoints);
+		}
+
+		[Fact]
+		public void AMountedTowerIsActiveAndKeepsItsChosenTargetWhenAnotherEnemyInRangeDies()
+		{
+			// The intro: an MG tower at (3, 3) beside the path, the wave started once it is mounted.
+			Start(m_PrefsPath, "{\"ints\":{},\"floats\":{},\"strings\":{}}");
+			Play("click MainMenu.OnPlayPressed", "wait 6", "tap 3,3", "click BuildMGTower");
+			Tower tower = UnityEngine.Object.FindObjectOfType<Tower>();
+			Assert.False(tower.isActive);
+			Play("drag WorkerBee 3,3 0.5", "wait 3", "click StartWaveButtonController.OnButtonClicked");
+			Assert.True(tower.isActive);
+
+			// The first flea in range, the second set down beside the tower: the player's choice is
+			// the second; the first dies at the hive.
+			for (int frame = 0; frame < 900 && (tower.GetUnitsInAttackRadius().Count < 1 || UnityEngine.Object.FindObjectsOfType<EnemyMobileUnit>().Length < 2); frame++)
+			{
+				Host.Step();
+			}
+			EnemyMobileUnit second = UnityEngine.Object.FindObjectsOfType<EnemyMobileUnit>().First(e => !tower.GetUnitsInAttackRadius().Contains(e));
+			second.transform.position = tower.transform.position;
+			Host.Step();
+			List<Unit> inRange = tower.GetUnitsInAttackRadius().ToList();
+			TowerBaseState state = tower.GetComponentInChildren<TowerBaseState>();
+			state.manualTarget = inRange[1];
+			inRange[0].Destroy();
+			Assert.Same(inRange[1], state.manualTarget);
+		}
+
+		[Fact]
+		public void TheNinjaWaspEndsItsAttackWhenTheOnlyEnemyNearItIsDisabled()
+		{
+			Host.Reset();
+			EnemyUnitData dying = Enemy(20, 0);
+			dying.gameObject.AddComponent<SphereCollider>();
+			dying.GetComponent<EnemyMobileUnit>().enabled = false;
+			BlackNinjaWasp wasp = new GameObject("Wasp").AddComponent<BlackNinjaWasp>();
+			Host.SetField(wasp, "m_EnemyLayer", new LayerMask { value = ~0 });
+			wasp.transform.position = dying.transform.position;
+			IEnumerator attack = (IEnumerator)typeof(BlackNinjaWasp).GetMethod("AttackRangeRoutine", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(wasp, null);
+
+			// Past the first two seconds the search for enemies must come back, on a thread of its
+			// own since a search that never yields would hang the test; then the attack ends.
+			Assert.True(attack.MoveNext());
+			Task<bool> search = Task.Run(() => attack.MoveNext());
+			Assert.True(search.Wait(5000));
+			Assert.True(search.Result);
+			Assert.False(attack.MoveNext());
+		}
+
+		[Fact]
+		public void ARangeRingListensForBoostsWhileItLivesAndNoLongerOnceDestroyed()
+		{
+			GameObject root = new GameObject("RangeOfInfluence");
+			root.SetActive(false);
+			RangeOfInfluenceVisController ring = root.AddComponent<RangeOfInfluenceVisController>();
+			Host.SetField(ring, "m_Renderer", new GameObject("Renderer").transform);
+			root.SetActive(true);
+			IEnumerable<object> Listeners() => new[] { "OnBoostStarted", "OnBoostEnded" }
+				.SelectMany(e => ((Delegate)typeof(DorneBex.BaF.Game.Level).GetField(e, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))?.GetInvocationList() ?? new Delegate[0])
+				.Select(d => d.Target);
+
+			root.SetActive(false);
+			Assert.Equal(2, Listeners().Count(t => t == (object)ring));
+			UnityEngine.Object.DestroyImmediate(root);
+			Assert.DoesNotContain(Listeners(), t => t == (object)ring);
+		}
+
+		[Fact]
+		public void ATowerWithoutATurretNeedsNoTurnAndShootsTheWaveDown()
+		{
+			// The MG tower's prefab without its turret.
+			Start(m_PrefsPath, "{\"ints\":{},\"floats\":{},\"strings\":{}}");
+			Host.SetField(Assets.Load<Tower>("MGTower"), "m_Turret", null);
+			string screen = Play("click MainMenu.OnPlayPressed", "wait 6", "tap 3,3", "click BuildMGTower", "drag WorkerBee 3,3 0.5",
+				"click StartWaveButtonController.OnButtonClicked", "wait 12", "screen");
+
+			Assert.Empty(Host.Exceptions);
+			Assert.Contains("honey pots 10/10, wave 2/2 coming", screen);
 		}
 	}
 }

@@ -34,7 +34,10 @@ namespace DorneBex.BaF.Units
 			m_LookTimer = UnityEngine.Random.Range(5, 10);
 
 			// Begins by looking one unit ahead on the flat, so the first idle turn is small.
-			m_RandomizedTargetPosition = m_Turret.position + new Vector3(m_Turret.forward.x, 0, m_Turret.forward.z);
+			if (m_Turret != null)
+			{
+				m_RandomizedTargetPosition = m_Turret.position + new Vector3(m_Turret.forward.x, 0, m_Turret.forward.z);
+			}
 		}
 
 		public override void OnUpdate()
@@ -97,7 +100,8 @@ namespace DorneBex.BaF.Units
 				m_TurretRotation = Quaternion.Lerp(m_Turret.rotation, turretRotation, m_RotationSmoothing * Time.deltaTime);
 			}
 
-			return Quaternion.Angle(m_Turret.rotation, turretRotation);
+			// Without a turret nothing turns, so there is no angle left.
+			return m_Turret != null ? Quaternion.Angle(m_Turret.rotation, turretRotation) : 0.0f;
 		}
 
 		public override void OnExit()
