@@ -241,7 +241,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void TheNinjaWaspEndsItsAttackWhenTheOnlyEnemyNearItIsDisabled()
+		public async Task TheNinjaWaspEndsItsAttackWhenTheOnlyEnemyNearItIsDisabled()
 		{
 			Host.Reset();
 			EnemyUnitData dying = Enemy(20, 0);
@@ -256,8 +256,8 @@ namespace Tests
 			// own since a search that never yields would hang the test; then the attack ends.
 			Assert.True(attack.MoveNext());
 			Task<bool> search = Task.Run(() => attack.MoveNext());
-			Assert.True(search.Wait(5000));
-			Assert.True(search.Result);
+			Assert.Same(search, await Task.WhenAny(search, Task.Delay(5000)));
+			Assert.True(await search);
 			Assert.False(attack.MoveNext());
 		}
 
