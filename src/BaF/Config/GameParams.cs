@@ -59,7 +59,7 @@ namespace DorneBex.BaF.Config
 				{
 					// Lazy lookup lets editor code and early callers get the databases before
 					// Awake has run; returns null when no GameParams exists.
-					g_Instance = GameObject.FindObjectOfType<GameParams>() as GameParams;
+					g_Instance = GameObject.FindObjectOfType<GameParams>();
 				}
 				
 				if(g_Instance != null)
@@ -77,7 +77,7 @@ namespace DorneBex.BaF.Config
 			{
 				if(g_Instance == null)
 				{
-					g_Instance = GameObject.FindObjectOfType<GameParams>() as GameParams;
+					g_Instance = GameObject.FindObjectOfType<GameParams>();
 				}
 				
 				if(g_Instance != null)
@@ -95,7 +95,7 @@ namespace DorneBex.BaF.Config
 			{
 				if(g_Instance == null)
 				{
-					g_Instance = GameObject.FindObjectOfType<GameParams>() as GameParams;
+					g_Instance = GameObject.FindObjectOfType<GameParams>();
 				}
 				
 				if(g_Instance != null)
