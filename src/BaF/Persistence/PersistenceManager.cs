@@ -195,7 +195,7 @@ namespace DorneBex.BaF.Persistence
 				for (int i = 0; i < levelNames.Length; ++i)
 				{
 					// Names with no level data, such as stale entries, are skipped.
-					LevelFile levelData = (LevelManager.Instance as LevelManager).GetLevelData(levelNames[i]);
+					LevelFile levelData = LevelManager.Instance.GetLevelData(levelNames[i]);
 					
 					if (levelData != null)
 					{
@@ -322,7 +322,7 @@ namespace DorneBex.BaF.Persistence
 
 				for (int i = 0; i < levels.Length; ++i)
 				{
-					LevelFile levelData = (LevelManager.Instance as LevelManager).GetLevelData(levels[i]);
+					LevelFile levelData = LevelManager.Instance.GetLevelData(levels[i]);
 
 					if (levelData != null)
 					{
@@ -394,8 +394,7 @@ namespace DorneBex.BaF.Persistence
 
 			existingData.ratingCriteria = in_CompletionData.ratingCriteria;
 
-			string levelCompletionDataID = LEVEL_COMPLETION_DATA + in_LevelName;
-			Store<LevelCompletionData>(levelCompletionDataID, existingData);
+			Store<LevelCompletionData>(LEVEL_COMPLETION_DATA + in_LevelName, existingData);
 			m_RecalculateStars = true;
 		}
 
