@@ -98,21 +98,21 @@ namespace DorneBex.BaF.Hex
 
 			// Round in cube coordinates and fix the component with the largest rounding error.
 			float s = -q - r;
-			int rq = (int)System.Math.Round(q);
-			int rr = (int)System.Math.Round(r);
-			int rs = (int)System.Math.Round(s);
-			float dq = Mathf.Abs(rq - q);
-			float dr = Mathf.Abs(rr - r);
-			float ds = Mathf.Abs(rs - s);
-			if (dq > dr && dq > ds)
+			int roundedQ = (int)System.Math.Round(q);
+			int roundedR = (int)System.Math.Round(r);
+			int roundedS = (int)System.Math.Round(s);
+			float errorQ = Mathf.Abs(roundedQ - q);
+			float errorR = Mathf.Abs(roundedR - r);
+			float errorS = Mathf.Abs(roundedS - s);
+			if (errorQ > errorR && errorQ > errorS)
 			{
-				rq = -rr - rs;
+				roundedQ = -roundedR - roundedS;
 			}
-			else if (dr > ds)
+			else if (errorR > errorS)
 			{
-				rr = -rq - rs;
+				roundedR = -roundedQ - roundedS;
 			}
-			return new AxialCoords(rq, rr);
+			return new AxialCoords(roundedQ, roundedR);
 		}
 
 		public void ConvertWorldCoordsToAxialCoords(Vector3 in_Position, ref AxialCoords out_Coords)
