@@ -27,7 +27,7 @@ namespace DorneBex.Utils.Gestures
 
         private Gesture m_PreviousGesture = new Gesture();
 
-        private int DEFAULT_LAYERMASK;
+        private int m_DefaultLayerMask;
 
         private float m_LongTouchTimer = 0.0f;
 
@@ -56,7 +56,7 @@ namespace DorneBex.Utils.Gestures
 
                 // Default raycast mask built from named layers; a missing layer name gives -1 and
                 // 1 << -1 sets the top bit instead.
-                DEFAULT_LAYERMASK = (1 << LayerMask.NameToLayer("WorkerBee")) | (1 << LayerMask.NameToLayer("Building")) | (1 << LayerMask.NameToLayer("Ground")) | (1 << LayerMask.NameToLayer("DungBeetleBall")) | (1 << LayerMask.NameToLayer("Pickup")) | (1 << LayerMask.NameToLayer("Cage"));
+                m_DefaultLayerMask = (1 << LayerMask.NameToLayer("WorkerBee")) | (1 << LayerMask.NameToLayer("Building")) | (1 << LayerMask.NameToLayer("Ground")) | (1 << LayerMask.NameToLayer("DungBeetleBall")) | (1 << LayerMask.NameToLayer("Pickup")) | (1 << LayerMask.NameToLayer("Cage"));
             }
             //could not figure out another way to kill GestureManager correctly
             else
@@ -162,15 +162,15 @@ namespace DorneBex.Utils.Gestures
                 if (OnGestureDetected != null)
                 {
                     // While the cooldown is in effect, taps are not sent.
-                    bool exec = true;
+                    bool sendGesture = true;
                     if (m_CooldownTimer > 0.0f)
                     {
                         // During the cooldown only plain taps are dropped; double taps, swipes and
                         // long touches still go through.
-                        exec = m_CurrentGesture.type != Gesture.Type.Tap;
+                        sendGesture = m_CurrentGesture.type != Gesture.Type.Tap;
                     }
 
-                    if (exec)
+                    if (sendGesture)
                     {
                         OnGestureDetected(m_CurrentGesture);
                         
@@ -450,7 +450,7 @@ namespace DorneBex.Utils.Gestures
 
             // A mask of 0 means use the default layers, so an empty custom mask can't be asked
             // for.
-            int layerMask = in_CustomLayermask == 0 ? DEFAULT_LAYERMASK : in_CustomLayermask;
+            int layerMask = in_CustomLayermask == 0 ? m_DefaultLayerMask : in_CustomLayermask;
             // Rays use the main camera and reach 100 units.
             return Physics.Raycast(Camera.main.ScreenPointToRay(new Vector3(in_TouchPosition.x, in_TouchPosition.y)), out out_RaycastData, 100f, layerMask);
         }
