@@ -6,10 +6,10 @@ namespace DorneBex {
 		void Awake ()
 		{
 			// Matches by name only. The newer copy destroys itself so the first one persists.
-			foreach ( Object obj in FindObjectsOfType ( typeof ( GameObject ) ) )
+			foreach ( Object foundObject in FindObjectsOfType ( typeof ( GameObject ) ) )
 			{
-				GameObject go = obj as GameObject;
-				if ( go.name == gameObject.name && go != gameObject )
+				GameObject otherObject = foundObject as GameObject;
+				if ( otherObject.name == gameObject.name && otherObject != gameObject )
 				{
 					Destroy ( gameObject );
 					return;
