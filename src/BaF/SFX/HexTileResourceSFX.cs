@@ -31,10 +31,10 @@ namespace DorneBex.BaF.SFX
                 m_EffectInstance.transform.localPosition = new Vector3(0.0f, 0.5f, 0.0f);
             }
 
-            Vector3 screenPoint = Camera.main.WorldToViewportPoint(transform.position);
+            Vector3 viewportPoint = Camera.main.WorldToViewportPoint(transform.position);
             // A viewport coordinate outside the open range (0,1) on either axis means the tile is
             // off screen. The edges themselves count as off screen.
-            bool offscreen = screenPoint.x >= 1 || screenPoint.x <= 0 || screenPoint.y <= 0 || screenPoint.y >= 1;
+            bool offscreen = viewportPoint.x >= 1 || viewportPoint.x <= 0 || viewportPoint.y <= 0 || viewportPoint.y >= 1;
 
             if (offscreen)
             {
