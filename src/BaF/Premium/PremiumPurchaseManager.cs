@@ -332,11 +332,11 @@ namespace DorneBex.BaF.Premium
 			// are not loaded.
 			foreach(ResearchItem researchItem in allResearchItems)
 			{
-				Countdown count = Countdown.LoadCountdown (researchItem.id);
+				Countdown countdown = Countdown.LoadCountdown (researchItem.id);
 				
-				if (count != null)
+				if (countdown != null)
 				{
-					m_ResearchItemCountdowns.Add (researchItem.id, count);
+					m_ResearchItemCountdowns.Add (researchItem.id, countdown);
 				}
 			}
 
