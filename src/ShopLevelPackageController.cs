@@ -95,8 +95,7 @@ namespace DorneBex
 				ModalDialogResult in_Result)
 		{
 			// Depends on the shop being the active menu, otherwise the cast gives null.
-			ShopMenu shop = MenuManager.Instance().GetActiveMenu() as ShopMenu;
-			shop.OpenTab(0);
+			(MenuManager.Instance().GetActiveMenu() as ShopMenu).OpenTab(0);
 		}		
 	}
 }

@@ -112,8 +112,7 @@ namespace DorneBex.BaF.Audio
 		#region static interface
 		public static void PlaySound(SoundType in_SoundType, bool playRandom = false, float pitch = 1.0f)
 		{
-			Vector3 position = g_Instance != null ? g_Instance.transform.position : Vector3.zero;
-			PlaySound(in_SoundType, position, playRandom, pitch);
+			PlaySound(in_SoundType, g_Instance != null ? g_Instance.transform.position : Vector3.zero, playRandom, pitch);
 		}
 
 		/// <summary>
