@@ -437,9 +437,9 @@ namespace DorneBex.BaF.Game
 						spawner.GenerateID();
 						// The flag is true when the spawn point has no authored path. An explicit
 						// path is set only when one exists.
-						bool hasPath = (spawnPoint.path == null || spawnPoint.path.Count == 0);
-						spawner.SetSpawnCoords(spawnPoint.spawnPosition, hasPath);
-						if (!hasPath)
+						bool generatePath = (spawnPoint.path == null || spawnPoint.path.Count == 0);
+						spawner.SetSpawnCoords(spawnPoint.spawnPosition, generatePath);
+						if (!generatePath)
 						{
 							spawner.SetPath(spawnPoint.path);
 						}
@@ -835,10 +835,10 @@ namespace DorneBex.BaF.Game
 					DestroyImmediate(path);
 			}
 
-			var pestCutter = FindObjectsOfType<AirplaneEditorPlaceable>();
-			foreach (var pl in pestCutter)
+			var targetMarkers = FindObjectsOfType<AirplaneEditorPlaceable>();
+			foreach (var marker in targetMarkers)
 			{
-				DestroyImmediate(pl.gameObject);
+				DestroyImmediate(marker.gameObject);
 			}
 		}
 
@@ -882,22 +882,22 @@ namespace DorneBex.BaF.Game
 			{
 				if (type == FieldResource.ResourceType.HoneyDew)
 				{
-					float oldCapacity = m_ResourceContainer.GetAvailableResources(type);
+					float oldAmount = m_ResourceContainer.GetAvailableResources(type);
 					// The amount TransferResources returns minus the amount held before gives the
 					// gain. For example, if 30 was held and 42 is held after the transfer, 12 is
 					// recorded.
-					float updatedAmount = m_ResourceContainer.TransferResources(in_HarvestedResources, type) - oldCapacity;
-					m_AccumulatedHarvestedResources.Add(type, updatedAmount);
+					float addedAmount = m_ResourceContainer.TransferResources(in_HarvestedResources, type) - oldAmount;
+					m_AccumulatedHarvestedResources.Add(type, addedAmount);
 					// The honeydew event fires only when something was actually added and the new
 					// total is non-zero.
-					if (OnHoneyDewAdded != null && updatedAmount != 0 && m_ResourceContainer.GetAvailableResources(type) != 0)
+					if (OnHoneyDewAdded != null && addedAmount != 0 && m_ResourceContainer.GetAvailableResources(type) != 0)
 						OnHoneyDewAdded(m_ResourceContainer.GetAvailableResources(FieldResource.ResourceType.HoneyDew));
 				}
 				else
 				{
-					float oldCapacity = m_ResourceContainer.GetAvailableResources(type);
-					float updatedAmount = m_ResourceContainer.TransferResources(in_HarvestedResources, type) - oldCapacity;
-					m_AccumulatedHarvestedResources.Add(type, updatedAmount);
+					float oldAmount = m_ResourceContainer.GetAvailableResources(type);
+					float addedAmount = m_ResourceContainer.TransferResources(in_HarvestedResources, type) - oldAmount;
+					m_AccumulatedHarvestedResources.Add(type, addedAmount);
 				}
 			}
 			return m_AccumulatedHarvestedResources;
@@ -906,10 +906,10 @@ namespace DorneBex.BaF.Game
 		private void UpdateWorkerBeeCooldownTime()
 		{
 			m_WorkerBeeCooldownTime = GameParams.globalParameters.workerBeeParameters.buildCooldownTime;
-			PermanentUpgradeItem.UpgradeLevelData honeyDewRegenerationData = PersistenceManager.GetUnlockedPermanentUpgradeLevelData(PermanentUpgradeType.BeeProductionSpeed);
+			PermanentUpgradeItem.UpgradeLevelData beeProductionSpeedData = PersistenceManager.GetUnlockedPermanentUpgradeLevelData(PermanentUpgradeType.BeeProductionSpeed);
 			// The upgrade percentage shortens the base cooldown. For example, 10s with 0.2 gives
 			// 8s.
-			m_WorkerBeeCooldownTime -= m_WorkerBeeCooldownTime * honeyDewRegenerationData.percentage;
+			m_WorkerBeeCooldownTime -= m_WorkerBeeCooldownTime * beeProductionSpeedData.percentage;
 			
 		}
 
@@ -1147,13 +1147,13 @@ namespace DorneBex.BaF.Game
 				in_LevelFile.factoryData[i] = new FactoryData();
 				in_LevelFile.factoryData[i].position = factories[i].GetComponent<Facility>().GetCoords();
 			}
-			var pestCutter = FindObjectsOfType<AirplaneEditorPlaceable>();
-			in_LevelFile.pesticideTargets = new PesticideData[pestCutter.Length];
-			for (int i = 0; i < pestCutter.Length; i++)
+			var targetMarkers = FindObjectsOfType<AirplaneEditorPlaceable>();
+			in_LevelFile.pesticideTargets = new PesticideData[targetMarkers.Length];
+			for (int i = 0; i < targetMarkers.Length; i++)
 			{
 				PesticideData data = new PesticideData();
 				
-				data.targetCoords = m_HexGrid.ConvertWorldCoordsToAxialCoords(pestCutter[i].transform.position);
+				data.targetCoords = m_HexGrid.ConvertWorldCoordsToAxialCoords(targetMarkers[i].transform.position);
 				in_LevelFile.pesticideTargets[i] = data;
 			}
 			
@@ -1504,8 +1504,8 @@ namespace DorneBex.BaF.Game
 
 				// The time left on a manually started wave converts to honeydew at the global
 				// rate, rounded. For example, 12.4s at a rate of 2 gives 25.
-				float updatedAmount = Mathf.Round(in_TimeLeft * GameParams.globalParameters.waveTimeToHoneyDewConversionRate);
-				m_ResourceContainer.AddResources(FieldResource.ResourceType.HoneyDew, updatedAmount);
+				float addedAmount = Mathf.Round(in_TimeLeft * GameParams.globalParameters.waveTimeToHoneyDewConversionRate);
+				m_ResourceContainer.AddResources(FieldResource.ResourceType.HoneyDew, addedAmount);
 				if (OnHoneyDewAdded != null)
 					OnHoneyDewAdded(m_ResourceContainer.GetAvailableResources(FieldResource.ResourceType.HoneyDew));
 			} catch (Exception e) {
