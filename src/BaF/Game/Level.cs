@@ -506,7 +506,7 @@ namespace DorneBex.BaF.Game
 			{
 				foreach (AxialCoords pos in in_LevelData.dungBeetleBallPositions)
 				{
-					var dungBeetleBall = Instantiate(m_DungBeetlePrefab, m_HexGrid.ConvertAxialCoordsToWorldCoords(pos), Quaternion.identity) as GameObject;
+					var dungBeetleBall = Instantiate(m_DungBeetlePrefab, m_HexGrid.ConvertAxialCoordsToWorldCoords(pos), Quaternion.identity);
 					dungBeetleBall.GetComponent<DungBeetleBall>().PlaceInLevel(pos);
 				}
 			}
@@ -626,7 +626,6 @@ namespace DorneBex.BaF.Game
 			}
 			foreach (var enemyType in enemyTypes)
 			{
-				Unit enemy = UnitManager.Instance().GetUnitPrefab(enemyType.Key);
 				InitialiseUnit(enemyType.Key, enemyType.Value, LayerMask.NameToLayer("EnemyUnit"));
 			}
 		}
@@ -806,7 +805,7 @@ namespace DorneBex.BaF.Game
 					PermanentUpgradeItem.UpgradeLevelData honeyDewRegenerationData = PersistenceManager.GetUnlockedPermanentUpgradeLevelData(PermanentUpgradeType.HoneyDewRegeneration);
 					// The upgrade percentage shortens the regeneration time. For example, 3600s
 					// with 0.25 gives 3600 - 900 = 2700s.
-					int countdownTime = levelFile.honeyDewRegenerateSeconds - (int)((float)levelFile.honeyDewRegenerateSeconds*honeyDewRegenerationData.percentage);
+					int countdownTime = levelFile.honeyDewRegenerateSeconds - (int)(levelFile.honeyDewRegenerateSeconds*honeyDewRegenerationData.percentage);
 					Countdown honeyDewRegenerateCountdown = new Countdown(countdownTime);
 
 					honeyDewRegenerateCountdown.SaveLevelFileCountdown(levelFile);
@@ -867,7 +866,7 @@ namespace DorneBex.BaF.Game
 				FieldResource.ResourceType[] resourceTypes = FieldResource.GetTypes();
 				foreach (FieldResource.ResourceType type in resourceTypes)
 				{
-					float removedResources = m_ResourceContainer.RemoveResources(type, unitSustenance.GetResource(type));
+					m_ResourceContainer.RemoveResources(type, unitSustenance.GetResource(type));
 				}
 			}
 			StartCoroutine(PayUnitSustenance());
@@ -1023,7 +1022,7 @@ namespace DorneBex.BaF.Game
 
 				Building building = UnitManager.Instance().CreateFriendlyUnit(in_BuildingType) as Building;
 				PermanentUpgradeItem.UpgradeLevelData data = PersistenceManager.GetUnlockedPermanentUpgradeLevelData(PermanentUpgradeType.InitialTowerLevel);
-				(building.unitData as FriendlyUnitData).level = (int)data.value;
+				(building.unitData as FriendlyUnitData).level = data.value;
 				return building;
 			}
 			Debug.Log("Not enough resources to produce building of type " + in_BuildingType + ".");
@@ -1043,8 +1042,7 @@ namespace DorneBex.BaF.Game
 				ObjectPool.Despawn(in_Unit.gameObject);
 				RemoveResources(upgradePrice);
 				Unit upgradedUnit = UnitManager.Instance().CreateUnit(in_UpgradeData.prefab);
-				int level = (in_Unit.unitData as FriendlyUnitData).level;
-				(upgradedUnit.unitData as FriendlyUnitData).level = level; //keep the level of the former tower
+				(upgradedUnit.unitData as FriendlyUnitData).level = (in_Unit.unitData as FriendlyUnitData).level; //keep the level of the former tower
 				upgradedUnit.coords = in_Unit.coords;
 				if ((in_Unit as Tower).isMounted)
 				{
