@@ -13,9 +13,9 @@ namespace DorneBex.BaF.Game
         /// These are static and shared by every fog tile. Each Awake resets the flag, and the first
         /// Start call that follows distributes the level's honeydew once.
         /// </summary>
-        private static bool m_wasSpreed;
+        private static bool g_WasSpread;
 
-        private static int m_Amount;
+        private static int g_LevelHoneyDewAmount;
 
         // container
         private ResourceContainer m_Container;
@@ -28,7 +28,7 @@ namespace DorneBex.BaF.Game
         // Use this for initialization
         void Awake ()
         {
-            m_wasSpreed = false; 
+            g_WasSpread = false; 
         }
 
         void Start ()
@@ -40,7 +40,7 @@ namespace DorneBex.BaF.Game
 
             // Fog is shown only when the level has honeydew to hide. The amount is the level
             // total, not the honeydew on this tile.
-            if (m_Amount > 0)
+            if (g_LevelHoneyDewAmount > 0)
             {
                 for (int i = 0; i < m_FogParticleSystem.Length; i++)
                 {
@@ -64,7 +64,7 @@ namespace DorneBex.BaF.Game
 
 		public static void SpreadHoneyDew()
 		{
-			if ( m_wasSpreed == true )
+			if ( g_WasSpread == true )
 			{
 				return;
 			}
@@ -81,8 +81,8 @@ namespace DorneBex.BaF.Game
 				}
 			}
 
-			m_Amount = levelHoneyDewAmount;
-			m_wasSpreed = true; 
+			g_LevelHoneyDewAmount = levelHoneyDewAmount;
+			g_WasSpread = true; 
 
 			HoneyDewFog[] fogTiles = FindObjectsOfType<HoneyDewFog>();
 

@@ -21,7 +21,7 @@ namespace DorneBex.BaF.Game
 
 		private bool m_IsRegenerating;
 		private bool m_IsInfinite;
-		private FieldResource.ResourceType m_RecourceType;
+		private FieldResource.ResourceType m_ResourceType;
 		private ResourceContainer m_ResourceContainer;
 
 		private void Start()
@@ -30,9 +30,9 @@ namespace DorneBex.BaF.Game
 			m_ResourceContainer.OnAllResourcesDepleted += OnAllResourcesDepleted;
 			m_ResourceContainer.OnAllResourcesFull += OnAllResourcesFull;
 			m_ResourceContainer.OnAvailableResourcesChanged += OnAvailableResourcesChanged;
-			m_RecourceType = GetComponent<DorneBex.BaF.Hex.HexTile>().resourceType;
-			m_IsInfinite = m_RecourceType != FieldResource.ResourceType.None 
-				&& GameParams.globalParameters.GetHarvestParameters(m_RecourceType).isInfinite;
+			m_ResourceType = GetComponent<DorneBex.BaF.Hex.HexTile>().resourceType;
+			m_IsInfinite = m_ResourceType != FieldResource.ResourceType.None 
+				&& GameParams.globalParameters.GetHarvestParameters(m_ResourceType).isInfinite;
 
             // A tile that starts below full begins regenerating immediately.
             if (m_ResourceContainer.GetAvailableResourceLevel() < 1.0f)
@@ -56,7 +56,7 @@ namespace DorneBex.BaF.Game
         {
             if (m_EffectInstance == null && m_EffectPrefab != null)
             {
-                m_EffectInstance = Instantiate(m_EffectPrefab) as RegenerationEffectController;
+                m_EffectInstance = Instantiate(m_EffectPrefab);
                 m_EffectInstance.transform.parent = transform;
                 m_EffectInstance.transform.localPosition = Vector3.zero;
             }
@@ -140,8 +140,8 @@ namespace DorneBex.BaF.Game
 				if (!m_ResourceContainer.AllResourcesFull())
                 {
 					m_ResourceContainer.SetAvailableResources(
-						m_RecourceType, 
-						GameParams.globalParameters.GetHarvestParameters(m_RecourceType).initialResourceAmount);
+						m_ResourceType, 
+						GameParams.globalParameters.GetHarvestParameters(m_ResourceType).initialResourceAmount);
                 }
 			}
 			catch(System.Exception exc)
