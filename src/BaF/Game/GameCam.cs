@@ -326,21 +326,21 @@ namespace DorneBex.BaF.Game
 
 			if (Input.GetAxis("Mouse ScrollWheel") != 0)
 			{
-				Vector3 tempFinal = transform.position + transform.forward * Input.GetAxis("Mouse ScrollWheel") * m_PerspectiveMouseWheelZoomSensitivity;
-				m_DistanceToPivot = Vector3.Distance(m_CameraPivotPosition, tempFinal);
+				Vector3 newPosition = transform.position + transform.forward * Input.GetAxis("Mouse ScrollWheel") * m_PerspectiveMouseWheelZoomSensitivity;
+				m_DistanceToPivot = Vector3.Distance(m_CameraPivotPosition, newPosition);
 
 				// Clamped onto the allowed distance along the view ray instead of refusing the
 				// step.
 				if (m_DistanceToPivot < m_MinDistanceToPivot || m_DistanceToPivot > m_MaxDistanceToPivot)
 				{
 					m_DistanceToPivot = Mathf.Max(m_MinDistanceToPivot, Mathf.Min(m_MaxDistanceToPivot, m_DistanceToPivot));
-					tempFinal = m_CameraPivotPosition - transform.forward * m_DistanceToPivot;
+					newPosition = m_CameraPivotPosition - transform.forward * m_DistanceToPivot;
 				}
 
 				// The move is skipped when it would leave the allowed height band.
-				if (tempFinal.y >= m_MinPosition.y && tempFinal.y <= m_MaxPosition.y)
+				if (newPosition.y >= m_MinPosition.y && newPosition.y <= m_MaxPosition.y)
 				{
-					transform.position = tempFinal;
+					transform.position = newPosition;
 				}
 			}
 		}
@@ -421,11 +421,11 @@ namespace DorneBex.BaF.Game
 			Vector3 eulerAngles = transform.localRotation.eulerAngles;
 			eulerAngles.x -= m_DistanceToAngleOffsetCurve.Evaluate(zoomLevel) * m_CurveScale;
 
-			Quaternion quat = transform.localRotation;
+			Quaternion rotation = transform.localRotation;
 			// Halfway easing each frame smooths pitch changes.
 			m_CurrentEulerAngles = Vector3.Lerp(m_CurrentEulerAngles, eulerAngles, 0.5f);
-			quat.eulerAngles = m_CurrentEulerAngles;
-			transform.localRotation = quat;
+			rotation.eulerAngles = m_CurrentEulerAngles;
+			transform.localRotation = rotation;
 		}
 
 		void AutoMove()
@@ -506,7 +506,7 @@ namespace DorneBex.BaF.Game
 
 		Vector3 Zoom(float delta)
 		{
-			Vector3 tempFinal = transform.position;
+			Vector3 newPosition = transform.position;
 
 			if (m_Camera.orthographic) 
 			{       
@@ -516,42 +516,42 @@ namespace DorneBex.BaF.Game
 			}
 			else
 			{
-				tempFinal = transform.position + transform.forward * delta * m_PerspectiveZoomSensitivity;
-				m_DistanceToPivot = Vector3.Distance(m_CameraPivotPosition, tempFinal);
+				newPosition = transform.position + transform.forward * delta * m_PerspectiveZoomSensitivity;
+				m_DistanceToPivot = Vector3.Distance(m_CameraPivotPosition, newPosition);
 
 				if (m_DistanceToPivot < m_MinDistanceToPivot || m_DistanceToPivot > m_MaxDistanceToPivot)
 				{
 					m_DistanceToPivot = Mathf.Max(m_MinDistanceToPivot, Mathf.Min(m_MaxDistanceToPivot, m_DistanceToPivot));
 					// When clamped, the distance is also scaled by m_PitchSensitivity.
-					tempFinal = m_CameraPivotPosition - transform.forward * m_DistanceToPivot * m_PitchSensitivity;
+					newPosition = m_CameraPivotPosition - transform.forward * m_DistanceToPivot * m_PitchSensitivity;
 				}
 			} 
 
-			if (tempFinal.y >= m_MinPosition.y && tempFinal.y <= m_MaxPosition.y)
+			if (newPosition.y >= m_MinPosition.y && newPosition.y <= m_MaxPosition.y)
 			{
-				transform.position = tempFinal;
+				transform.position = newPosition;
 			}
 			
-			return tempFinal;
+			return newPosition;
 		}
 
 		void DetectDrag()
 		{
-			TouchProxy mouseProxy;
+			TouchProxy touch;
 
 			if (GestureManager.Instance().IsMouseButtonDown() || GestureManager.Instance().WasMouseButtonDown())
 			{
-				mouseProxy = GestureManager.Instance().GetMouseTouch();
+				touch = GestureManager.Instance().GetMouseTouch();
 			}
 			else
 			{
-				mouseProxy = new TouchProxy(Input.GetTouch(0));
+				touch = new TouchProxy(Input.GetTouch(0));
 			}
 
-			switch (mouseProxy.phase)
+			switch (touch.phase)
 			{
 				case TouchPhase.Began:
-				m_InitialTouchPosition = mouseProxy.position;
+				m_InitialTouchPosition = touch.position;
 				m_DraggingResetTimer =  0.0f;
 
 				m_Velocity = Vector3.zero; 
@@ -570,7 +570,7 @@ namespace DorneBex.BaF.Game
 					}
 				}
 
-				RaycastHit hit = GestureManager.Instance().GetTouchRaycastData(mouseProxy.position);
+				RaycastHit hit = GestureManager.Instance().GetTouchRaycastData(touch.position);
 				if(hit.collider != null && hit.collider.gameObject.layer == LayerMask.NameToLayer("DungBeetleBall")) 
 				{
 					m_DisableInput = true;
@@ -582,7 +582,7 @@ namespace DorneBex.BaF.Game
 
 				// Drag starts only beyond a screen-scaled threshold, so taps do not move the
 				// camera.
-				if ((mouseProxy.position - m_InitialTouchPosition).magnitude > m_MinDragDistance * m_PixelRatio)
+				if ((touch.position - m_InitialTouchPosition).magnitude > m_MinDragDistance * m_PixelRatio)
 				{
 					m_DragDetected = true;
 				}
