@@ -25,9 +25,7 @@ namespace DorneBex.BaF.Game
         {
             if (m_Meshes.Length > 0)
             {
-                int randomMesh = Random.Range(0, m_Meshes.Length);
-
-                Mesh newMesh = m_Meshes[randomMesh];
+                Mesh newMesh = m_Meshes[Random.Range(0, m_Meshes.Length)];
 
 				// Null entries in the array are skipped, and the current mesh is kept.
 				if (newMesh != null)
