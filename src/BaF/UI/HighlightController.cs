@@ -270,8 +270,7 @@ namespace DorneBex.BaF.UI {
 				fadeTime -= Time.unscaledDeltaTime;
 
 				// Lerp Highlight to target alpha when fading
-				float lerp = Mathf.Lerp(m_TargetAlpha, 0, Mathf.Max(0, fadeTime / m_FadeInTime));
-				m_Color.a = lerp;
+				m_Color.a = Mathf.Lerp(m_TargetAlpha, 0, Mathf.Max(0, fadeTime / m_FadeInTime));
 				m_HighlightingMaterial.color = m_Color;
 			
 				yield return new WaitForEndOfFrame ();
@@ -286,8 +285,7 @@ namespace DorneBex.BaF.UI {
 				fadeTime -= Time.unscaledDeltaTime;
 
 				// Lerp Highlight to 0 when fading
-				float lerp = Mathf.Lerp(0, m_TargetAlpha, Mathf.Max(0, fadeTime / m_FadeInTime));
-				m_Color.a = lerp;
+				m_Color.a = Mathf.Lerp(0, m_TargetAlpha, Mathf.Max(0, fadeTime / m_FadeInTime));
 				m_HighlightingMaterial.color = m_Color;
 
 				yield return new WaitForEndOfFrame ();
@@ -421,15 +419,15 @@ namespace DorneBex.BaF.UI {
 				}
 
 				if(m_Renderer != null) {
-					m_BoundingBoxOffset = (Vector4)(ScreenSpacedBoundingBoxCenter () - m_Camera.WorldToScreenPoint (m_GameObject.transform.position));
+					m_BoundingBoxOffset = ScreenSpacedBoundingBoxCenter () - m_Camera.WorldToScreenPoint (m_GameObject.transform.position);
 					// Only x and y are offset, so z stays the camera depth.
 					m_BoundingBoxOffset.z = 0;
 				}
 			}
 
 			private Vector3 ScreenSpacedBoundingBoxCenter() {
-				float minX = float.MinValue;
-				float maxX = float.MaxValue;
+				float maxX = float.MinValue;
+				float minX = float.MaxValue;
 				float maxY = float.MinValue;
 				float minY = float.MaxValue;
 
@@ -448,14 +446,14 @@ namespace DorneBex.BaF.UI {
 				// find min and max extends to center point 
 				for(int i = 0; i < 8;i++){
 					Vector3 screenSpace = m_Camera.WorldToScreenPoint(points[i]);
-					if(screenSpace.x > minX) minX = screenSpace.x;
-					if(screenSpace.x < maxX) maxX = screenSpace.x;
+					if(screenSpace.x > maxX) maxX = screenSpace.x;
+					if(screenSpace.x < minX) minX = screenSpace.x;
 
 					if(screenSpace.y < minY) minY = screenSpace.y;
 					if(screenSpace.y > maxY) maxY = screenSpace.y;
 				}
 
-				return Vector3.Lerp(new Vector3(minX,maxY), new Vector3(maxX, minY), 0.5f);
+				return Vector3.Lerp(new Vector3(maxX,maxY), new Vector3(minX, minY), 0.5f);
 			}
 
 			/// <summary>
@@ -466,7 +464,7 @@ namespace DorneBex.BaF.UI {
 				Vector4 originInScreenSpace = Vector3.zero;
 
 				// WorldToScreen space to get on pixel level
-				originInScreenSpace = (Vector4)m_Camera.WorldToScreenPoint (m_GameObject.transform.position);
+				originInScreenSpace = m_Camera.WorldToScreenPoint (m_GameObject.transform.position);
 
 				// WorldToScreenSpace corresponds to pixel point on screen
 				if (m_Renderer != null) {
@@ -518,9 +516,8 @@ namespace DorneBex.BaF.UI {
 				if(m_GameObject == null || !m_GameObject.activeInHierarchy || !m_GameObject.activeSelf)
 					return screenPostion;
 				
-				RectTransform rt = m_GameObject.GetComponent<RectTransform>();
 				// A RectTransform's position equals its screen pixels only on an overlay canvas.
-				screenPostion = rt.position;
+				screenPostion = m_GameObject.GetComponent<RectTransform>().position;
 				screenPostion.x /= Screen.width;
 				screenPostion.y /= Screen.height;
 
