@@ -277,7 +277,7 @@ namespace DorneBex.BaF.UI
 
 			while( currentWordIndex < words.Length )
 			{
-				string tempText = pageText;
+				string previousPageText = pageText;
 				pageText += words[ currentWordIndex ] + " ";
 				float height = m_SpeechBoxLabel.cachedTextGenerator.GetPreferredHeight(pageText, textGenerationSettings) / scaleFactor;
 
@@ -289,16 +289,16 @@ namespace DorneBex.BaF.UI
 						// Backs up one word so the overflowing word opens the next page; the
 						// increment below brings the index back to it.
 						currentWordIndex--;
-						pageText = tempText;
+						pageText = previousPageText;
 					}
 
-					string text    = pageText;
+					string pageToType    = pageText;
 					m_SpeechBoxLabel.text = string.Empty;
 					pageText = string.Empty;
 					// Clears any tap left from the previous page so it cannot skip this one.
 					m_TapDetected = false;
 
-					for( int i = 0; i < text.Length; ++i )
+					for( int i = 0; i < pageToType.Length; ++i )
 					{
 						// Typing holds still while the game is paused or a menu or modal dialog is
 						// open, and goes on where it stopped.
@@ -313,14 +313,14 @@ namespace DorneBex.BaF.UI
 						// since the flag is cleared below.
 						if( m_TapDetected )
 						{
-							m_SpeechBoxLabel.text = text;
+							m_SpeechBoxLabel.text = pageToType;
 							break;
 						}
 						else
 						{
-							m_SpeechBoxLabel.text = text.Substring( 0, i + 1 );
+							m_SpeechBoxLabel.text = pageToType.Substring( 0, i + 1 );
 
-							char character = text[ i ];
+							char character = pageToType[ i ];
 							bool endOfSentence = ( character == '.' ) || ( character == '?' ) || ( character == '!' );
 							if (endOfSentence)
 							{
