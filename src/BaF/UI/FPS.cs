@@ -7,7 +7,7 @@ namespace DorneBex.BaF.UI {
 		private int m_MeasuredFrameCount = 60;
 
 		private float m_FPS;
-		private float m_ElapsedTime;
+		private float m_FrameRateSum;
 		private int m_CurrentFrameCount;
 
 		private Text m_Label;
@@ -19,13 +19,13 @@ namespace DorneBex.BaF.UI {
 
 		void Update() {
 			// This adds timeScale/deltaTime, the frame's rate, so the average is of per-frame fps.
-			m_ElapsedTime += Time.timeScale / Time.deltaTime;
+			m_FrameRateSum += Time.timeScale / Time.deltaTime;
 			m_CurrentFrameCount++;
 
 			if(m_CurrentFrameCount == m_MeasuredFrameCount) {
-				m_FPS = m_ElapsedTime / m_MeasuredFrameCount;
+				m_FPS = m_FrameRateSum / m_MeasuredFrameCount;
 				m_CurrentFrameCount = 0;
-				m_ElapsedTime = 0;
+				m_FrameRateSum = 0;
 			}
 
 			m_Label.text = m_FPS.ToString ("F2") + " fps";
