@@ -100,13 +100,13 @@ namespace DorneBex.BaF.UI
 				
 				for( int i = 0; i < enemyAttribContainer.metaData.bestDefense.Length; ++i )
 				{
-					TowerHelpButton obj = Instantiate<TowerHelpButton>( m_TowerButtonPrefab );
+					TowerHelpButton towerButton = Instantiate<TowerHelpButton>( m_TowerButtonPrefab );
 					
-					obj.Initialise( enemyAttribContainer.metaData.bestDefense[i] );
+					towerButton.Initialise( enemyAttribContainer.metaData.bestDefense[i] );
 					
-					obj.transform.SetParent( m_EnemyButtonContainer );
-					obj.transform.localScale = Vector3.one;
-					obj.transform.localPosition = new Vector3( posX, 0.0f, 0.0f );
+					towerButton.transform.SetParent( m_EnemyButtonContainer );
+					towerButton.transform.localScale = Vector3.one;
+					towerButton.transform.localPosition = new Vector3( posX, 0.0f, 0.0f );
 					
 					posX += width * 2.0f;
 				}
