@@ -148,21 +148,21 @@ namespace DorneBex.BaF.UI
             }
         }
 
-        private LevelButton CreateButton(int a_LevelIndex)
+        private LevelButton CreateButton(int in_AnchorIndex)
         {
             // An index outside the anchors gives a null entry in the button array.
-            if (a_LevelIndex >= 0 && a_LevelIndex < m_LevelButtonAnchors.Length)
+            if (in_AnchorIndex >= 0 && in_AnchorIndex < m_LevelButtonAnchors.Length)
             {
-                LevelFile levelFile = m_LevelButtonAnchors[a_LevelIndex].levelFile;
-                LevelButton levelButtonInstance = (LevelButton)Instantiate(m_LevelButtonPrefab);
+                LevelFile levelFile = m_LevelButtonAnchors[in_AnchorIndex].levelFile;
+                LevelButton levelButtonInstance = Instantiate(m_LevelButtonPrefab);
                 // Kept inactive until AnimateMoveIn shows it.
                 levelButtonInstance.gameObject.SetActive(false);
-                levelButtonInstance.transform.SetParent(m_LevelButtonAnchors[a_LevelIndex].buttonAnchor);
+                levelButtonInstance.transform.SetParent(m_LevelButtonAnchors[in_AnchorIndex].buttonAnchor);
                 levelButtonInstance.transform.localPosition = Vector3.zero;
                 // Reset after reparenting so the button sits on its anchor at unit scale.
                 levelButtonInstance.transform.localScale = Vector3.one;
                 
-                levelButtonInstance.Initialise(levelFile, m_LevelButtonAnchors[a_LevelIndex].pathImage);
+                levelButtonInstance.Initialise(levelFile, m_LevelButtonAnchors[in_AnchorIndex].pathImage);
 
                 return levelButtonInstance;
             }
