@@ -216,7 +216,7 @@ namespace DorneBex.BaF.UI
 				PersistenceManager.GetPremiumItemAmount(PremiumItemType.DungBeetleBall) > 0)
 			{
 				PersistenceManager.RemovePremiumItems(PremiumItemType.DungBeetleBall, 1);
-				GameObject dungBeetleBall = Instantiate(m_DungBeetleBallPrefab, GetWorldPosition(), Quaternion.identity) as GameObject;
+				GameObject dungBeetleBall = Instantiate(m_DungBeetleBallPrefab, GetWorldPosition(), Quaternion.identity);
 				dungBeetleBall.GetComponent<DungBeetleBall>().PlaceInLevel(m_Coords);
 				GUIManager.Instance().CloseHexMenu();
 			}
