@@ -151,7 +151,7 @@ namespace DorneBex.BaF.ScriptSequence
 			if(in_AnimationController == null)
 				return;
 
-			ScriptSequence seq = (ScriptSequence)Instantiate(m_ScriptSequencePrefab);
+			ScriptSequence seq = Instantiate(m_ScriptSequencePrefab);
 			seq.SetScriptSequence(in_AnimationController);
 			seq.transform.parent = transform;
 			seq.gameObject.name = in_AnimationController.name;

@@ -29,7 +29,7 @@ namespace DorneBex.BaF.UI
             AudioManager.ClearSoundQueue();
             AudioManager.PlaySound(SoundType.Music_Pause, true);
 
-            m_WorkerBeeInstance = (Transform)Instantiate(m_WorkerBeePrefab);
+            m_WorkerBeeInstance = Instantiate(m_WorkerBeePrefab);
             // Placed 10 units in front of the anchor on Z, and kept there every update while the
             // anchor moves.
             m_WorkerBeeInstance.position = m_WorkerBeeAnchor.position - new Vector3(0f, 0f, 10f);
