@@ -197,27 +197,27 @@ namespace DorneBex.BaF.UI
 				
 				m_ActiveMenuID = in_MenuID;
 				
-				MenuBaseComponent mainMenu = ( Instantiate( ( Transform )menuData.prefab ) as Transform ).GetComponent<MenuBaseComponent>();
+				MenuBaseComponent newMenu = Instantiate( menuData.prefab ).GetComponent<MenuBaseComponent>();
 				
-				m_ActiveMenus.Push( mainMenu );
+				m_ActiveMenus.Push( newMenu );
 				
-				mainMenu.transform.SetParent( this.transform );
-				mainMenu.transform.localPosition = Vector3.zero;
-				mainMenu.transform.localScale = Vector3.one;
+				newMenu.transform.SetParent( this.transform );
+				newMenu.transform.localPosition = Vector3.zero;
+				newMenu.transform.localScale = Vector3.one;
 				
-				RectTransform rect = mainMenu.GetComponent<RectTransform>();
+				RectTransform rect = newMenu.GetComponent<RectTransform>();
 				
 				// Stretches the new menu to the manager's own size so it fills the same area.
 				rect.sizeDelta = new Vector2( GetComponent<RectTransform>().sizeDelta.x, GetComponent<RectTransform>().sizeDelta.y );
 				
-				mainMenu.OnEnter();
+				newMenu.OnEnter();
 				
 				if( OnMenuOpened != null )
 				{
 					OnMenuOpened( in_MenuID );
 				}
 				
-				return mainMenu;
+				return newMenu;
 			}
 			
 			return null;
