@@ -22,7 +22,7 @@ namespace DorneBex.BaF.UI
 
         private float m_TargetScrollPos;
         private bool m_IsInitialised = false;
-        private float m_ButtonWidth;
+        private float m_SlotWidth;
 
         private void OnEnable()
         {
@@ -52,9 +52,9 @@ namespace DorneBex.BaF.UI
         {
             // Slot width is the item width plus one margin; the list width is one slot per upgrade
             // plus a leading margin, e.g. 4 items of 100 with margin 10 give 4*110+10 = 450.
-            m_ButtonWidth = m_PermanentUpgradeItemPrefab.GetComponent<RectTransform>().rect.width + m_Margin;
+            m_SlotWidth = m_PermanentUpgradeItemPrefab.GetComponent<RectTransform>().rect.width + m_Margin;
 
-            float width = m_ButtonWidth * m_UpgradeTypes.Count + m_Margin;
+            float width = m_SlotWidth * m_UpgradeTypes.Count + m_Margin;
             m_ScrollListRoot.sizeDelta = new Vector2(width, m_ScrollListRoot.sizeDelta.y);
             m_ScrollListRoot.localPosition = new Vector3(0f, 0f, 0f);
         }
@@ -74,11 +74,11 @@ namespace DorneBex.BaF.UI
 
         private void CreateUpgradeGroup(int in_Position, PermanentUpgradeType in_UpgradeType, bool in_LastInList)
         {
-            PermanentUpgradeItemController upgradeItemInstance = (PermanentUpgradeItemController)Instantiate(m_PermanentUpgradeItemPrefab);
+            PermanentUpgradeItemController upgradeItemInstance = Instantiate(m_PermanentUpgradeItemPrefab);
             upgradeItemInstance.transform.SetParent(m_ScrollListRoot);
             // Centred in its slot: margin plus slot offset plus half a slot, e.g. with slot 110
             // and margin 10, item 2 sits at 10+220+55 = 285.
-            upgradeItemInstance.transform.localPosition = new Vector3(m_Margin + in_Position * m_ButtonWidth + m_ButtonWidth / 2, 0f, 0f);
+            upgradeItemInstance.transform.localPosition = new Vector3(m_Margin + in_Position * m_SlotWidth + m_SlotWidth / 2, 0f, 0f);
             upgradeItemInstance.transform.localScale = Vector3.one;
 
             upgradeItemInstance.Initialise(in_UpgradeType);
