@@ -220,13 +220,13 @@ namespace DorneBex.BaF.UI
 					
 					int currentUnlockTime = data.unlockTime;
 					
-					PermanentUpgradeItem.UpgradeLevelData levelData = 
+					PermanentUpgradeItem.UpgradeLevelData researchSpeedData = 
 							PersistenceManager.GetUnlockedPermanentUpgradeLevelData(
 										PermanentUpgradeType.ResearchSpeed);
 
 					// The owned ResearchSpeed level shortens the shown duration. With 3600 seconds
 					// and a percentage of 0.25 the label shows 2700 seconds.
-					currentUnlockTime -= (int)((float)currentUnlockTime * (levelData.percentage));
+					currentUnlockTime -= (int)(currentUnlockTime * (researchSpeedData.percentage));
 					
 					m_TotalTimeLabel.text = TimeUtils.GetFormattedTextTime(currentUnlockTime);
 										
