@@ -42,7 +42,7 @@ namespace DorneBex.BaF.UI
             {
                 // A max value of 0 gives a division by zero, which for floats yields NaN or
                 // infinity rather than an exception.
-                m_FillSprite.fillAmount = ((float)resourceData.displayedValue / (float)resourceData.maxValue);
+                m_FillSprite.fillAmount = ((float)resourceData.displayedValue / resourceData.maxValue);
             }
 
 			m_Initialised = true;
@@ -88,7 +88,7 @@ namespace DorneBex.BaF.UI
                         //update fill image
                         if (m_FillSprite != null)
                         {
-                            m_FillSprite.fillAmount = ((float)resourceData.displayedValue / (float)resourceData.maxValue);
+                            m_FillSprite.fillAmount = ((float)resourceData.displayedValue / resourceData.maxValue);
                         }
 					}
 				}
@@ -100,7 +100,7 @@ namespace DorneBex.BaF.UI
 					{
 						// Gaps at or above m_MaxDelta evaluate the curve at 0 and smaller gaps
 						// nearer 1, so the curve sets how the delay shifts as the gap closes.
-						resourceData.interpolationValue =  m_Curve.Evaluate(1.0f - Mathf.Clamp01((float)difference / (float)m_MaxDelta));
+						resourceData.interpolationValue =  m_Curve.Evaluate(1.0f - Mathf.Clamp01((float)difference / m_MaxDelta));
 						// With the defaults the delay lies between 0.1 and 0.75 seconds, depending
 						// on the curve value.
 						resourceData.timeToNextChange = Mathf.Lerp(m_MinTime, m_MaxTime, resourceData.interpolationValue);
