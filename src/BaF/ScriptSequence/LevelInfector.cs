@@ -46,13 +46,13 @@ namespace DorneBex.BaF.ScriptSequence
 		/// Fires particles from column 0 to every tile of the given column, then swaps the tiles
 		/// for their polluted types.
 		/// </summary>
-		private IEnumerator InfectTiles(int in_Width, float in_StartLifeTime)
+		private IEnumerator InfectTiles(int in_Column, float in_StartLifeTime)
 		{
 			List<HexTile> tiles = new List<HexTile>();
 			// The grid height is re-read on every pass, so one column covers rows 0 to height-1.
 			for(int i = 0; i < Level.Instance().GetHexGrid().GetGridHeight(); ++i)
 			{
-				HexTile tile = Level.Instance().GetHexGrid().GetHexTile( AxialCoords.FromOffsetCoords( new OffsetCoords(in_Width, i)));
+				HexTile tile = Level.Instance().GetHexGrid().GetHexTile( AxialCoords.FromOffsetCoords( new OffsetCoords(in_Column, i)));
 				tiles.Add(tile);
 				HexTile startTile = Level.Instance().GetHexGrid().GetHexTile( AxialCoords.FromOffsetCoords( new OffsetCoords(0, i)));
 				// Every row's particles start at column 0, so later columns have longer flights
@@ -101,11 +101,11 @@ namespace DorneBex.BaF.ScriptSequence
 			// burst.
 			for(int p = 0; p < 12; ++p)
 			{
-				Vector3 ramdomVariation = new Vector3(Random.Range(-0.5f, 0.5f), 0.15f, Random.Range(-0.5f, 0.5f));
+				Vector3 randomVariation = new Vector3(Random.Range(-0.5f, 0.5f), 0.15f, Random.Range(-0.5f, 0.5f));
 				// The velocity is the offset divided by (lifetime - 0.5), clamped to at least 0.5:
 				// with 2.5 each particle covers the distance in about 2s.
 				ps.Emit( 
-					ramdomVariation + in_Direction.normalized * 0.5f + in_TilePosition,
+					randomVariation + in_Direction.normalized * 0.5f + in_TilePosition,
 					Vector3.up * 0.125f * Random.Range(0.5f, 1.5f) + in_Direction / Mathf.Max(0.5f, in_StartLifeTime - 0.5f),
 					GetComponent<ParticleSystem>().startSize,
 					in_StartLifeTime, 
