@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using DorneBex.BaF.Game;
-using HandlingUtility = DorneBex.Utils;
+using DorneBex.Utils;
 
 namespace DorneBex.BaF.Units
 {
@@ -34,7 +34,7 @@ public class MobileUnit : Unit
 	    }
         catch( Exception e )
         {
-            HandlingUtility.ExceptionHandler.HandleException( e );
+            ExceptionHandler.HandleException( e );
         }
 	}
 
@@ -59,7 +59,7 @@ public class MobileUnit : Unit
         }
 	    catch( Exception e )
 	    {
-	        HandlingUtility.ExceptionHandler.HandleException( e );
+	        ExceptionHandler.HandleException( e );
 	    }
 	}
 
@@ -75,7 +75,7 @@ public class MobileUnit : Unit
         }
 		catch( Exception e )
 		{
-			HandlingUtility.ExceptionHandler.HandleException( e );
+			ExceptionHandler.HandleException( e );
         }
 		// Kept outside the try so the base despawn runs even when deregistration throws.
 		base.OnDespawned();
