@@ -187,30 +187,30 @@ namespace DorneBex.BaF.Units
 					// desert, the bee stays on the tower tile.
 					List<HexTile> ring = hexGrid.GetHexTileRing(m_Coords, 1);
 					List<HexTile> availableTiles = new List<HexTile>();
-					foreach (var r in ring)
+					foreach (var ringTile in ring)
 					{
-						switch (r.hexTileType)
+						switch (ringTile.hexTileType)
 						{
 						case HexTile.TileType.Field:
 						case HexTile.TileType.Meadow:
 						case HexTile.TileType.Desert:
 						case HexTile.TileType.PollutedDesert:
-							availableTiles.Add (r);
+							availableTiles.Add (ringTile);
 							break;
 						}
 					}
 					// Holds the smallest distance so far: the tile nearest the enemy wins, and on
 					// a tie the earlier tile stays.
-					float maxDist = float.MaxValue;
+					float nearestDist = float.MaxValue;
 					int resultIndex = -1;
 					for (int i = 0; i < availableTiles.Count; i++)
 					{
 						HexTile item = availableTiles[i];
 						float dist = Vector3.Distance(item.transform.position, in_EnemyTransform.position);
-						if (dist < maxDist)
+						if (dist < nearestDist)
 						{
 							resultIndex = i;
-							maxDist = dist;
+							nearestDist = dist;
 						}
 					}
 					if (resultIndex >= 0)
