@@ -121,11 +121,11 @@ namespace DorneBex.BaF.Units
         /// </summary>
         protected void UpdateLevel()
         {
-            FriendlyUnitAttributeContainer newWorkerBeeData = m_AttributeContainer as FriendlyUnitAttributeContainer;
+            FriendlyUnitAttributeContainer friendlyUnitData = m_AttributeContainer as FriendlyUnitAttributeContainer;
 
             // The base range from the container is handed to the level progression along with the
             // current level and MAX_LEVEL.
-            m_RangeOfInfluence = newWorkerBeeData.levelProgression.rangeOfInfluence.GetValueAtLevel( m_Level, MAX_LEVEL, newWorkerBeeData.rangeOfInfluence );
+            m_RangeOfInfluence = friendlyUnitData.levelProgression.rangeOfInfluence.GetValueAtLevel( m_Level, MAX_LEVEL, friendlyUnitData.rangeOfInfluence );
 
             // Listeners such as LevelFlagController hear of the change only after the new range is
             // stored.
