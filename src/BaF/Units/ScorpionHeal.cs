@@ -42,8 +42,7 @@ namespace DorneBex.BaF.Units
 
 			m_Livetime = GameParams.globalParameters.scorpionParameters.liveTime;
 
-			float radius = GameParams.globalParameters.scorpionParameters.radius;
-			GetComponent<SphereCollider>().radius = radius;
+			GetComponent<SphereCollider>().radius = GameParams.globalParameters.scorpionParameters.radius;
 		}
 		
 		void Update ()

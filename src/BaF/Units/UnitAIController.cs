@@ -32,7 +32,7 @@ namespace DorneBex.BaF.Units
 			FSM = GetComponent<StackFSM>();
 			// Expects the controller to sit on a child of the unit, with the movement controller
 			// under the same parent.
-			m_MovementController = (transform.parent.GetComponentInChildren<UnitMovementController>() as IUnitMovementController);
+			m_MovementController = transform.parent.GetComponentInChildren<UnitMovementController>();
 			m_UnitData = transform.GetComponentInParent<UnitData>();
 			m_Unit = transform.GetComponentInParent<Unit>();
 		}
