@@ -23,7 +23,7 @@ public class Infection : MonoBehaviour
 		if (in_NewState)
 		{
 			// Each true call makes a new instance and keeps only the newest reference.
-			m_CurrentInfestInstance = Instantiate(m_InfestPrefab, transform.position + m_InstanceOffset, Quaternion.identity) as GameObject;
+			m_CurrentInfestInstance = Instantiate(m_InfestPrefab, transform.position + m_InstanceOffset, Quaternion.identity);
             m_CurrentInfestInstance.transform.parent = transform;
             m_CurrentInfestInstance.transform.localRotation = Quaternion.identity;
 		}
