@@ -319,7 +319,7 @@ namespace DorneBex.BaF.UI
             // 10 units toward the camera on z, so the bee draws in front of the map.
             m_WorkerBeeInstance.position = m_WorkerBeeAnchor.position - new Vector3(0, 0, 10);
 
-            m_WorkerBeeInstance.localScale = new Vector3(1, 1, 1);
+            m_WorkerBeeInstance.localScale = Vector3.one;
             m_WorkerBeeInstance.localRotation = Quaternion.Euler(9, 133, 353);
 
             // make the worker bee idle

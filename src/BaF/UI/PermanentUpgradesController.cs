@@ -56,7 +56,7 @@ namespace DorneBex.BaF.UI
 
             float width = m_SlotWidth * m_UpgradeTypes.Count + m_Margin;
             m_ScrollListRoot.sizeDelta = new Vector2(width, m_ScrollListRoot.sizeDelta.y);
-            m_ScrollListRoot.localPosition = new Vector3(0f, 0f, 0f);
+            m_ScrollListRoot.localPosition = Vector3.zero;
         }
 
         public bool IsUpgradeUnlocked(UnitManager.UnitType in_UnitType)
